@@ -1,0 +1,38 @@
+using System;
+using UnityEngine.UI;
+
+[Serializable]
+public class piscaCantoTurbo : UnityEngine.MonoBehaviour
+{
+	public Text flashingText;
+
+	public bool ativo;
+
+	/// <summary>
+	/// While piscacanto is set the label toggles visibility yellow every 0.3 s; otherwise it stays
+	/// visible in white.
+	/// </summary>
+	public virtual void blink()
+	{
+		if (varcolorTurbo.piscacanto)
+		{
+			((Graphic)flashingText).color = UnityEngine.Color.yellow;
+			ativo = !ativo;
+			flashingText.gameObject.SetActive(ativo);
+		}
+		else
+		{
+			((Graphic)flashingText).color = UnityEngine.Color.white;
+			flashingText.gameObject.SetActive(true);
+		}
+	}
+
+	public virtual void Start()
+	{
+		InvokeRepeating("blink", 2f, 0.3f);
+	}
+
+	public virtual void Update()
+	{
+	}
+}
