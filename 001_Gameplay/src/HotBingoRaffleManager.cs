@@ -41,7 +41,7 @@ public class HotBingoRaffleManager : Turbo90RaffleManager
         this.level3 = new RaffleManager.Level
         {
             Index = 3,
-            MaxRate = RaffleManager.LowMaxRate
+            MaxRate = LowMaxRate
         };
         this.AddLevel(this.level3);
     }

@@ -41,7 +41,7 @@ public class Popup : MonoBehaviour
         return popupManager.IsRegisteredToShow(this, timeToShow);
     }
 
-    public void RegisterToShow(PopupManager.TimeToShow timeToShow)
+    public void RegisterToShow(PopupManager.TimeToShow timeToShow = PopupManager.TimeToShow.Now)
     {
         popupManager.RegisterToShow(this, timeToShow);
     }

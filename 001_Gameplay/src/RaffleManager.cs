@@ -1,4 +1,3 @@
-using CommonParameters;
 using System;
 using System.Collections.Generic;
 using System.Linq;

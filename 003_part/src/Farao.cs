@@ -469,7 +469,7 @@ public class Farao : MonoBehaviour
 			raffleManager.FinishGame(premio);
 
 		if(creditos < ValorAposta && !modoAuto) {
-			getCreditsPopup.TitleToShow = GetCreditsPopup.Title.NoHaveCredits;
+			getCreditsPopup.TitleToShow = GetCreditsPopup.Title.InsufficientCredits;
 			getCreditsPopup.RegisterToShow();
 		}
 
@@ -823,7 +823,7 @@ public class Farao : MonoBehaviour
 		extraPrice();
 
 		if (creditos + premio < Price) {
-			getCreditsPopup.TitleToShow = GetCreditsPopup.Title.NoHaveCredits;
+			getCreditsPopup.TitleToShow = GetCreditsPopup.Title.InsufficientCredits;
 			getCreditsPopup.RegisterToShow();
 		}
 

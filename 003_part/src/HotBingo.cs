@@ -692,7 +692,7 @@ public class HotBingo : MonoBehaviour {
 					StartCoroutine(this.sortea());
 				} else if (!modoAuto)
 				{
-					getCreditsPopup.TitleToShow = GetCreditsPopup.Title.Credit;
+					getCreditsPopup.TitleToShow = GetCreditsPopup.Title.InsufficientCredits;
 					getCreditsPopup.RegisterToShow();
 				}
 			} else if (!this.naometoque && !this.pagando) this.reset(); else if (this.TemExtra) {
@@ -748,7 +748,7 @@ public class HotBingo : MonoBehaviour {
 				this.StartCoroutine(this.doExtra());
 			} else
 			{
-				getCreditsPopup.TitleToShow = GetCreditsPopup.Title.Credit;
+				getCreditsPopup.TitleToShow = GetCreditsPopup.Title.InsufficientCredits;
 				getCreditsPopup.RegisterToShow();
 			}
 		} else if (!this.pagando) {

@@ -523,7 +523,7 @@ public class NineBals : MonoBehaviour
 		}
 		else if (!modoAuto)
 		{
-			getCreditsPopup.TitleToShow = GetCreditsPopup.Title.InsufficientCreditsMsg;
+			getCreditsPopup.TitleToShow = GetCreditsPopup.Title.InsufficientCredits;
 			getCreditsPopup.RegisterToShow();
 			Reset();
 		}
@@ -874,7 +874,7 @@ public class NineBals : MonoBehaviour
 		extraPrice();
 		if (creditos + premio < Price)
 		{
-			getCreditsPopup.TitleToShow = GetCreditsPopup.Title.InsufficientCreditsMsg;
+			getCreditsPopup.TitleToShow = GetCreditsPopup.Title.InsufficientCredits;
 			getCreditsPopup.RegisterToShow();
 		}
 		vez = 1;

@@ -97,7 +97,7 @@ public class Pachinko : MonoBehaviour
 
     public void menu()
     {
-        SceneManager.LoadScene("menu");
+        SceneManager.LoadScene("GameMenu");
     }
 
     /// <summary>
@@ -1126,7 +1126,7 @@ public class Pachinko : MonoBehaviour
                 }
                 else if (!modoAuto)
                 {
-                    getCreditsPopup.TitleToShow = GetCreditsPopup.Title.NoEnoughMoneyMain;
+                    getCreditsPopup.TitleToShow = GetCreditsPopup.Title.InsufficientCredits;
                     getCreditsPopup.RegisterToShow();
                 }
 
@@ -1284,7 +1284,7 @@ public class Pachinko : MonoBehaviour
             }
             else
             {
-                getCreditsPopup.TitleToShow = GetCreditsPopup.Title.NoEnoughMoneyMain;
+                getCreditsPopup.TitleToShow = GetCreditsPopup.Title.InsufficientCredits;
                 getCreditsPopup.RegisterToShow();
             }
         }

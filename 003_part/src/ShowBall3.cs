@@ -316,7 +316,7 @@ public class ShowBall3 : MonoBehaviour
         // charged.
         if (creditos + premio < Price)
         {
-            getCreditsPopup.TitleToShow = GetCreditsPopup.Title.NotEnoughCredits;
+            getCreditsPopup.TitleToShow = GetCreditsPopup.Title.InsufficientCredits;
             getCreditsPopup.RegisterToShow();
             infAni.Play("sc", 0);
             txtEprice2.text = string.Empty;
@@ -578,7 +578,7 @@ public class ShowBall3 : MonoBehaviour
             {
                 if (!modoAuto)
                 {
-                    getCreditsPopup.TitleToShow = GetCreditsPopup.Title.NotEnoughCredits;
+                    getCreditsPopup.TitleToShow = GetCreditsPopup.Title.InsufficientCredits;
                     getCreditsPopup.RegisterToShow();
                 }
                 enableJoga();

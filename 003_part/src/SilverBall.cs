@@ -603,7 +603,7 @@ public class SilverBall : MonoBehaviour
 			{
 				if (!modoAuto)
 				{
-					getCreditsPopup.TitleToShow = GetCreditsPopup.Title.WITHOUT_BALANCE;
+					getCreditsPopup.TitleToShow = GetCreditsPopup.Title.InsufficientCredits;
 					getCreditsPopup.RegisterToShow();
 				}
 			}
@@ -922,7 +922,7 @@ public class SilverBall : MonoBehaviour
 		extraPrice();
 		if ((creditos + premio < Price))
 		{
-			getCreditsPopup.TitleToShow = GetCreditsPopup.Title.WITHOUT_BALANCE;
+			getCreditsPopup.TitleToShow = GetCreditsPopup.Title.InsufficientCredits;
 			getCreditsPopup.RegisterToShow();
 		}
 		sorteadas++;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
-using Bramero.RNG;
 
 [Serializable]
 public class TurboScript : MonoBehaviour
@@ -625,8 +624,8 @@ public class TurboScript : MonoBehaviour
 			}
 			else if(!modoAuto)
 			{
-				getCreditsPopup.TitleToShow = GetCreditsPopup.Title.Credit;
-				getCreditsPopup.RegisterToShow(PopupManager.TimeToShow.NOW);
+				getCreditsPopup.TitleToShow = GetCreditsPopup.Title.InsufficientCredits;
+				getCreditsPopup.RegisterToShow(PopupManager.TimeToShow.Now);
 			}
 		}
 		else if(!naometoque && !pagando)
@@ -683,8 +682,8 @@ public class TurboScript : MonoBehaviour
 				StartCoroutine(doExtra());
 			else
 			{
-				getCreditsPopup.TitleToShow = GetCreditsPopup.Title.Credit;
-				getCreditsPopup.RegisterToShow(PopupManager.TimeToShow.NOW);
+				getCreditsPopup.TitleToShow = GetCreditsPopup.Title.InsufficientCredits;
+				getCreditsPopup.RegisterToShow(PopupManager.TimeToShow.Now);
 			}
 		}
 		else

@@ -4,6 +4,7 @@ using Boo.Lang.Runtime;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityScript.Lang;
+using Array = System.Array;
 
 [Serializable]
 public class miniPShow : MonoBehaviour

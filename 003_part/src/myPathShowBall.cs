@@ -3,6 +3,7 @@ using System.Collections;
 using Boo.Lang.Runtime;
 using UnityEngine;
 using UnityScript.Lang;
+using Array = System.Array;
 
 [Serializable]
 public class myPathShowBall : MonoBehaviour

@@ -1,3 +1,5 @@
+// Stand-in for the Google Mobile Ads plug-in (GoogleMobileAds.Api), its own event data for a
+// failed ad load; the rest of the stand-in is in GoogleMobileAds.cs.
 using System;
 
 namespace GoogleMobileAds.Api
