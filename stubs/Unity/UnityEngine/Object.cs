@@ -24,6 +24,18 @@ namespace UnityEngine
             return !ReferenceEquals(o, null) && !o.destroyed;
         }
 
+        /// <summary>As in Unity, a destroyed object equals null.</summary>
+        public static bool operator ==(Object x, Object y)
+        {
+            bool xNull = !x, yNull = !y;
+            return xNull || yNull ? xNull && yNull : ReferenceEquals(x, y);
+        }
+
+        public static bool operator !=(Object x, Object y)
+        {
+            return !(x == y);
+        }
+
         public static void Destroy(Object obj)
         {
             if (obj) Engine.destroyQueue.Add(obj);
@@ -168,6 +180,11 @@ namespace UnityEngine
         public Component GetComponent(string type)
         {
             return components.FirstOrDefault(c => !c.destroyed && c.GetType().Name == type);
+        }
+
+        public T[] GetComponents<T>()
+        {
+            return components.Where(c => !c.destroyed).OfType<T>().ToArray();
         }
 
         public T GetComponentInChildren<T>()
