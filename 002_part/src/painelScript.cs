@@ -479,6 +479,8 @@ gainCoinsFX.Run(credito, balance, dailyRewardCoinsStartPosition);
     void OnDestroy()
     {
         bannerView.Destroy();
+        SwipeDetector.OnSwipeLeft -= HandleOnSwipeLeft;
+        SwipeDetector.OnSwipeRight -= HandleOnSwipeRight;
         if (PurchaseManager.Instance)
         {
             PurchaseManager.Instance.OnPurchaseSuccess -= OnPurchaseSuccess;
