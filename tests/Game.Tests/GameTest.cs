@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using Xunit;
 
 // The engine, PlayerPrefs and StatsParameters are static: tests run one at a time.
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]

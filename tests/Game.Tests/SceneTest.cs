@@ -5,8 +5,6 @@ using System.Net.Sockets;
 using UnityEngine;
 using UnityEngine.UI;
 
-[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
-
 /// <summary>Each test starts the player afresh: an empty persistentDataPath of its own, no
 /// objects, the host's scene builders, and no game server unless it starts one.</summary>
 public abstract class SceneTest : IDisposable

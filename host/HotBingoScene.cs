@@ -1,0 +1,7 @@
+/// <summary>Scene builder of HotBingo (to be written).</summary>
+public static class HotBingoScene
+{
+    public static void Register()
+    {
+    }
+}
