@@ -16,7 +16,7 @@ using Object = UnityEngine.Object;
 public static class Program
 {
     private const string Help =
-        "call TYPE.METHOD [ARGS] | key KEY | mouse X Y | release | button NAME | wait SECONDS | texts | show NAME | prefs | scene NAME | quit";
+        "call TYPE.METHOD [ARGS] | key KEY | mouse X Y | release | button NAME | set NAME VALUE | wait SECONDS | texts | show NAME | prefs | scene NAME | quit";
 
     public static int Main(string[] args)
     {
@@ -73,6 +73,13 @@ public static class Program
                 if (button != null) button.onClick.Invoke();
                 Engine.Step(SceneBuilder.FrameTime);
                 break;
+            case "set":
+                GameObject field = GameObject.Find(words[1]);
+                string value = rest.Substring(words[1].Length).Trim();
+                if (field.GetComponent<Slider>() is Slider slider) slider.value = float.Parse(value);
+                else field.GetComponent<InputField>().text = value;
+                Engine.Step(SceneBuilder.FrameTime);
+                break;
             case "wait":
                 Engine.Run(float.Parse(words[1]), SceneBuilder.FrameTime);
                 break;
@@ -115,6 +122,7 @@ public static class Program
         if (method == null) throw new ArgumentException(typeName + " has no public " + methodName + " taking " + args.Length + " arguments");
         object[] values = method.GetParameters().Select((p, i) => p.ParameterType.IsEnum
             ? Enum.Parse(p.ParameterType, args[i], true)
+            : p.ParameterType == typeof(GameObject) ? GameObject.Find(args[i])
             : Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture)).ToArray();
         return method.Invoke(component, values);
     }
@@ -128,7 +136,7 @@ public static class Program
     private static void Show(GameObject g)
     {
         Console.WriteLine(PathOf(g) + (g.activeInHierarchy ? " (active)" : g.activeSelf ? " (active, under an inactive parent)" : " (inactive)")
-            + " position " + g.transform.position);
+            + " position " + g.transform.position + (g.transform.localScale != Vector3.one ? " scale " + g.transform.localScale : ""));
         foreach (Component c in g.GetComponents<Component>())
         {
             string shown = c switch

@@ -21,7 +21,7 @@ public class PachinkoRaffleManager : RaffleManager {
 
     public static class Letters {
       public static readonly int[] P = new int[] { 0, 5, 10, 15, 16, 17, 7, 1, 2, 3, 4 },
-          A = new int[] { 0, 5, 10, 15, 16, 17, 18, 19, 1, 2, 3, 4, 7, 17 },
+          A = new int[] { 0, 5, 10, 15, 16, 17, 18, 19, 1, 2, 3, 4, 7 },
           C = new int[] { 0, 5, 10, 15, 1, 2, 3, 4, 9, 14, 19 },
           H = new int[] { 0, 1, 2, 3, 4, 7, 15, 16, 17, 18, 19 },
           I = new int[] { 0, 5, 10, 6, 7, 8, 9, 4, 14 },
@@ -348,13 +348,13 @@ public class PachinkoRaffleManager : RaffleManager {
   }
 
   protected override void FinalizeGame(int gain) {
-    base.FinalizeGame(gain);
     // Winning letter K resets the saved balance, whatever step is current. This happens before the
     // IsLetterO check.
     if (RaffledPrizes.Find(prizeInCard => prizeInCard.Prize.Name.Equals("Letra K")) != null) {
       totalSpent = totalGained = 0;
       SaveBalance();
     }
+    base.FinalizeGame(gain);
     if (!IsLetterO)
       return;
     // The final gain moves into the saved total and the in-game share is cleared, so it is not

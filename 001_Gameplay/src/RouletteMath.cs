@@ -16,8 +16,8 @@ public class RouletteMath : MonoBehaviour
     [SerializeField]
     private List<Result> results;
 
-    private const string PF_GLOBAL_TOTAL_SPENT = "GlobalTotalSpent";
-    private const string PF_GLOBAL_TOTAL_GAIN = "GlobalTotalGain";
+    private const string PF_GLOBAL_TOTAL_SPENT = "GlobalTotalSpentv13";
+    private const string PF_GLOBAL_TOTAL_GAIN = "GlobalTotalGainv13";
 
     private void Awake()
     {

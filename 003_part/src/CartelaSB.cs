@@ -246,7 +246,7 @@ public class CartelaSB : MonoBehaviour
     }
     public virtual bool anySound()
     {
-    	return !(sndBaixo.isPlaying 
+    	return (sndBaixo.isPlaying 
 		         || sndMedio.isPlaying 
 		         || sndBingo.isPlaying  
 		         || sndAcumulado.isPlaying 

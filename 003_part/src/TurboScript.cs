@@ -678,7 +678,7 @@ public class TurboScript : MonoBehaviour
 
 			// The pending prize counts toward paying for an extra ball, so credit alone may be
 			// below the price.
-			if(credito+premio>=extraPrice())
+			if(extraPrice()<=credito+premio)
 				StartCoroutine(doExtra());
 			else
 			{

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Reflection.Emit;
 using UnityEngine;
 using Xunit;
 
@@ -43,16 +44,34 @@ public abstract class GameTest : IDisposable
         LoadStatsParameters();
     }
 
-    /// <summary>Runs StatsParameters' static constructor again, as a new process would.</summary>
+    /// <summary>Starts StatsParameters as a new process would: its static fields cleared, then its
+    /// static constructor run (TypeInitializer.Invoke does nothing once the type is initialized,
+    /// a direct call does).</summary>
     private static void LoadStatsParameters()
     {
-        typeof(StatsParameters).TypeInitializer.Invoke(null, null);
+        foreach (FieldInfo field in typeof(StatsParameters).GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+            if (!field.IsLiteral && !field.IsInitOnly)
+                field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+        RunStatsParametersConstructor();
     }
 
-    public void Dispose()
+    private static readonly Action RunStatsParametersConstructor = CallStaticConstructor(typeof(StatsParameters));
+
+    private static Action CallStaticConstructor(Type type)
+    {
+        var method = new DynamicMethod("Run" + type.Name + "Cctor", null, Type.EmptyTypes, type.Module, true);
+        ILGenerator il = method.GetILGenerator();
+        il.Emit(OpCodes.Call, type.TypeInitializer);
+        il.Emit(OpCodes.Ret);
+        return (Action)method.CreateDelegate(typeof(Action));
+    }
+
+    public virtual void Dispose()
     {
         Engine.Reset();
         PlayerPrefs.DeleteAll();
+        // Leaves the static settings at their defaults for whatever test runs next.
+        LoadStatsParameters();
         Environment.SetEnvironmentVariable(DataPathVariable, null);
         if (Directory.Exists(root)) Directory.Delete(root, true);
     }

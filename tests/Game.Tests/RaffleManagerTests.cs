@@ -44,6 +44,7 @@ public class RaffleManagerTests : RaffleTest
         int spent = Bid + 3 * ExtraPrice;
         Assert.Equal(1000 + spent, PlayerPrefs.GetInt("GlobalTotalSpentv13"));
         Assert.Equal(100 + gain, PlayerPrefs.GetInt("GlobalTotalGainv13"));
+        Assert.Equal((spent, gain), (PlayerPrefs.GetInt("TotalSpent-1v13"), PlayerPrefs.GetInt("TotalGain-1v13")));
         Assert.Equal(0, PlayerPrefs.GetInt("GameCount", -1));
         // Every credit bet scores a tenth of a point.
         Assert.Equal(spent * 0.1, score.Score, 3);

@@ -1,23 +1,19 @@
 using System;
-using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>Each test starts the player afresh: an empty persistentDataPath of its own, no
-/// objects, the host's scene builders, and no game server unless it starts one.</summary>
-public abstract class SceneTest : IDisposable
+/// <summary>A fresh start of the player (see GameTest) with the host's scene builders, and no
+/// game server unless the test starts one.</summary>
+public abstract class SceneTest : GameTest
 {
-    private readonly string dataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
     private GameServer server;
 
     protected SceneTest()
     {
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dataPath);
         Environment.SetEnvironmentVariable("UNITY_HOST_MAP", null);
-        Engine.Reset();
-        PlayerPrefs.DeleteAll();
+        System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
         SceneBuilder.RegisterAll();
     }
 
@@ -55,11 +51,10 @@ public abstract class SceneTest : IDisposable
         return GameObject.Find(name).GetComponent<Text>().text;
     }
 
-    public void Dispose()
+    public override void Dispose()
     {
-        Engine.Reset();
+        base.Dispose();
         server?.Dispose();
         Environment.SetEnvironmentVariable("UNITY_HOST_MAP", null);
-        if (Directory.Exists(dataPath)) Directory.Delete(dataPath, true);
     }
 }

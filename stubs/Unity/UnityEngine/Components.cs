@@ -1,8 +1,10 @@
 // Stand-in for Unity's built-in components and assets: audio, Animator/Animation, sprites and
 // textures, Rigidbody2D, CanvasGroup, GUITexture, GUI and Resources, and WWW. Nothing is rendered
-// or heard: each keeps the values the game sets, for the host to read. Art is a blank placeholder.
+// or heard: each keeps the values the game sets, for the host to read. Art is a blank placeholder;
+// Resources holds what the host packed.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 
@@ -106,8 +108,21 @@ namespace UnityEngine
 
     public static class Resources
     {
-        /// <summary>No asset is packed with this build: nothing is found under any path.</summary>
-        public static T[] LoadAll<T>(string path) where T : Object { return new T[0]; }
+        private static readonly Dictionary<string, List<Object>> packed = new Dictionary<string, List<Object>>();
+
+        /// <summary>The host packs an asset under a Resources path, as a build packs the Resources folders;
+        /// it replaces one of the same name and type.</summary>
+        public static void Pack(string path, Object asset)
+        {
+            if (!packed.ContainsKey(path)) packed[path] = new List<Object>();
+            packed[path].RemoveAll(a => a.name == asset.name && a.GetType() == asset.GetType());
+            packed[path].Add(asset);
+        }
+
+        public static T[] LoadAll<T>(string path) where T : Object
+        {
+            return packed.TryGetValue(path, out List<Object> assets) ? assets.OfType<T>().ToArray() : new T[0];
+        }
     }
 
     /// <summary>A GET request. Only hosts mapped by the setting UNITY_HOST_MAP ("name=host:port,…")

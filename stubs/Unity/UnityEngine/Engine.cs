@@ -242,7 +242,7 @@ namespace UnityEngine
         /// ones, then they wake (Awake, OnEnable) as a loaded scene does.</summary>
         public static void Load(string name, bool additive)
         {
-            if (!builders.TryGetValue(name, out Action build))
+            if (name == null || !builders.TryGetValue(name, out Action build))
             {
                 Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings");
                 return;

@@ -329,7 +329,8 @@ namespace UnityEngine
             root.name = source.name + "(Clone)";
             foreach (var pair in map.ToList())
             {
-                if (!(pair.Key is Component from)) continue;
+                // A Transform's place in the tree and its layout were set by CopyTree.
+                if (!(pair.Key is Component from) || from is Transform) continue;
                 CopyFields(from, pair.Value, from.GetType(), map);
             }
             foreach (GameObject g in root.transform.Descendants()) Engine.Refresh(g);

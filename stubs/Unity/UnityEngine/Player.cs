@@ -200,8 +200,11 @@ namespace UnityEngine.SceneManagement
 
     public static class SceneManager
     {
-        /// <summary>Loads the scene at the end of this frame, as Unity does.</summary>
-        public static void LoadScene(string sceneName) { Engine.RequestLoad(sceneName, false); }
+        /// <summary>Loads the scene, given by name or by path, at the end of this frame, as Unity does.</summary>
+        public static void LoadScene(string sceneName)
+        {
+            Engine.RequestLoad(sceneName != null && sceneName.EndsWith(".unity") ? Path.GetFileNameWithoutExtension(sceneName) : sceneName, false);
+        }
 
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {

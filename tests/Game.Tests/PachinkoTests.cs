@@ -1,0 +1,311 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>The Pachinko game, scene "Pachinko", driven as the player does (job G7).</summary>
+public class PachinkoTests : SceneTest
+{
+    public PachinkoTests()
+    {
+        // The game's static flags last until the player restarts, as a fresh start has them.
+        varcolorpachinko.pausa = false;
+    }
+
+    private static Pachinko Game => UnityEngine.Object.FindObjectOfType<Pachinko>();
+
+    private static CartelaPachinko[] Cards => new[] { Game.Cartela1, Game.Cartela2, Game.Cartela3, Game.Cartela4 };
+
+    /// <summary>Has the raffle manager put this prize (and no other) on a card in the next round,
+    /// through its own test parameters.</summary>
+    private static void Force(string prize)
+    {
+        RaffleManager raffle = RaffleManager.Instance;
+        raffle.CurrentTestParameters = new RaffleManager.TestParameters
+        {
+            Enabled = true,
+            PrizesEnabled = raffle.Prizes.Select(p => p.Name == prize).ToList()
+        };
+    }
+
+    /// <summary>Runs frames until the condition holds, for at most that much game time.</summary>
+    private static bool Until(Func<bool> done, float seconds, Action eachFrame = null)
+    {
+        for (float end = Time.time + seconds; Time.time < end && !done();)
+        {
+            Engine.Step(SceneBuilder.FrameTime);
+            eachFrame?.Invoke();
+        }
+        return done();
+    }
+
+    /// <summary>The round is over and the game takes input again: an extra ball is offered or
+    /// the prize is paid.</summary>
+    private static bool RoundOver()
+    {
+        return !varcolorpachinko.pausa && (Game.txtJoga.text == "Cancela" || Game.txtJoga.text == "Jogar" && !Game.pagando);
+    }
+
+    private static void Play()
+    {
+        Call("Pachinko.joga");
+        Assert.True(Until(RoundOver, 300f));
+    }
+
+    /// <summary>Plays rounds (clearing the board between them) until an extra ball is offered.</summary>
+    private static void PlayUntilOffer()
+    {
+        for (int round = 0; round < 12 && !Game.TemExtra; round++)
+        {
+            if (Game.limpar) Call("Pachinko.joga");
+            Assert.True(Until(() => !Game.limpar, 5f));
+            Play();
+        }
+        Assert.True(Game.TemExtra);
+    }
+
+    private static void Settle()
+    {
+        Assert.True(Until(() => !Game.pagando, 60f));
+    }
+
+    private static int Credits => int.Parse(TextOf("Pachinko/txtCredito"));
+
+    private static int Won => Cards.Sum(c => int.Parse(c.txtGanho.text.Substring("GANHO: ".Length)));
+
+    [Fact]
+    public void EnteringDealsFourCardsAndShowsCreditsJackpotAndTheCurrentLetter()
+    {
+        PlayerPrefs.SetInt("credito", 1500);
+        PlayerPrefs.SetInt("letra", 3);
+        Load("Pachinko");
+        Wait(0.2f);
+
+        Assert.Equal("1500", TextOf("Pachinko/txtCredito"));
+        Assert.Equal("3000", TextOf("Pachinko/txtAcumulado"));
+        Assert.Equal("4", TextOf("Pachinko/txtAposta"));
+        var dealt = (System.Collections.Generic.List<System.Collections.Generic.List<int>>)SceneBuilder.Get(RaffleManager.Instance, "cards");
+        foreach (CartelaPachinko card in Cards)
+        {
+            string[] cells = card.Numero.Select(t => t.text).ToArray();
+            Assert.Equal("666", cells[12]);
+            int[] numbers = cells.Where((c, i) => i != 12).Select(int.Parse).ToArray();
+            Assert.Equal(numbers.OrderBy(n => n), numbers);
+            Assert.Equal(24, numbers.Distinct().Count());
+            Assert.All(numbers, n => Assert.InRange(n, 1, 75));
+            Assert.Contains(dealt, d => numbers.All(d.Contains));
+        }
+        Assert.Equal(new[] { true, true, true, false, false, false, false, false },
+            UnityEngine.Object.FindObjectOfType<Letras>().letras.Select(l => l.activeSelf));
+    }
+
+    [Fact]
+    public void BetCyclesOneToTenAndCardsOpenAndCloseKeepingOne()
+    {
+        Load("Pachinko");
+        for (int i = 0; i < 3; i++) Call("Pachinko.setAposta");
+        Assert.Equal("16", TextOf("Pachinko/txtAposta"));
+        Assert.Equal("APOSTA: 4", TextOf("Cartela3/txtAposta"));
+        Assert.Equal("12000", TextOf("Pachinko/txtVPremios11"));
+        Assert.Equal("30000", TextOf("Pachinko/txtAcumulado"));
+        for (int i = 0; i < 7; i++) Call("Pachinko.setAposta");
+        Assert.Equal("4", TextOf("Pachinko/txtAposta"));
+        Assert.Equal("3000", TextOf("Pachinko/txtAcumulado"));
+
+        Call("Pachinko.abre_fecha", "0");
+        Assert.False(Game.Cartela_1.activeSelf);
+        Assert.True(Game.fundo1.activeSelf);
+        Assert.True(Game.tampao.activeSelf);
+        Assert.Equal("3", TextOf("Pachinko/txtAposta"));
+        Call("Pachinko.abre_fecha", "1");
+        Call("Pachinko.abre_fecha", "2");
+        Call("Pachinko.abre_fecha", "3");
+        Assert.True(Game.Cartela_4.activeSelf);
+        Assert.Equal("1", TextOf("Pachinko/txtAposta"));
+        Call("Pachinko.abre_fecha", "0");
+        Assert.True(Game.Cartela_1.activeSelf);
+        Assert.Equal("2", TextOf("Pachinko/txtAposta"));
+    }
+
+    [Fact]
+    public void PlayDebitsDrawsMarksShowsTheLetterPaysAndAdvancesTheLetter()
+    {
+        PlayerPrefs.SetInt("credito", 1000);
+        Load("Pachinko");
+        Wait(0.2f);
+        Force("Letra P");
+        var letters = UnityEngine.Object.FindObjectOfType<Letras>();
+        bool blinked = false, miniShown = false;
+        CartelaPachinko[] cards = Cards;
+        Call("Pachinko.joga");
+        Assert.Equal("996", TextOf("Pachinko/txtCredito"));
+        bool over = Until(RoundOver, 120f, () =>
+        {
+            blinked |= letters.animando && !letters.letras[0].activeSelf;
+            miniShown |= cards.Any(c => c.MiniCartela[6].pedras[16].GetInteger("state") == 2);
+        });
+        Assert.True(over, Game.txtBola.text + "|" + Game.txtInfo.text + "|" + Game.txtJoga.text + "|" + Game.pagando + "|" + varcolorpachinko.pausa + "|" + string.Join(",", cards.Select(c => c.txtGanho.text + c.isChecking)) + string.Join("\n", Engine.Exceptions));
+        if (Game.TemExtra) Call("Pachinko.joga");
+        Assert.True(Until(() => !Game.pagando, 30f), Game.txtBola.text + "|" + Game.txtInfo.text + "|" + Game.txtJoga.text + "|" + Game.TemExtra + "|" + varcolorpachinko.pausa + "|" + Game.AnyChecking() + string.Join("\n", Engine.Exceptions));
+
+        CartelaPachinko winner = Cards.Single(c => c.txtGanho.text == "GANHO: 100");
+        Assert.True(winner.letra_p.activeSelf);
+        Assert.True(winner.destaques[6].activeSelf);
+        Assert.True(blinked, "blinked");
+        Assert.True(miniShown, "mini");
+        Assert.True(letters.letras[0].activeSelf);
+        int[] drawn = Game.bolas.Take(44).ToArray();
+        Assert.All(Cards, c => Assert.All(Enumerable.Range(0, 25).Where(i => i != 12),
+            i => Assert.Equal(drawn.Contains(int.Parse(c.Numero[i].text)) ? 3 : 0, c.corFundo[i].GetInteger("state"))));
+        Assert.Equal("1096", TextOf("Pachinko/txtCredito"));
+        Assert.Equal(1096, PlayerPrefs.GetInt("credito"));
+        Assert.Equal(30000.2, new Database().GetAcumulado(0), 6);
+
+        Call("Pachinko.joga");
+        Assert.Equal(1, PlayerPrefs.GetInt("letra"));
+        Assert.Equal(1, ((PachinkoRaffleManager)RaffleManager.Instance).Letter);
+        Assert.Equal(new[] { true, false }, letters.letras.Take(2).Select(l => l.activeSelf));
+    }
+
+    [Fact]
+    public void AFullCardWithinThirtyBallsPaysTheJackpotWhichStartsOver()
+    {
+        PlayerPrefs.SetInt("credito", 1000);
+        PlayerPrefs.SetString("acumatual", "40000");
+        Load("Pachinko");
+        Wait(0.2f);
+        Assert.Equal("4000", TextOf("Pachinko/txtAcumulado"));
+        Force("Bingo");
+        Play();
+        if (Game.TemExtra) Call("Pachinko.joga");
+        Settle();
+
+        Assert.Single(Cards, c => c.txtGanho.text == "GANHO: 4000");
+        Assert.Equal(996 + Won, Credits);
+        Assert.Equal("3000", TextOf("Pachinko/txtAcumulado"));
+        Assert.Equal(30000, new Database().GetAcumulado(0));
+    }
+
+    [Fact]
+    public void ExtraBallOfferIsCancelledWithPaymentOrBoughtThroughTheRaffleManager()
+    {
+        PlayerPrefs.SetInt("credito", 1000);
+        Load("Pachinko");
+        Wait(0.2f);
+        Force("none");
+        PlayUntilOffer();
+        int credits = Credits;
+        Call("Pachinko.joga");
+        Settle();
+        Assert.All(Enumerable.Range(1, 10), i => Assert.True(GameObject.Find("Pachinko/extraX" + i).activeSelf));
+        Assert.Equal("Jogar", TextOf("Pachinko/txtJoga"));
+        Assert.Equal(credits + Won, Credits);
+
+        PlayUntilOffer();
+        credits = Credits;
+        int price = Game.extraPrice();
+        Call("Pachinko.Extra");
+        Assert.True(Until(() => !Game.AnyChecking() && Game.extracnt == 1, 5f));
+        Assert.Equal("45", TextOf("Pachinko/txtBola"));
+        Assert.Equal(credits - price, Game.credito);
+        int ball = Game.bolas[45];
+        Assert.Equal(ball, Game.bolaoAnim.GetInteger("state"));
+        Assert.Contains(Cards, c => c.Numero.Any(t => t.text == ball.ToString()));
+        Assert.All(Cards, c => Assert.All(Enumerable.Range(0, 25).Where(i => c.Numero[i].text == ball.ToString()),
+            i => Assert.Equal(3, c.corFundo[i].GetInteger("state"))));
+    }
+
+    [Fact]
+    public void ACardOneCellShortOfAFullCardQueuesTheExtraBall()
+    {
+        PlayerPrefs.SetInt("credito", 1000);
+        Load("Pachinko");
+        Wait(0.2f);
+        Force("none");
+        PlayUntilOffer();
+        // The first card's numbers still open but one are checked, one by one as drawn balls are.
+        CartelaPachinko card = Game.Cartela1;
+        foreach (Text cell in card.Numero.Where((t, i) => i != 12 && card.corFundo[i].GetInteger("state") != 3).Skip(1))
+        {
+            card.StartCoroutine(card.check(int.Parse(cell.text)));
+            Assert.True(Until(() => !card.isChecking && !varcolorpachinko.pausa, 60f));
+        }
+        Assert.True(card.filar());
+        Call("Pachinko.verFila");
+        int credits = Game.credito, price = Game.extraPrice();
+        Call("Pachinko.Extra");
+        Assert.True(Game.filaAni.activeSelf);
+        Assert.Equal(credits - price, Game.credito);
+        for (int press = 1; press <= 10; press++)
+        {
+            Wait(1.1f);
+            Call("Pachinko.Extra");
+            Assert.Equal(press, Game.filaAni.GetComponent<Animator>().GetInteger("state"));
+        }
+        Wait(1.1f);
+        Call("Pachinko.Extra");
+        Assert.True(Until(() => Game.extracnt == 1, 5f));
+        Assert.False(Game.filaAni.activeSelf);
+        Assert.Equal(credits - price, Game.credito);
+    }
+
+    [Fact]
+    public void ExtraOnACleanBoardPlaysTurboAndAutoPlaysUntilPressedAgain()
+    {
+        PlayerPrefs.SetInt("credito", 1000);
+        Load("Pachinko");
+        Wait(0.2f);
+        Force("none");
+        Call("Pachinko.Extra");
+        Assert.Same(Game.bolaTurbo, Game.bola1.GetComponent<AudioSource>().clip);
+        Wait(1f);
+        Assert.InRange(int.Parse(TextOf("Pachinko/txtBola")), 12, 44);
+        Assert.True(Until(RoundOver, 60f));
+        if (Game.TemExtra) Call("Pachinko.joga");
+        Settle();
+
+        int games = RaffleManager.Instance.GameCount;
+        Call("Pachinko.btAuto");
+        Assert.True(Until(() => RaffleManager.Instance.GameCount >= games + 2, 90f));
+        Assert.True(Until(() => !varcolorpachinko.pausa, 30f));
+        Call("Pachinko.btAuto");
+        games = RaffleManager.Instance.GameCount;
+        Wait(20f);
+        Assert.Equal(games, RaffleManager.Instance.GameCount);
+        Assert.Equal("Joga \nAuto", TextOf("Pachinko/txtAuto"));
+    }
+
+    [Fact]
+    public void TooFewCreditsOpenTheGetCreditsPopup()
+    {
+        PlayerPrefs.SetInt("credito", 3);
+        Load("Pachinko");
+        Wait(0.2f);
+        Call("Pachinko.joga");
+        Assert.Equal("CRÉDITOS INSUFICIENTES", TextOf("GetCreditsPopup/content/titleText"));
+        Assert.Equal("3", TextOf("Pachinko/txtCredito"));
+        Assert.Equal("", TextOf("Pachinko/txtBola"));
+    }
+
+    [Fact]
+    public void ShowMenuSettlesTheRoundAndMenuLoadsTheLobby()
+    {
+        PlayerPrefs.SetInt("credito", 1000);
+        Load("Pachinko");
+        Wait(0.2f);
+        Force("Letra P");
+        PlayUntilOffer();
+        int credits = Credits + Won;
+        Assert.True(Won >= 100);
+        Call("Pachinko.showMenu");
+        Settle();
+        Assert.Equal(credits, PlayerPrefs.GetInt("credito"));
+
+        Call("Pachinko.menu");
+        Assert.Equal("GameMenu", SceneManager.GetActiveScene().name);
+        Wait(0.5f);
+        Assert.Equal(credits.ToString(), TextOf("txtGanho"));
+    }
+}
