@@ -35,17 +35,8 @@ public static class HotBingoScene
         piao.gameObject.SetActive(false);
         game.piao = piao;
 
-        CartelaHot[] cards = TurboLayout.Cards<CartelaHot>(root, 3);
-        foreach (CartelaHot card in cards)
-        {
-            card.piao = piao.gameObject;
-            SceneBuilder.Fill(card);
-        }
-        game.Cartela1 = cards[0]; game.Cartela2 = cards[1]; game.Cartela3 = cards[2]; game.Cartela4 = cards[3];
-        game.Cartela_1 = cards[0].gameObject; game.Cartela_2 = cards[1].gameObject;
-        game.Cartela_3 = cards[2].gameObject; game.Cartela_4 = cards[3].gameObject;
-
-        TurboLayout.Labels(game, root, "0");
+        TurboLayout.Cards<CartelaHot>(game, 3, card => card.piao = piao.gameObject);
+        TurboLayout.Labels(game, "0");
         SceneBuilder.Fill(game);
         TurboLayout.Blink<PiscaBingoHot>(game.txtBingo);
         TurboLayout.Blink<HotpiscaDupla>(game.txtDupla);

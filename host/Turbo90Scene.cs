@@ -29,13 +29,8 @@ public static class Turbo90Scene
         game.Extras = new[] { game.extraFim1, game.extraFim2, game.extraFim3 }
             .Select((end, i) => TurboLayout.Ball<myPathTurbo>("Extra" + (i + 1), prefabs, end, null)).ToArray();
 
-        CartelaTurbo[] cards = TurboLayout.Cards<CartelaTurbo>(root, 6);
-        foreach (CartelaTurbo card in cards) SceneBuilder.Fill(card);
-        game.Cartela1 = cards[0]; game.Cartela2 = cards[1]; game.Cartela3 = cards[2]; game.Cartela4 = cards[3];
-        game.Cartela_1 = cards[0].gameObject; game.Cartela_2 = cards[1].gameObject;
-        game.Cartela_3 = cards[2].gameObject; game.Cartela_4 = cards[3].gameObject;
-
-        TurboLayout.Labels(game, root, "Aperte Jogar");
+        TurboLayout.Cards<CartelaTurbo>(game, 6);
+        TurboLayout.Labels(game, "Aperte Jogar");
         SceneBuilder.Fill(game);
         TurboLayout.Blink<PiscaBingoTurbo>(game.txtBingo);
         TurboLayout.Blink<piscaDuplaTurbo>(game.txtDupla);
@@ -78,27 +73,32 @@ public static class TurboLayout
         return path.gameObject;
     }
 
-    /// <summary>Four cards Cartela_1..4 (CartelaTurbo or CartelaHot) with the sizes they index:
-    /// 15 numbers, cell animators and marks, 3 row lines and the arrows with their animators.</summary>
-    public static T[] Cards<T>(Transform parent, int arrows) where T : Component
+    /// <summary>The game's four cards Cartela1..4 (CartelaTurbo or CartelaHot) on the objects
+    /// Cartela_1..4, with the sizes they index: 15 numbers, cell animators and marks, 3 row lines
+    /// and the arrows with their animators; `setup` sets what else a card refers to.</summary>
+    public static void Cards<T>(MonoBehaviour game, int arrows, System.Action<T> setup = null) where T : Component
     {
-        return Enumerable.Range(1, 4).Select(n =>
+        for (int n = 1; n <= 4; n++)
         {
-            T card = SceneBuilder.Add<T>("Cartela_" + n, parent);
+            T card = SceneBuilder.Add<T>("Cartela_" + n, game.transform);
             SceneBuilder.Set(card, "Numero", new Text[15]);
             SceneBuilder.Set(card, "corFundo", new Animator[15]);
             SceneBuilder.Set(card, "xMark", new GameObject[15]);
             SceneBuilder.Set(card, "linhas", new GameObject[3]);
             SceneBuilder.Set(card, "setas", Enumerable.Range(0, arrows)
                 .Select(i => SceneBuilder.Add<Animator>("seta" + i, card.transform).gameObject).ToArray());
-            return card;
-        }).ToArray();
+            setup?.Invoke(card);
+            SceneBuilder.Fill(card);
+            SceneBuilder.Set(game, "Cartela" + n, card);
+            SceneBuilder.Set(game, "Cartela_" + n, card.gameObject);
+        }
     }
 
     /// <summary>The buttons, each bound to the game's method as in the scene, and the labels with
     /// the texts they show before the first round (the prize table at bet 1).</summary>
-    public static void Labels(MonoBehaviour game, Transform root, string info)
+    public static void Labels(MonoBehaviour game, string info)
     {
+        Transform root = game.transform;
         foreach (var (field, method) in new[] { ("btnJoga", "joga"), ("btnTurbo", "Extra"), ("btnAposta", "setAposta"),
                      ("btnTroca", "numera"), ("btnAuto", "btAuto"), ("btnMenu", "showMenu") })
         {
@@ -111,7 +111,8 @@ public static class TurboLayout
             SceneBuilder.Set(game, field, SceneBuilder.Label(field, root, text));
     }
 
-    /// <summary>A blinking effect on the label's own row object, flashing that label.</summary>
+    /// <summary>A blinking effect flashing the label, on an object of its own beside it (the blink
+    /// hides and shows the label's object).</summary>
     public static void Blink<T>(Text label) where T : Component
     {
         T blink = SceneBuilder.Add<T>(label.name + "Pisca", label.transform.parent);

@@ -468,7 +468,6 @@ public class HotBingo : MonoBehaviour {
 			(this.btnJoga.GetComponent<Button>()).interactable = true;
 			(this.btnTurbo.GetComponent<Button>()).interactable = true;
 			yield return new WaitForSeconds(0.5f);
-			if (!this.TemExtra) yield break;
 			this.txte_price.text = this.extraPrice().ToString();
 			this.frameExtra.SetActive(true);
 		} else {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -18,15 +19,15 @@ public class PachinkoTests : SceneTest
 
     private static CartelaPachinko[] Cards => new[] { Game.Cartela1, Game.Cartela2, Game.Cartela3, Game.Cartela4 };
 
-    /// <summary>Has the raffle manager put this prize (and no other) on a card in the next round,
-    /// through its own test parameters.</summary>
-    private static void Force(string prize)
+    /// <summary>Has the raffle manager put these prizes (none: no prize) on the cards in each
+    /// round, through its own test parameters.</summary>
+    private static void Force(params string[] prizes)
     {
         RaffleManager raffle = RaffleManager.Instance;
         raffle.CurrentTestParameters = new RaffleManager.TestParameters
         {
             Enabled = true,
-            PrizesEnabled = raffle.Prizes.Select(p => p.Name == prize).ToList()
+            PrizesEnabled = raffle.Prizes.Select(p => prizes.Contains(p.Name)).ToList()
         };
     }
 
@@ -48,6 +49,14 @@ public class PachinkoTests : SceneTest
         return !varcolorpachinko.pausa && (Game.txtJoga.text == "Cancela" || Game.txtJoga.text == "Jogar" && !Game.pagando);
     }
 
+    /// <summary>Enters the scene with these saved credits, once the cards are dealt.</summary>
+    private static void Enter(int credits)
+    {
+        PlayerPrefs.SetInt("credito", credits);
+        Load("Pachinko");
+        Wait(0.2f);
+    }
+
     private static void Play()
     {
         Call("Pachinko.joga");
@@ -66,8 +75,10 @@ public class PachinkoTests : SceneTest
         Assert.True(Game.TemExtra);
     }
 
-    private static void Settle()
+    /// <summary>Waits for the payment of the round, after cancelling its extra-ball offer if asked.</summary>
+    private static void Settle(bool cancelOffer = false)
     {
+        if (cancelOffer && Game.TemExtra) Call("Pachinko.joga");
         Assert.True(Until(() => !Game.pagando, 60f));
     }
 
@@ -78,15 +89,12 @@ public class PachinkoTests : SceneTest
     [Fact]
     public void EnteringDealsFourCardsAndShowsCreditsJackpotAndTheCurrentLetter()
     {
-        PlayerPrefs.SetInt("credito", 1500);
         PlayerPrefs.SetInt("letra", 3);
-        Load("Pachinko");
-        Wait(0.2f);
-
+        Enter(1500);
         Assert.Equal("1500", TextOf("Pachinko/txtCredito"));
         Assert.Equal("3000", TextOf("Pachinko/txtAcumulado"));
         Assert.Equal("4", TextOf("Pachinko/txtAposta"));
-        var dealt = (System.Collections.Generic.List<System.Collections.Generic.List<int>>)SceneBuilder.Get(RaffleManager.Instance, "cards");
+        var dealt = (List<List<int>>)SceneBuilder.Get(RaffleManager.Instance, "cards");
         foreach (CartelaPachinko card in Cards)
         {
             string[] cells = card.Numero.Select(t => t.text).ToArray();
@@ -132,32 +140,27 @@ public class PachinkoTests : SceneTest
     [Fact]
     public void PlayDebitsDrawsMarksShowsTheLetterPaysAndAdvancesTheLetter()
     {
-        PlayerPrefs.SetInt("credito", 1000);
-        Load("Pachinko");
-        Wait(0.2f);
+        Enter(1000);
         Force("Letra P");
         var letters = UnityEngine.Object.FindObjectOfType<Letras>();
         bool blinked = false, miniShown = false;
         CartelaPachinko[] cards = Cards;
         Call("Pachinko.joga");
         Assert.Equal("996", TextOf("Pachinko/txtCredito"));
-        bool over = Until(RoundOver, 120f, () =>
+        // The letter blinks on the sign and the P is shown on the mini card of the letter prize.
+        Assert.True(Until(RoundOver, 120f, () =>
         {
             blinked |= letters.animando && !letters.letras[0].activeSelf;
             miniShown |= cards.Any(c => c.MiniCartela[6].pedras[16].GetInteger("state") == 2);
-        });
-        Assert.True(over, Game.txtBola.text + "|" + Game.txtInfo.text + "|" + Game.txtJoga.text + "|" + Game.pagando + "|" + varcolorpachinko.pausa + "|" + string.Join(",", cards.Select(c => c.txtGanho.text + c.isChecking)) + string.Join("\n", Engine.Exceptions));
-        if (Game.TemExtra) Call("Pachinko.joga");
-        Assert.True(Until(() => !Game.pagando, 30f), Game.txtBola.text + "|" + Game.txtInfo.text + "|" + Game.txtJoga.text + "|" + Game.TemExtra + "|" + varcolorpachinko.pausa + "|" + Game.AnyChecking() + string.Join("\n", Engine.Exceptions));
+        }));
+        Settle(cancelOffer: true);
 
-        CartelaPachinko winner = Cards.Single(c => c.txtGanho.text == "GANHO: 100");
-        Assert.True(winner.letra_p.activeSelf);
-        Assert.True(winner.destaques[6].activeSelf);
-        Assert.True(blinked, "blinked");
-        Assert.True(miniShown, "mini");
-        Assert.True(letters.letras[0].activeSelf);
+        CartelaPachinko winner = cards.Single(c => c.txtGanho.text == "GANHO: 100");
+        Assert.True(winner.letra_p.activeSelf && winner.destaques[6].activeSelf);
+        Assert.True(blinked && miniShown && letters.letras[0].activeSelf);
         int[] drawn = Game.bolas.Take(44).ToArray();
-        Assert.All(Cards, c => Assert.All(Enumerable.Range(0, 25).Where(i => i != 12),
+        Assert.Equal(((List<int>)SceneBuilder.Get(RaffleManager.Instance, "raffledNumbers")).Take(44), drawn);
+        Assert.All(cards, c => Assert.All(Enumerable.Range(0, 25).Where(i => i != 12),
             i => Assert.Equal(drawn.Contains(int.Parse(c.Numero[i].text)) ? 3 : 0, c.corFundo[i].GetInteger("state"))));
         Assert.Equal("1096", TextOf("Pachinko/txtCredito"));
         Assert.Equal(1096, PlayerPrefs.GetInt("credito"));
@@ -172,15 +175,12 @@ public class PachinkoTests : SceneTest
     [Fact]
     public void AFullCardWithinThirtyBallsPaysTheJackpotWhichStartsOver()
     {
-        PlayerPrefs.SetInt("credito", 1000);
         PlayerPrefs.SetString("acumatual", "40000");
-        Load("Pachinko");
-        Wait(0.2f);
+        Enter(1000);
         Assert.Equal("4000", TextOf("Pachinko/txtAcumulado"));
         Force("Bingo");
         Play();
-        if (Game.TemExtra) Call("Pachinko.joga");
-        Settle();
+        Settle(cancelOffer: true);
 
         Assert.Single(Cards, c => c.txtGanho.text == "GANHO: 4000");
         Assert.Equal(996 + Won, Credits);
@@ -191,10 +191,8 @@ public class PachinkoTests : SceneTest
     [Fact]
     public void ExtraBallOfferIsCancelledWithPaymentOrBoughtThroughTheRaffleManager()
     {
-        PlayerPrefs.SetInt("credito", 1000);
-        Load("Pachinko");
-        Wait(0.2f);
-        Force("none");
+        Enter(1000);
+        Force();
         PlayUntilOffer();
         int credits = Credits;
         Call("Pachinko.joga");
@@ -209,7 +207,7 @@ public class PachinkoTests : SceneTest
         Call("Pachinko.Extra");
         Assert.True(Until(() => !Game.AnyChecking() && Game.extracnt == 1, 5f));
         Assert.Equal("45", TextOf("Pachinko/txtBola"));
-        Assert.Equal(credits - price, Game.credito);
+        Assert.Equal(credits - price, Credits);
         int ball = Game.bolas[45];
         Assert.Equal(ball, Game.bolaoAnim.GetInteger("state"));
         Assert.Contains(Cards, c => c.Numero.Any(t => t.text == ball.ToString()));
@@ -220,10 +218,8 @@ public class PachinkoTests : SceneTest
     [Fact]
     public void ACardOneCellShortOfAFullCardQueuesTheExtraBall()
     {
-        PlayerPrefs.SetInt("credito", 1000);
-        Load("Pachinko");
-        Wait(0.2f);
-        Force("none");
+        Enter(1000);
+        Force();
         PlayUntilOffer();
         // The first card's numbers still open but one are checked, one by one as drawn balls are.
         CartelaPachinko card = Game.Cartela1;
@@ -234,10 +230,10 @@ public class PachinkoTests : SceneTest
         }
         Assert.True(card.filar());
         Call("Pachinko.verFila");
-        int credits = Game.credito, price = Game.extraPrice();
+        int credits = Credits, price = Game.extraPrice();
         Call("Pachinko.Extra");
         Assert.True(Game.filaAni.activeSelf);
-        Assert.Equal(credits - price, Game.credito);
+        Assert.Equal(credits - price, Credits);
         for (int press = 1; press <= 10; press++)
         {
             Wait(1.1f);
@@ -248,23 +244,20 @@ public class PachinkoTests : SceneTest
         Call("Pachinko.Extra");
         Assert.True(Until(() => Game.extracnt == 1, 5f));
         Assert.False(Game.filaAni.activeSelf);
-        Assert.Equal(credits - price, Game.credito);
+        Assert.Equal(credits - price, Credits);
     }
 
     [Fact]
     public void ExtraOnACleanBoardPlaysTurboAndAutoPlaysUntilPressedAgain()
     {
-        PlayerPrefs.SetInt("credito", 1000);
-        Load("Pachinko");
-        Wait(0.2f);
-        Force("none");
+        Enter(1000);
+        Force();
         Call("Pachinko.Extra");
         Assert.Same(Game.bolaTurbo, Game.bola1.GetComponent<AudioSource>().clip);
         Wait(1f);
         Assert.InRange(int.Parse(TextOf("Pachinko/txtBola")), 12, 44);
         Assert.True(Until(RoundOver, 60f));
-        if (Game.TemExtra) Call("Pachinko.joga");
-        Settle();
+        Settle(cancelOffer: true);
 
         int games = RaffleManager.Instance.GameCount;
         Call("Pachinko.btAuto");
@@ -280,9 +273,7 @@ public class PachinkoTests : SceneTest
     [Fact]
     public void TooFewCreditsOpenTheGetCreditsPopup()
     {
-        PlayerPrefs.SetInt("credito", 3);
-        Load("Pachinko");
-        Wait(0.2f);
+        Enter(3);
         Call("Pachinko.joga");
         Assert.Equal("CRÉDITOS INSUFICIENTES", TextOf("GetCreditsPopup/content/titleText"));
         Assert.Equal("3", TextOf("Pachinko/txtCredito"));
@@ -292,9 +283,7 @@ public class PachinkoTests : SceneTest
     [Fact]
     public void ShowMenuSettlesTheRoundAndMenuLoadsTheLobby()
     {
-        PlayerPrefs.SetInt("credito", 1000);
-        Load("Pachinko");
-        Wait(0.2f);
+        Enter(1000);
         Force("Letra P");
         PlayUntilOffer();
         int credits = Credits + Won;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -95,7 +94,13 @@ public abstract class TurboHotTests : SceneTest
         return Game.TemExtra;
     }
 
-    protected void WaitRoundOut() => WaitFor(() => Game.sorteadas >= 33 && ((bool)Game.TemExtra || !(bool)Game.pagando && !(bool)Game.naometoque));
+    /// <summary>Waits for the round's balls to be out, and an extra offer to show its price, as the
+    /// player sees it before pressing.</summary>
+    protected void WaitRoundOut()
+    {
+        WaitFor(() => Game.sorteadas >= 33 && ((bool)Game.TemExtra || !(bool)Game.pagando && !(bool)Game.naometoque));
+        if ((bool)Game.TemExtra) Wait(0.6f);
+    }
 
     /// <summary>Plays rounds until one offers an extra ball.</summary>
     protected void PlayUntilOffer()

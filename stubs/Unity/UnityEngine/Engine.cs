@@ -231,6 +231,7 @@ namespace UnityEngine
             pendingLoads.Clear();
             Exceptions.Clear();
             Time.scale = 1f;
+            Time.time = 0f;
         }
 
         internal static void RequestLoad(string name, bool additive)
