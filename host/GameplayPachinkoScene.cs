@@ -18,8 +18,7 @@ public static class GameplayPachinkoScene
     public static void Build()
     {
         SceneBuilder.Managers();
-        Transform prefabs = SceneBuilder.Obj("Prefabs").transform;
-        prefabs.gameObject.SetActive(false);
+        Transform prefabs = SceneBuilder.Prefabs();
 
         // Created in the order they wake: the cells and cards before the Manager, which deals them.
         Card[] cards = Enumerable.Range(1, 4).Select(n => MakeCard("Card" + n)).ToArray();

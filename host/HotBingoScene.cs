@@ -13,7 +13,7 @@ public static class HotBingoScene
 
     public static void Build()
     {
-        Transform prefabs = TurboLayout.Begin();
+        Transform prefabs = SceneBuilder.GameScene();
         var game = SceneBuilder.Add<HotBingo>("HotBingo");
         Transform root = game.transform;
 

@@ -10,8 +10,7 @@ public static class Lobby
     public static void Build()
     {
         SceneBuilder.Managers();
-        Transform prefabs = SceneBuilder.Obj("Prefabs").transform;
-        prefabs.gameObject.SetActive(false);
+        Transform prefabs = SceneBuilder.Prefabs();
 
         GameObject dialog = SceneBuilder.Obj("pgtc");
         SceneBuilder.Label("texto", dialog.transform);

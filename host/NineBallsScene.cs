@@ -13,7 +13,7 @@ public static class NineBallsScene
 
     private static void Build()
     {
-        Transform prefabs = BallGameScene.Begin();
+        Transform prefabs = SceneBuilder.GameScene();
         var game = SceneBuilder.Add<NineBals>("NineBals");
         game.bola = Ball("bola", prefabs);
         game.bola2 = Ball("bola2", prefabs);
@@ -37,20 +37,9 @@ public static class NineBallsScene
     }
 }
 
-/// <summary>What Nine Balls and Silver Ball share: the managers and the operator overlay, four cards
-/// of 15 cells, the buttons, the big ball and the free-ball notice (same field names in both).</summary>
+/// <summary>What Nine Balls and Silver Ball share: four cards of 15 cells, the buttons, the big ball and the free-ball notice (same field names in both).</summary>
 public static class BallGameScene
 {
-    /// <summary>The managers, the statistics overlay, and the inactive holder of prefabs.</summary>
-    public static Transform Begin()
-    {
-        SceneBuilder.Managers();
-        SceneBuilder.Fill(SceneBuilder.Add<StatisticsUI>("StatisticsUI"));
-        Transform prefabs = SceneBuilder.Obj("Prefabs").transform;
-        prefabs.gameObject.SetActive(false);
-        return prefabs;
-    }
-
     /// <summary>Cards named prefix1..prefix4 in the game's Cartela1..4 (and cart_script1..4, as Start
     /// sets them), each with 15 cells: ctlSilver, its Animator and sprite, the number's Text.</summary>
     public static void Cards<T>(MonoBehaviour game, string prefix) where T : CartelaSilver

@@ -14,10 +14,7 @@ public static class PachinkoScene
 
     public static void Build()
     {
-        SceneBuilder.Managers();
-        SceneBuilder.Fill(SceneBuilder.Add<StatisticsUI>("StatisticsUI"));
-        Transform prefabs = SceneBuilder.Obj("Prefabs").transform;
-        prefabs.gameObject.SetActive(false);
+        Transform prefabs = SceneBuilder.GameScene();
 
         // The cards come first: their Start makes the prize markers that Pachinko's Start resets.
         var letters = SceneBuilder.Add<Letras>("Letras");

@@ -14,7 +14,7 @@ public static class PharaosScene
 
     private static void Build()
     {
-        Transform prefabs = FourCardGame.Begin();
+        Transform prefabs = SceneBuilder.GameScene();
         var game = SceneBuilder.Add<Farao>("Farao");
         FourCardGame.Buttons(game);
         for (int n = 1; n <= 4; n++)
@@ -60,20 +60,10 @@ public static class PharaosScene
     }
 }
 
-/// <summary>What Pharaos and Show Ball share: the managers with the operator overlay, the inactive
-/// holder of prefabs, the six buttons and the labels of play, turbo and auto (same field names in
+/// <summary>What Pharaos and Show Ball share: the six buttons and the labels of play, turbo and auto (same field names in
 /// both games), and rows of numbered objects.</summary>
 public static class FourCardGame
 {
-    public static Transform Begin()
-    {
-        SceneBuilder.Managers();
-        SceneBuilder.Fill(SceneBuilder.Add<StatisticsUI>("StatisticsUI"));
-        Transform prefabs = SceneBuilder.Obj("Prefabs").transform;
-        prefabs.gameObject.SetActive(false);
-        return prefabs;
-    }
-
     /// <summary>The buttons the game locks and unlocks (before Fill).</summary>
     public static void Buttons(MonoBehaviour game)
     {

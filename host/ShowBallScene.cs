@@ -15,7 +15,7 @@ public static class ShowBallScene
 
     private static void Build()
     {
-        Transform prefabs = FourCardGame.Begin();
+        Transform prefabs = SceneBuilder.GameScene();
         var game = SceneBuilder.Add<ShowBall3>("ShowBall");
         FourCardGame.Buttons(game);
         game.txtPremios = FourCardGame.Row<Text>("txtPremios", 12, game.transform);

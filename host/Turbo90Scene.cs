@@ -13,7 +13,7 @@ public static class Turbo90Scene
 
     public static void Build()
     {
-        Transform prefabs = TurboLayout.Begin();
+        Transform prefabs = SceneBuilder.GameScene();
         var game = SceneBuilder.Add<TurboScript>("Turbo90");
         Transform root = game.transform;
 
@@ -40,21 +40,10 @@ public static class Turbo90Scene
     }
 }
 
-/// <summary>What the two sibling games Turbo 90 and Hot Bingo build alike: the managers and the
-/// operator overlay, end markers, ball prefabs with their path, the four cards, the buttons bound
+/// <summary>What the two sibling games Turbo 90 and Hot Bingo build alike: end markers, ball prefabs with their path, the four cards, the buttons bound
 /// to the game's methods, the labels' first texts and the blinking labels.</summary>
 public static class TurboLayout
 {
-    /// <summary>The managers, the statistics overlay and the inactive folder of prefabs.</summary>
-    public static Transform Begin()
-    {
-        SceneBuilder.Managers();
-        SceneBuilder.Fill(SceneBuilder.Add<StatisticsUI>("StatisticsUI"));
-        Transform prefabs = SceneBuilder.Obj("Prefabs").transform;
-        prefabs.gameObject.SetActive(false);
-        return prefabs;
-    }
-
     public static Transform Marker(string name, Transform parent, float x, float y)
     {
         Transform marker = SceneBuilder.Obj(name, parent).transform;
