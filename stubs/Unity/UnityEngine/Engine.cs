@@ -145,9 +145,6 @@ namespace UnityEngine
         private static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         private static readonly List<(string name, bool additive)> pendingLoads = new List<(string, bool)>();
 
-        /// <summary>Exceptions thrown by game code during frames; Unity logs them and goes on.</summary>
-        public static readonly List<Exception> Exceptions = new List<Exception>();
-
         internal class Invoke
         {
             public MonoBehaviour owner;
@@ -229,7 +226,6 @@ namespace UnityEngine
             invokes.Clear();
             loadedScenes.Clear();
             pendingLoads.Clear();
-            Exceptions.Clear();
             Time.scale = 1f;
             Time.time = 0f;
         }
@@ -358,7 +354,6 @@ namespace UnityEngine
 
         internal static void Report(Exception e)
         {
-            Exceptions.Add(e);
             Debug.LogError(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
         }
     }

@@ -115,8 +115,6 @@ namespace UnityEngine
         private bool active = true;
         private readonly Transform ownTransform;
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name)
         {
             this.name = name;
@@ -211,17 +209,12 @@ namespace UnityEngine
                 if (c.destroyed || !(c is MonoBehaviour)) continue;
                 MethodInfo m = Engine.FindMethod(c.GetType(), methodName);
                 if (m == null) continue;
-                m.Invoke(c, m.GetParameters().Length == 0 ? null : new[] { value });
+                try { m.Invoke(c, m.GetParameters().Length == 0 ? null : new[] { value }); }
+                catch (TargetInvocationException e) { Engine.Report(e.InnerException); }
                 received = true;
             }
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-        {
-            foreach (GameObject g in transform.Descendants().Where(g => g.activeInHierarchy))
-                g.SendMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
         }
 
         public static GameObject Find(string name)
@@ -273,28 +266,12 @@ namespace UnityEngine
             set { owner.name = value; }
         }
 
-        public string tag
-        {
-            get { return owner.tag; }
-            set { owner.tag = value; }
-        }
-
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
         public Component GetComponent(Type type) { return owner.GetComponent(type); }
         public Component GetComponent(string type) { return owner.GetComponent(type); }
         public T GetComponentInChildren<T>() { return owner.GetComponentInChildren<T>(); }
         public Component GetComponentInChildren(Type t) { return owner.GetComponentInChildren(t); }
         public T[] GetComponentsInChildren<T>() { return owner.GetComponentsInChildren<T>(); }
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            owner.SendMessage(methodName, value, options);
-        }
-
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-        {
-            owner.BroadcastMessage(methodName, parameter, options);
-        }
     }
 
     public class Behaviour : Component
@@ -310,11 +287,6 @@ namespace UnityEngine
                 isEnabled = value;
                 Engine.Refresh(gameObject, this);
             }
-        }
-
-        public bool isActiveAndEnabled
-        {
-            get { return isEnabled && gameObject.activeInHierarchy; }
         }
     }
 
