@@ -180,15 +180,7 @@ public class PharaosTests : FourCardGameTest
         Assert.Equal(96, Credits);
         Call("Farao.btJoga");
 
-        Call("Farao.btAuto");
-        Wait(30f);
-        int played = PlayerPrefs.GetInt("TotalSpent-1v13") / 4;
-        Assert.True(played >= 4, "auto played " + played);
-        Call("Farao.btAuto");
-        Wait(10f);
-        played = PlayerPrefs.GetInt("TotalSpent-1v13");
-        Wait(20f);
-        Assert.Equal(played, PlayerPrefs.GetInt("TotalSpent-1v13"));
+        AutoPlaysUntilPressedAgain("Farao.btAuto");
     }
 
     [Fact]
@@ -226,6 +218,21 @@ public abstract class FourCardGameTest : SceneTest
     protected static int Credits => PlayerPrefs.GetInt("credito");
     protected static double Jackpot => Database.GetDouble("acumatual", 30000);
     protected static GameObject[] Balls() => GameObject.FindGameObjectsWithTag("clone");
+
+    /// <summary>Auto plays at least three rounds of 4 by itself, and none once pressed again.</summary>
+    protected static void AutoPlaysUntilPressedAgain(string button)
+    {
+        int before = PlayerPrefs.GetInt("TotalSpent-1v13");
+        Call(button);
+        Wait(30f);
+        int played = (PlayerPrefs.GetInt("TotalSpent-1v13") - before) / 4;
+        Assert.True(played >= 3, "auto played " + played);
+        Call(button);
+        Wait(10f);
+        int spent = PlayerPrefs.GetInt("TotalSpent-1v13");
+        Wait(20f);
+        Assert.Equal(spent, PlayerPrefs.GetInt("TotalSpent-1v13"));
+    }
 
     /// <summary>A long history of bets (its balance under the jackpot's minimum) and the luck mode
     /// whose levels always offer a prize.</summary>

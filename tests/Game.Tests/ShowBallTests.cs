@@ -237,15 +237,7 @@ public class ShowBallTests : FourCardGameTest
 
         Clear();
         Call("ShowBall3.setSpeed");
-        Call("ShowBall3.btAuto");
-        Wait(30f);
-        int played = PlayerPrefs.GetInt("TotalSpent-1v13") / 4 - 2;
-        Assert.True(played >= 3, "auto played " + played);
-        Call("ShowBall3.btAuto");
-        Wait(10f);
-        played = PlayerPrefs.GetInt("TotalSpent-1v13");
-        Wait(20f);
-        Assert.Equal(played, PlayerPrefs.GetInt("TotalSpent-1v13"));
+        AutoPlaysUntilPressedAgain("ShowBall3.btAuto");
     }
 
     [Fact]
