@@ -9,7 +9,7 @@ public static class Lobby
 {
     public static void Build()
     {
-        SceneBuilder.Managers();
+        SceneBuilder.Managers(withPopups: false);
         Transform prefabs = SceneBuilder.Prefabs();
 
         GameObject dialog = SceneBuilder.Obj("pgtc");
@@ -29,6 +29,10 @@ public static class Lobby
         GameObject coin = SceneBuilder.Add<Image>("Coin", prefabs).gameObject;
         SceneBuilder.Set(coins, "gainText", credits);
         SceneBuilder.Set(coins, "uiCoinPrefab", coin);
+        SceneBuilder.Set(coins, "coinAnimationMinTime", 0.3f);
+        SceneBuilder.Set(coins, "coinAnimationMaxTime", 0.6f);
+        SceneBuilder.Set(coins, "allAnimationMinTime", new GainCoinsFX.TimeForCoinsAmount { coins = 10, time = 1f });
+        SceneBuilder.Set(coins, "allAnimationMaxTime", new GainCoinsFX.TimeForCoinsAmount { coins = 50, time = 3f });
         SceneBuilder.Set(coins, "tweenTypes", new List<LeanTweenType> { LeanTweenType.easeOutQuad });
         SceneBuilder.Fill(coins);
 
@@ -65,8 +69,8 @@ public static class Lobby
         foreach (GamesManager.GameName name in System.Enum.GetValues(typeof(GamesManager.GameName)))
         {
             GameObject root = SceneBuilder.Obj(name.ToString(), content);
-            root.transform.localPosition = new Vector3(3f * games.Count, 0f, 0f);
             SceneBuilder.Obj("PadlockPosition", root.transform);
+            root.transform.localPosition = new Vector3(3f * games.Count, 0f, 0f);
             games.Add(new UIGameList.Game { name = name, root = root.transform, messageAtRight = games.Count % 2 == 0 });
         }
         var list = SceneBuilder.Add<UIGameList>("GameList");

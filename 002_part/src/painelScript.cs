@@ -676,7 +676,7 @@ gainCoinsFX.Run(credito, balance, dailyRewardCoinsStartPosition);
 
     public void IncrementaCredito(int valor, bool updateUI = true)
     {
-        credito = credito + valor;
+        credito = PlayerPrefs.GetInt("credito", 0) + valor;
         PlayerPrefs.SetInt("credito", credito);
 
         if (updateUI)

@@ -94,13 +94,19 @@ public class LobbyTests : SceneTest
         Wait(0.5f);
         Call("painelScript.Purchase", "creditos_5000");
         Assert.Equal("Falha ao comprar créditos", TextOf("texto"));
-        Assert.Equal("Falha ao comprar créditos", TextOf("MessagePopup/content/topMessageText"));
         Assert.Equal(100, PlayerPrefs.GetInt("credito"));
 
         UnityPurchasing.ApproveNextPurchase();
         Call("painelScript.Purchase", "creditos_5000");
         Assert.Equal("Parabéns comprou  5000 créditos", TextOf("texto"));
+        Call("painelScript.HideDialog");
+        foreach (var message in Object.FindObjectsOfType<MessagePopup>()) message.Hide();
+        Wait(1f);
         Assert.Equal(5100, PlayerPrefs.GetInt("credito"));
+
+        Load("NineBalls");
+        Call("GetCreditsPopup.Purchase", "creditos_5000");
+        Assert.Equal("Falha ao comprar créditos", TextOf("MessagePopup/content/topMessageText"));
     }
 
     [Fact]
@@ -111,6 +117,7 @@ public class LobbyTests : SceneTest
         Call("painelScript.ShowOffers");
         Assert.Equal("Falha ao solicitar ofertas da TapJoy", TextOf("texto"));
 
+        Load("NineBalls");
         Call("GetCreditsPopup.showRewardVideo");
         GameObject content = GameObject.Find("GetCreditsPopup").transform.Find("content").gameObject;
         Assert.True(content.transform.Find("canvasPurchase").gameObject.activeSelf);
@@ -120,6 +127,7 @@ public class LobbyTests : SceneTest
     [Fact]
     public void BonusRouletteTurnsToTheDrawnSlotShowsAndPaysThePrize()
     {
+        StartServer();
         PlayerPrefs.SetInt("credito", 100);
         Load("GameMenu");
         Call("MenuScript.showRoleta");
@@ -137,6 +145,8 @@ public class LobbyTests : SceneTest
         Wait(6f);
         Assert.Null(GameObject.Find("Roleta(Clone)"));
         Assert.Equal(100 + wheel.premio, PlayerPrefs.GetInt("credito"));
+        Call("painelScript.SolicitarDiario");
+        Assert.Equal(2100 + wheel.premio, PlayerPrefs.GetInt("credito"));
     }
 
     [Fact]
