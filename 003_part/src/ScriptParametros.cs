@@ -118,6 +118,7 @@ public void OnKeys(){
 	}
 
 	if(Input.GetKeyDown(KeyCode.Y)) { // Atualiza
+		dbase.GetAdmin();
 		CarregaValores();
 	}
 

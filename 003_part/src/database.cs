@@ -21,11 +21,15 @@ using UnityEngine;
 	public DatabaseHandler databaseHandler;
 
 	public virtual void GetAdmin () {
-		acum1max = (100000);
-		acum1ini = (30000);
+		acum1max = GetDouble("Acum1Max", 100000);
+		acum2max = GetDouble("Acum2Max", 0);
+		acum3max = GetDouble("Acum3Max", 0);
+		acum1ini = GetDouble("Acum1Ini", 30000);
+		acum2ini = Acum2Ini();
+		acum3ini = Acum3Ini();
 		apostadoTotal = GetAposta();
 		ganhoTotal = GetGanho();
-		acupor = 5;
+		acupor = AcuPor();
 		// A GameObject named "DatabaseHandler" must exist, or SetCredito fails later on a null
 		// handler.
 		databaseHandler = GameObject.Find("DatabaseHandler").GetComponent<DatabaseHandler>();
@@ -241,8 +245,8 @@ using UnityEngine;
 	public virtual double GetAcumulado (int n)
 	{
         double a = default(double);
-		// The first jackpot's default comes from the field acum1ini, while the others use saved
-		// settings.
+		// The first jackpot's default comes from the field acum1ini, loaded by GetAdmin, while the
+		// others read their saved settings.
 		if (n == 0) a = GetDouble("acumatual", acum1ini);
 		else if (n == 1) a = GetDouble("Acum2", Acum2Ini());
 		else if (n == 2) a = GetDouble("Acum3", Acum3Ini());

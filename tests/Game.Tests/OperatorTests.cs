@@ -170,15 +170,19 @@ public class OperatorTests : SceneTest
             new[] { "TextAcum1Min", "TextAcum1Atu", "TextAcum1Max", "TextAcum2Atu", "TextAcum3Atu" }.Select(Field));
 
         GameObject.Find("slDificul").GetComponent<Slider>().value = 25;
+        GameObject.Find("sldPer").GetComponent<Slider>().value = 8;
         Assert.Equal("75%", TextOf("TextRet"));
         Enter("TextAcum1Atu", "2000");
+        Enter("TextAcum1Min", "25000");
+        Enter("TextAcum2Max", "5000");
         Press(KeyCode.N);
         Assert.Equal(25, PlayerPrefs.GetInt("dificul"));
         Assert.Equal(2000, Database.GetDouble("acumatual", 0));
 
         Enter("TextAcum1Atu", "5");
         Press(KeyCode.Y);
-        Assert.Equal("2000.00", Field("TextAcum1Atu"));
+        Assert.Equal(new[] { "2000.00", "25000.00", "5000.00" }, new[] { "TextAcum1Atu", "TextAcum1Min", "TextAcum2Max" }.Select(Field));
+        Assert.Equal("8.00", TextOf("TextPerAcu"));
         Press(KeyCode.B);
         Wait(0.2f);
         Assert.Null(GameObject.Find("parametros"));
