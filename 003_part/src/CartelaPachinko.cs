@@ -1307,7 +1307,7 @@ public class CartelaPachinko : MonoBehaviour
 
     public virtual bool IsChecking()
     {
-        return isChecking;
+        return checkingCount > 0;
     }
 
     /// <summary>

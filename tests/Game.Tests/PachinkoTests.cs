@@ -202,8 +202,10 @@ public class PachinkoTests : SceneTest
         Assert.Equal(credits + Won, Credits);
 
         PlayUntilOffer();
+        Wait(0.6f);
         credits = Credits;
         int price = Game.extraPrice();
+        Assert.Contains(price > 0 ? "\n" + price + "  CREDITOS" : "FREE", Game.txtInfo.text);
         Call("Pachinko.Extra");
         Assert.True(Until(() => !Game.AnyChecking() && Game.extracnt == 1, 5f));
         Assert.Equal("45", TextOf("Pachinko/txtBola"));
