@@ -15,6 +15,7 @@ public static class NineBallsScene
     {
         Transform prefabs = SceneBuilder.GameScene();
         var game = SceneBuilder.Add<NineBals>("NineBals");
+        FourCardGame.Buttons(game);
         game.bola = Ball("bola", prefabs);
         game.bola2 = Ball("bola2", prefabs);
         game.txtPremios = new Text[3];
@@ -37,7 +38,7 @@ public static class NineBallsScene
     }
 }
 
-/// <summary>What Nine Balls and Silver Ball share: four cards of 15 cells, the buttons, the big ball and the free-ball notice (same field names in both).</summary>
+/// <summary>What Nine Balls and Silver Ball share: four cards of 15 cells, the big ball and the free-ball notice (same field names in both).</summary>
 public static class BallGameScene
 {
     /// <summary>Cards named prefix1..prefix4 in the game's Cartela1..4 (and cart_script1..4, as Start
@@ -64,16 +65,11 @@ public static class BallGameScene
         }
     }
 
-    /// <summary>After Fill: the buttons the game locks and their labels, the big ball's Animator, the
-    /// free-ball notice.</summary>
+    /// <summary>After Fill: the button labels, the big ball's Animator, the free-ball notice.</summary>
     public static void Finish(MonoBehaviour game)
     {
-        foreach (string name in new[] { "btnJoga", "btnTurbo", "btnAposta", "btnTroca", "btnAuto", "btnMenu" })
-            ((GameObject)SceneBuilder.Get(game, name)).AddComponent<Button>();
+        FourCardGame.Labels(game);
         ((GameObject)SceneBuilder.Get(game, "bolao")).AddComponent<Animator>();
-        ((Text)SceneBuilder.Get(game, "txtJoga")).text = "Joga";
-        ((Text)SceneBuilder.Get(game, "txtTurbo")).text = "Turbo";
-        ((Text)SceneBuilder.Get(game, "txtAuto")).text = "Joga \nAuto";
         var notice = ((GameObject)SceneBuilder.Get(game, "eg")).AddComponent<PiscaGratisNine>();
         notice.flashingText = notice.gameObject.AddComponent<Text>();
     }

@@ -34,8 +34,7 @@ public static class PachinkoScene
         game.Cartela_2 = cards[1].gameObject;
         game.Cartela_3 = cards[2].gameObject;
         game.Cartela_4 = cards[3].gameObject;
-        foreach (string name in new[] { "btnJoga", "btnTurbo", "btnAposta", "btnTroca", "btnAuto", "btnMenu" })
-            SceneBuilder.Set(game, name, SceneBuilder.Add<Button>(name, board).gameObject);
+        FourCardGame.Buttons(game);
         game.filaAni = SceneBuilder.Add<Animator>("filaAni", board).gameObject;
         game.animadas = Enumerable.Range(0, 10).Select(i => SceneBuilder.Add<Animator>("animada" + i, board).gameObject).ToArray();
         game.txtVPremios = new Text[12];

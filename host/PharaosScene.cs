@@ -60,8 +60,8 @@ public static class PharaosScene
     }
 }
 
-/// <summary>What Pharaos and Show Ball share: the six buttons and the labels of play, turbo and auto (same field names in
-/// both games), and rows of numbered objects.</summary>
+/// <summary>What Pharaos, Show Ball, Nine Balls, Silver Ball and Pachinko share (same field names): the six buttons,
+/// the labels of play, turbo and auto (not in Pachinko), and rows of numbered objects.</summary>
 public static class FourCardGame
 {
     /// <summary>The buttons the game locks and unlocks (before Fill).</summary>

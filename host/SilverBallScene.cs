@@ -14,6 +14,7 @@ public static class SilverBallScene
     {
         Transform prefabs = SceneBuilder.GameScene();
         var game = SceneBuilder.Add<SilverBall>("SilverBall");
+        FourCardGame.Buttons(game);
         Vector3[] ends = { new Vector3(-2f, -3f, 0f), new Vector3(2f, -3f, 0f), new Vector3(-4f, 2f, 0f), new Vector3(4f, 2f, 0f) };
         for (int i = 0; i < 4; i++)
         {
