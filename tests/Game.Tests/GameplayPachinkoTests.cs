@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Gameplay;
 using Gameplay.Pachinko;
 using UnityEngine;
@@ -43,6 +44,18 @@ public class GameplayPachinkoTests : SceneTest
         Load("GameplayPachinko");
         AssertDealt();
         Assert.Equal(Manager.StateName.NotStarted, Manager.CurrentState);
+
+        // The same when the Manager wakes before the cards and their cells.
+        Engine.RegisterScene("GameplayPachinkoManagerFirst", () =>
+        {
+            GameplayPachinkoScene.Build();
+            var objects = (List<GameObject>)typeof(Engine).GetField("objects", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            GameObject manager = Manager.gameObject;
+            objects.Remove(manager);
+            objects.Insert(objects.FindIndex(g => g.GetComponent<Card>() != null), manager);
+        });
+        Load("GameplayPachinkoManagerFirst");
+        AssertDealt();
     }
 
     [Fact]

@@ -50,10 +50,15 @@ namespace Gameplay.Pachinko
             raffleManager = new PachinkoRaffleManager();
             cards = FindObjectsOfType<Card>().ToList();
             ballInserter.OnAllBallsInserted += OnAllBallsInserted;
-            ChangeNumbers();
             // currentState already defaults to NotStarted, so this assignment raises no
             // OnCurrentStateUpdate.
             CurrentState = StateName.NotStarted;
+        }
+
+        // The cards and their cells find their parts in their own Awake, so they are dealt here.
+        void Start()
+        {
+            ChangeNumbers();
         }
 
         void OnAllBallsInserted()
@@ -162,9 +167,9 @@ namespace Gameplay.Pachinko
             for (int l = 0; l < list.Count; l++)
             {
                 T temp = list[l];
-                // Integer Random.Range excludes the max, so any index 0..Count-1 can be picked,
+                // Integer Random.Range excludes the max, so any index l..Count-1 can be picked,
                 // including l itself.
-                int randomIndex = UnityEngine.Random.Range(0, list.Count);
+                int randomIndex = UnityEngine.Random.Range(l, list.Count);
                 list[l] = list[randomIndex];
                 list[randomIndex] = temp;
             }
