@@ -129,8 +129,6 @@ public class PrizeManager
 
         extraPrizes = new List<Prize>();
 
-        spentSinceLastPrize = 0;
-
         // A prize p2 counts as a fragment of p when every pattern index of p2 is also in p. Two
         // prizes with identical patterns list each other as fragments.
         foreach (var p in prizes)
@@ -235,7 +233,7 @@ public class PrizeManager
     }
 
     /// <summary>
-    /// A zero win changes nothing.
+    /// A zero win changes nothing. Any other win restarts the spent since the last prize.
     /// </summary>
     public void SetGain(int value)
     {
@@ -245,6 +243,7 @@ public class PrizeManager
         }
 
         totalGain += value;
+        spentSinceLastPrize = 0;
     }
 
     /// <summary>

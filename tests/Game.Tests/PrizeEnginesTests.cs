@@ -193,9 +193,14 @@ public class PrizeEnginesTests : RaffleTest
     [Fact]
     public void PrizeManager_Raffle_draws_the_normal_balls_from_the_cards_then_zero_slots_for_the_extras()
     {
+        // Earlier sessions saved what was spent since the last prize; a game without a prize adds to it.
+        PlayerPrefs.SetFloat("SpentSinceLastPrize", 40000f);
         var manager = new PrizeManager(30, 10, PrizeTable());
         List<List<int>> cards = Deal("ShowBall");
         manager.SetGameNumbers(cards);
+        manager.Raffle(Bid, CardsAmount);
+        manager.GameFinished();
+        Assert.Equal(40000f + Bid, PlayerPrefs.GetFloat("SpentSinceLastPrize"));
 
         List<int> balls = manager.Raffle(Bid, CardsAmount).ToList();
 
@@ -205,8 +210,9 @@ public class PrizeEnginesTests : RaffleTest
         Assert.All(balls.Skip(30), n => Assert.Equal(0, n));
         manager.SetGain(20);
         manager.GameFinished();
-        Assert.Equal(Bid, PlayerPrefs.GetInt("TotalSpent"));
+        Assert.Equal(2 * Bid, PlayerPrefs.GetInt("TotalSpent"));
         Assert.Equal(20, PlayerPrefs.GetInt("TotalGain"));
+        Assert.Equal(0f, PlayerPrefs.GetFloat("SpentSinceLastPrize"));
     }
 
     [Fact]
