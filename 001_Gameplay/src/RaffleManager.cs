@@ -911,6 +911,11 @@ public abstract class RaffleManager
         if (null != currentLevel)
         {
              currentLevel.AddPrizeGained();
+
+             if (currentLevel.Level == MaxLevel)
+             {
+                 StatisticsGroup.SpentSinceLastMaxLevelPrize = 0;
+             }
         }
 
         if (null != levelLimiter && null != currentLevel)
@@ -921,6 +926,11 @@ public abstract class RaffleManager
 
     protected void RegisterPrizeGained(List<PrizeInCard> prizesInCard)
     {
+        if (prizesInCard.Exists(prizeInCard => GetLevelOfPrize(prizeInCard.Prize) == MaxLevel))
+        {
+            StatisticsGroup.SpentSinceLastMaxLevelPrize = 0;
+        }
+
         if (null == levelLimiter)
         {
             return;

@@ -82,8 +82,10 @@ public class RaffleManagerTests : RaffleTest
     {
         PrizesAlwaysTried();
 
-        // Below the cap the top level (double lines) pays within one routine of ten games.
+        // Below the cap the top level (double lines) pays within one routine of ten games, and
+        // restarts the spent since the last top-level prize, which lowers the low cap.
         Assert.Contains(PaidInOneRoutine(savedGain: 0), name => name.StartsWith("Linha Dupla"));
+        Assert.InRange(PlayerPrefs.GetInt("SpentSinceLastMaxLevelPrize-1v13"), 0, 9 * Bid);
         // With the saved gain equal to the spent (rate 1 against caps near 0.7) it never does,
         // and the extra balls complete nothing.
         Assert.DoesNotContain(PaidInOneRoutine(savedGain: 100000), name => name.StartsWith("Linha Dupla"));
