@@ -87,7 +87,7 @@ public class PopupManager : MonoBehaviour
     {
         popup.OnHidden -= OnGameFinishPopup_OnHidden;
         HideShadow();
-        ShowNextOnGameFinishPopup();
+        TryToShowNextOnGameFinishPopup();
     }
 
     public bool IsRegisteredToShow(Popup popup, TimeToShow timeToShow)
