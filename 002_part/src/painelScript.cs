@@ -481,6 +481,7 @@ gainCoinsFX.Run(credito, balance, dailyRewardCoinsStartPosition);
         bannerView.Destroy();
         SwipeDetector.OnSwipeLeft -= HandleOnSwipeLeft;
         SwipeDetector.OnSwipeRight -= HandleOnSwipeRight;
+        Tapjoy.OnConnectSuccess -= HandleConnectSuccess;
         if (PurchaseManager.Instance)
         {
             PurchaseManager.Instance.OnPurchaseSuccess -= OnPurchaseSuccess;
