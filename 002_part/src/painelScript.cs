@@ -444,7 +444,7 @@ gainCoinsFX.Run(credito, balance, dailyRewardCoinsStartPosition);
             {
                 timer = timer.AddSeconds(1);
                 Daytimer = Daytimer.AddSeconds(1);
-                t = 0;
+                t -= 1;
             }
 
             if (!string.IsNullOrEmpty(lastClaimedTimeStr))
@@ -626,7 +626,7 @@ gainCoinsFX.Run(credito, balance, dailyRewardCoinsStartPosition);
         yield return www;
 
         // check for errors
-        if (www.error == null)
+        if (www.error == null && www.text.Split(new char[] { '#' }).Length > 12)
         {
             //Marca como conectado
             conected = true;
