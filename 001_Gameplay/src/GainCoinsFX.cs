@@ -50,8 +50,12 @@ public class GainCoinsFX : MonoBehaviour
     IEnumerator RunProcess()
     {
         // Integer division drops the remainder: prize 250 with coinValue 100 flies 2 coins. A
-        // prize below coinValue gives 0 coins, and the loop never runs.
+        // prize below coinValue gives 0 coins, the loop never runs and the total is written at once.
         coinsAmount = prize / coinValue;
+        if (coinsAmount == 0)
+        {
+            gainText.text = (startCoins + prize).ToString();
+        }
 
         // InverseLerp clamps to 0..1. With min {10 coins, 1 s} and max {50 coins, 3 s}, 30 coins
         // give 0.5, so the run takes 2 s with one coin every 2/30 s.

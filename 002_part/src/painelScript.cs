@@ -234,7 +234,7 @@ public class painelScript : MonoBehaviour
         Debug.Log("C#: HandleGetCurrencyBalanceResponse: currencyName: " + currencyName + ", balance: " + balance);
         if (balance > 0)
         {
-gainCoinsFX.Run(credito, balance, dailyRewardCoinsStartPosition);
+gainCoinsFX.Run(PlayerPrefs.GetInt("credito", 0), balance, dailyRewardCoinsStartPosition);
             IncrementaCredito(balance, false);
             texto.text = "Parabéns ganhou  " + balance + "  créditos da TapJoy";
             pgtCredito.text = "Boa diversão e aproveite também as outras opções de conquistar seus créditos";
@@ -354,6 +354,7 @@ gainCoinsFX.Run(credito, balance, dailyRewardCoinsStartPosition);
 
     public void SolicitarDiario()
     {
+        credito = PlayerPrefs.GetInt("credito", 0);
 
         if (credito >= minimo)
         {
@@ -768,7 +769,7 @@ gainCoinsFX.Run(credito, balance, dailyRewardCoinsStartPosition);
     {
         AudioManager.Instance.Play(rewardClip);
         
-        gainCoinsFX.Run(credito, recompensa, dailyRewardCoinsStartPosition);
+        gainCoinsFX.Run(PlayerPrefs.GetInt("credito", 0), recompensa, dailyRewardCoinsStartPosition);
         IncrementaCredito(recompensa, false);
 
         StartCoroutine(fadeOut(RecompensaDiaria, 1));

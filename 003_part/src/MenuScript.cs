@@ -12,7 +12,7 @@ public class MenuScript : MonoBehaviour
     public virtual void ExitRoleta(int premio)
     {
         // -7 means close the wheel without paying. Any other value, including zero, is added to
-        // the stored balance.
+        // the stored balance and shown.
         if(premio != -7)
         {
             // The balance is re-read before adding, so a value saved elsewhere since Start is not
@@ -21,6 +21,7 @@ public class MenuScript : MonoBehaviour
             credito += premio;
             PlayerPrefs.SetInt("credito", credito);
             PlayerPrefs.Save();
+            txtGanho.text = credito.ToString();
         }
 
         Destroy(clone);

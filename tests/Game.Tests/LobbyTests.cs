@@ -47,12 +47,18 @@ public class LobbyTests : SceneTest
         Load("GameMenu");
         Wait(1.5f);
         Assert.NotNull(GameObject.Find("RecompensaDiaria"));
+        Call("MenuScript.showRoleta");
+        Call("MenuScript.ExitRoleta", "250");
 
         Call("painelScript.ColetarRecompensa");
         Wait(3f);
-        Assert.Equal(600, PlayerPrefs.GetInt("credito"));
-        Assert.Equal("600", TextOf("txtGanho"));
+        Assert.Equal(850, PlayerPrefs.GetInt("credito"));
+        Assert.Equal("850", TextOf("txtGanho"));
         Assert.Equal(1, PlayerPrefs.GetInt("LAST_REWARD"));
+        // A prize below one coin's value is shown in the total at once.
+        var painel = Object.FindObjectOfType<painelScript>();
+        painel.gainCoinsFX.Run(850, 50, painel.dailyRewardCoinsStartPosition);
+        Assert.Equal("900", TextOf("txtGanho"));
 
         Load("GameMenu");
         Wait(1.5f);
@@ -65,6 +71,14 @@ public class LobbyTests : SceneTest
         StartServer();
         PlayerPrefs.SetInt("credito", 5000);
         Load("GameMenu");
+        Call("painelScript.SolicitarDiario");
+        Assert.Equal("Você possui 5000 créditos", TextOf("texto"));
+
+        PlayerPrefs.SetInt("credito", 4900);
+        Load("GameMenu");
+        Call("MenuScript.showRoleta");
+        Call("MenuScript.ExitRoleta", "100");
+        Assert.Equal("5000", TextOf("txtGanho"));
         Call("painelScript.SolicitarDiario");
         Assert.Equal("Você possui 5000 créditos", TextOf("texto"));
 
