@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Reads and writes the machine's counters and settings in PlayerPrefs; apostadoTotal and
-/// ganhoTotal are in-memory copies loaded by GetAdmin.
+/// Reads and writes the machine's counters and settings in PlayerPrefs; apostadoTotal,
+/// ganhoTotal and totalCaixa are in-memory copies loaded by GetAdmin.
 /// </summary>
 [System.Serializable]public class Database {
 	
@@ -29,6 +29,7 @@ using UnityEngine;
 		acum3ini = Acum3Ini();
 		apostadoTotal = GetAposta();
 		ganhoTotal = GetGanho();
+		totalCaixa = PlayerPrefs.GetInt("caixa", 0);
 		acupor = AcuPor();
 		// A GameObject named "DatabaseHandler" must exist, or SetCredito fails later on a null
 		// handler.
@@ -168,8 +169,7 @@ using UnityEngine;
 	public virtual void SetAposta (int aposta)
 	{
 		apostadoTotal += aposta;
-		// totalCaixa is not loaded from "caixa" here, so it starts from 0 each run and the saved
-		// value is overwritten.
+		// totalCaixa was loaded from "caixa" by GetAdmin, so the saved value is added to.
 		totalCaixa += aposta;
 		PlayerPrefs.SetInt("aposta", apostadoTotal);
 		PlayerPrefs.SetInt("caixa", totalCaixa);

@@ -41,18 +41,15 @@ using System.IO;
 	public static DataContainer Load (string path)
 	{
 		XmlSerializer serializer = new XmlSerializer(typeof(DataContainer));
-		Stream stream = new FileStream(path, FileMode.Open);
-		DataContainer container = serializer.Deserialize(stream) as DataContainer;
-		stream.Close();
-		return container;
+		using (Stream stream = new FileStream(path, FileMode.Open))
+			return serializer.Deserialize(stream) as DataContainer;
 	}
 	
 	public virtual void leEntradas ()
 	{
 		XmlSerializer serializer = new XmlSerializer(typeof(DataContainer));
-		Stream stream = new FileStream(variaveis.path, FileMode.Open);
-		DataContainer container = serializer.Deserialize(stream) as DataContainer;
-		stream.Close();
+		using (Stream stream = new FileStream(variaveis.path, FileMode.Open))
+			Entradas = (serializer.Deserialize(stream) as DataContainer).Entradas;
 	}
 }
 
@@ -87,10 +84,8 @@ using System.IO;
 	public static DataContainer2 Load (string path)
 	{
 		XmlSerializer serializer = new XmlSerializer(typeof(DataContainer2));
-		Stream stream = new FileStream(path, FileMode.Open);
-		DataContainer2 container = serializer.Deserialize(stream) as DataContainer2;
-		stream.Close();
-		return container;
+		using (Stream stream = new FileStream(path, FileMode.Open))
+			return serializer.Deserialize(stream) as DataContainer2;
 	}
 }
 

@@ -52,6 +52,7 @@ public class DatabaseTests : GameTest
     {
         PlayerPrefs.SetInt("aposta", 100);
         PlayerPrefs.SetInt("ganho", 40);
+        PlayerPrefs.SetInt("caixa", 500);
         Database database = Admin();
         Assert.Equal((100, 40), (database.apostadoTotal, database.ganhoTotal));
 
@@ -61,6 +62,7 @@ public class DatabaseTests : GameTest
 
         Assert.Equal(112, Meter(2));
         Assert.Equal(48, new Database().GetGanho());
+        Assert.Equal(512, PlayerPrefs.GetInt("caixa"));
     }
 
     [Fact]
@@ -117,6 +119,9 @@ public class DatabaseTests : GameTest
         var records = DataContainer.Load(variaveis.path).Entradas.Select(e => (e.Valor, e.Data));
 
         Assert.Equal(new[] { (50.0, "02/02/2024 11:30"), (100.0, "01/02/2024 10:00") }, records);
+        var read = new DataContainer();
+        read.leEntradas();
+        Assert.Equal(records, read.Entradas.Select(e => (e.Valor, e.Data)));
     }
 
     [Fact]
