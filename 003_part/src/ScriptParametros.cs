@@ -77,17 +77,26 @@ public void CarregaValores() {
 }
 
 public void Salva() {
-	// double.Parse uses the device culture and throws on empty or malformed text; a throw here
-	// stops the later setters, leaving earlier values already saved.
-	dbase.SetAcumulado(0, double.Parse(txtAcu1Atu.text));
-	dbase.SetAcumulado(1, double.Parse(txtAcu2Atu.text));
-	dbase.SetAcumulado(2, double.Parse(txtAcu3Atu.text));
-	dbase.SetAcum1Ini(double.Parse(txtAcu1Min.text));
-	dbase.SetAcum2Ini(double.Parse(txtAcu2Min.text));
-	dbase.SetAcum3Ini(double.Parse(txtAcu3Min.text));
-	dbase.SetAcum1Max(double.Parse(txtAcu1Max.text));
-	dbase.SetAcum2Max(double.Parse(txtAcu2Max.text));
-	dbase.SetAcum3Max(double.Parse(txtAcu3Max.text));
+	// double.Parse uses the device culture and throws on empty or malformed text; every field is
+	// parsed before the first setter, so a throw here saves nothing.
+	double acu1Atu = double.Parse(txtAcu1Atu.text);
+	double acu2Atu = double.Parse(txtAcu2Atu.text);
+	double acu3Atu = double.Parse(txtAcu3Atu.text);
+	double acu1Min = double.Parse(txtAcu1Min.text);
+	double acu2Min = double.Parse(txtAcu2Min.text);
+	double acu3Min = double.Parse(txtAcu3Min.text);
+	double acu1Max = double.Parse(txtAcu1Max.text);
+	double acu2Max = double.Parse(txtAcu2Max.text);
+	double acu3Max = double.Parse(txtAcu3Max.text);
+	dbase.SetAcumulado(0, acu1Atu);
+	dbase.SetAcumulado(1, acu2Atu);
+	dbase.SetAcumulado(2, acu3Atu);
+	dbase.SetAcum1Ini(acu1Min);
+	dbase.SetAcum2Ini(acu2Min);
+	dbase.SetAcum3Ini(acu3Min);
+	dbase.SetAcum1Max(acu1Max);
+	dbase.SetAcum2Max(acu2Max);
+	dbase.SetAcum3Max(acu3Max);
 	dbase.SetAcuPor((double)sldPerce.value);
 	// The cast truncates, so a fractional slider value is stored rounded down.
 	dbase.SetDificul((int)sldDif.value);

@@ -178,6 +178,11 @@ public class OperatorTests : SceneTest
         Press(KeyCode.N);
         Assert.Equal(25, PlayerPrefs.GetInt("dificul"));
         Assert.Equal(2000, Database.GetDouble("acumatual", 0));
+        // A cleared field saves nothing.
+        Enter("TextAcum1Atu", "3000");
+        Enter("TextAcum2Max", "");
+        Press(KeyCode.N);
+        Assert.Equal(2000, Database.GetDouble("acumatual", 0));
 
         Enter("TextAcum1Atu", "5");
         Press(KeyCode.Y);
