@@ -99,9 +99,8 @@ public void Start(){
 
 	float Pagamentos;
 	Pagamentos = 0;
-	// Only the numerator is checked, so with no entries but some exits the division by a zero
-	// float yields infinity and prints as such.
-	if((SaidasCopec > 0)) {
+	// With no entries the percentage stays at zero.
+	if((SaidasCopec > 0) && (EntradasCopec > 0)) {
 		// Example: 3000 out of 4000 in gives 75.00%.
 		Pagamentos = (float)((SaidasCopec/EntradasCopec)*100d);
 	}
