@@ -878,10 +878,10 @@ public class NineBals : MonoBehaviour
 			getCreditsPopup.RegisterToShow();
 		}
 		vez = 1;
-		sorteadas += 1;
-		sndExtra.Play();
 		if (temExtra && curBall + 1 < 43 && Price <= creditos + premio)
 		{
+			sorteadas += 1;
+			sndExtra.Play();
 			bolas[curBall] = raffleManager.RaffleExtra(Price);
 			((Animator) bolao.GetComponentInChildren(typeof(Animator))).SetInteger("state", bolas[curBall]);
 			creditos -= Price;

@@ -481,6 +481,7 @@ public class SilverBall : MonoBehaviour
 		cart_script4.Reset();
 		txtPremio.text = "Aperte Jogar";
 		temExtra = false;
+		cancelaCompra = false;
 		temGratis = false;
 		somaAposta();
 		for (a = 0; (a < 8); a++)
@@ -494,7 +495,8 @@ public class SilverBall : MonoBehaviour
 	
 	/// <summary>
 	/// Declining extras shows the remaining slots as cancelled balls, using the manager's full
-	/// raffled list. The index advances before each read, so it starts one past curBall.
+	/// raffled list. Each slot shows the ball at curBall before it advances, so the first unbought
+	/// slot shows the ball that would have come next.
 	/// </summary>
 	public virtual void cancelaExtra()
 	{
@@ -505,9 +507,9 @@ public class SilverBall : MonoBehaviour
 		}
 		for (int b = extraI; (b < 8); b++)
 		{
-			curBall++;
 			clone = (GameObject)Instantiate(bola, extraPos[b].position, extraPos[b].rotation);
-			((Animator)(clone.GetComponentInChildren(typeof(Animator)))).SetInteger("state", bolas[curBall]);
+			((myPathSilver)(clone.GetComponent("myPathSilver"))).setCor(bolas[curBall]);
+			curBall++;
 			clone.tag = "clone";
 			cancelada[b].SetActive(true);
 		}
@@ -950,8 +952,7 @@ public class SilverBall : MonoBehaviour
 						bolas[curBall]);
 			clone = (GameObject)Instantiate(bola, extraPos[extraI].position, 
 						extraPos[extraI].rotation);
-			((Animator)(clone.GetComponentInChildren(typeof(Animator)))).SetInteger("state",
-					bolas[curBall]);
+			((myPathSilver)(clone.GetComponent("myPathSilver"))).setCor(bolas[curBall]);
 			clone.tag = "clone";
 			extraI = (extraI + 1);
 			cart_script1.check(bolas[curBall]);
@@ -964,6 +965,7 @@ public class SilverBall : MonoBehaviour
 		if ((curBall == 41))
 		{
 			temExtra = false;
+			cancelaCompra = false;
 			txtPremio.text = "Aperte Jogar";
 			txtTurbo.text = "Turbo";
 			txtJoga.text = "Joga";

@@ -22,10 +22,11 @@ public class myPathSilver : MonoBehaviour
     public bool reducaodn;
 
     /// <summary>
-    /// Does not change cor, so the next Update sets the state back to cor.
+    /// Also sets cor, which Update pushes to the Animator every frame.
     /// </summary>
     public virtual void setCor(int c)
     {
+        cor = c;
         anim.SetInteger("state", c);
         Update();
     }

@@ -266,6 +266,39 @@ public class NineBallsTests : BallGameTests
     }
 
     [Fact]
+    public void ExtraPressedWithoutEnoughCreditsDrawsNothingAndAllNineCanStillBeBoughtAfterACashIn()
+    {
+        PlayerPrefs.SetInt("credito", 100000);
+        Load("NineBalls");
+        Wait(0.5f);
+        for (int round = 0; round < 60 && !(Offered() && int.Parse(TextOf(PriceText)) > Object.FindObjectsOfType<CartelaSilver>().Sum(c => c.Ganho())); round++)
+        {
+            if (round > 0) Settle();
+            PlayRound("btTurbo");
+        }
+        var database = new Database();
+        database.GetAdmin();
+        database.SetCredito(0);
+        int marked = Marked();
+        for (int i = 0; i < 3; i++)
+        {
+            Call("NineBals.btTurbo");
+            Wait(1f);
+        }
+        Assert.Equal("CRÉDITOS INSUFICIENTES", TextOf("GetCreditsPopup/content/titleText"));
+        Assert.Equal(marked, Marked());
+
+        for (int i = 0; i < 100; i++) Call("NineBals.poeCredito");
+        for (int i = 1; i <= 9; i++)
+        {
+            Call("NineBals.btTurbo");
+            Wait(1f);
+            Assert.Equal(marked + i, Marked());
+        }
+        Assert.False(Offered());
+    }
+
+    [Fact]
     public void BidsRaiseTheLevelItsPopupFollowsTheRoundItsRewardIsCollectedAndTheGameUnlocked()
     {
         PlayerPrefs.SetInt("credito", 100);

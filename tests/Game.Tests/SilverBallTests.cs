@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -18,11 +19,41 @@ public class SilverBallTests : BallGameTests
         Assert.Equal(bet, GameObject.Find("SilverBall/ApostaAnim").GetComponent<Animator>().GetInteger("state"));
     }
 
-    /// <summary>The first press on an open offer only shows the balls left undrawn as cancelled.</summary>
+    /// <summary>The first press on an open offer only shows the balls left undrawn as cancelled: every
+    /// ball on the board, the extra slots too, shows the number raffled for its place.</summary>
     protected override void CancelOffer()
     {
         if (!Offered()) return;
         Call("SilverBall.btJoga");
         Assert.True(Shown("cancelada7"));
+        var balls = Object.FindObjectsOfType<myPathSilver>().Where(b => b.gameObject.tag == "clone");
+        Assert.Equal(RaffleManager.Instance.GetAllRaffledNumbers().Take(41), balls.Select(b => b.GetComponent<Animator>().GetInteger("state")));
+    }
+
+    [Fact]
+    public void AfterAllEightExtrasAreBoughtABetPressLeavesPlayToPayAndNotToCancel()
+    {
+        PlayerPrefs.SetInt("credito", 100000);
+        Load(Scene);
+        Wait(0.5f);
+        for (int round = 0; round < 40 && !Offered(); round++)
+        {
+            if (round > 0) Settle();
+            PlayRound("btTurbo");
+        }
+        for (int i = 0; i < 8; i++)
+        {
+            Call("SilverBall.btTurbo");
+            Wait(1.6f);
+        }
+        Assert.False(Offered());
+        int prize = Object.FindObjectsOfType<CartelaSilver>().Sum(c => c.Ganho());
+        int credits = PlayerPrefs.GetInt("credito");
+
+        Call("SilverBall.btAposta");
+        Call("SilverBall.btJoga");
+        Wait(2f);
+        Assert.False(Shown("cancelada0"));
+        Assert.Equal(credits + prize, PlayerPrefs.GetInt("credito"));
     }
 }
