@@ -151,6 +151,7 @@ public class CartelaSilver : MonoBehaviour
         fez_linha2 = false;
         fez_linha3 = false;
         fez_cheia = false;
+        sIndex = 0;
         for (int j = 0; j < 15; j++)
         {
             setNormal(j);
@@ -296,7 +297,7 @@ public class CartelaSilver : MonoBehaviour
 
     /// <summary>
     /// Each call marks the next cell in fullPaternIndex order. After 15 calls sIndex points past
-    /// the array and the next call throws, since Reset does not clear it.
+    /// the array and the next call throws until Reset clears it.
     /// </summary>
     public virtual void simula()
     {

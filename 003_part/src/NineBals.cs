@@ -109,6 +109,7 @@ public class NineBals : MonoBehaviour
 	public GameObject btnAuto;
 	public GameObject btnMenu;
 	public bool comprou;
+	private Coroutine esperaAuto;
 
 	/// <summary>
 	/// Cycles the per-card stake through 1..10, wrapping from 10 back to 1.
@@ -898,10 +899,22 @@ public class NineBals : MonoBehaviour
 				extraI = 0;
 			}
 			doClone(bolas[curBall].ToString());
-			cart_script1.check(bolas[curBall]);
-			cart_script2.check(bolas[curBall]);
-			cart_script3.check(bolas[curBall]);
-			cart_script4.check(bolas[curBall]);
+			if (cart1a)
+			{
+				cart_script1.check(bolas[curBall]);
+			}
+			if (cart2a)
+			{
+				cart_script2.check(bolas[curBall]);
+			}
+			if (cart3a)
+			{
+				cart_script3.check(bolas[curBall]);
+			}
+			if (cart4a)
+			{
+				cart_script4.check(bolas[curBall]);
+			}
 			// A free ball removes its marker. removeGratis reads GratisPos - 33, so GratisPos must
 			// still be in 33..40.
 			if (Price == 0)
@@ -1281,10 +1294,10 @@ public class NineBals : MonoBehaviour
 		{
 			txtAuto.text = string.Empty;
 		}
-		if (modoAuto)
+		if (modoAuto && esperaAuto == null)
 		{
 			turbo = false;
-			StartCoroutine(atraso());
+			esperaAuto = StartCoroutine(atraso());
 		}
 		return;
 	}
@@ -1292,6 +1305,7 @@ public class NineBals : MonoBehaviour
 	public virtual IEnumerator atraso()
 	{
 		yield return new WaitForSeconds(2);
+		esperaAuto = null;
 		if (modoAuto)
 		{
 			turbo = false;
@@ -1317,7 +1331,11 @@ public class NineBals : MonoBehaviour
 		{
 			btnAuto.GetComponent<Button>().interactable = false;
 			CancelInvoke("jogaAuto");
-			CancelInvoke("atraso");
+			if (esperaAuto != null)
+			{
+				StopCoroutine(esperaAuto);
+				esperaAuto = null;
+			}
 			txtAuto.text = "Joga \nAuto";
 		}
 		return;

@@ -113,6 +113,7 @@ public class SilverBall : MonoBehaviour
 	public List<List<int>> cards = new List<List<int>>();
 	public bool cancelaCompra = false;
 	public bool comprou = false;
+	private Coroutine esperaAuto;
 	
 	/// <summary>
 	/// The bet cycles 1..10 and then wraps back to 1.
@@ -955,10 +956,22 @@ public class SilverBall : MonoBehaviour
 			((myPathSilver)(clone.GetComponent("myPathSilver"))).setCor(bolas[curBall]);
 			clone.tag = "clone";
 			extraI = (extraI + 1);
-			cart_script1.check(bolas[curBall]);
-			cart_script2.check(bolas[curBall]);
-			cart_script3.check(bolas[curBall]);
-			cart_script4.check(bolas[curBall]);
+			if ((cart1a))
+			{
+				cart_script1.check(bolas[curBall]);
+			}
+			if ((cart2a))
+			{
+				cart_script2.check(bolas[curBall]);
+			}
+			if ((cart3a))
+			{
+				cart_script3.check(bolas[curBall]);
+			}
+			if ((cart4a))
+			{
+				cart_script4.check(bolas[curBall]);
+			}
 			curBall = (curBall + 1);
 			StartCoroutine(check_Premio());
 		}
@@ -1289,16 +1302,17 @@ public class SilverBall : MonoBehaviour
 		{
 			txtAuto.text = string.Empty;
 		}
-		if (modoAuto)
+		if (modoAuto && esperaAuto == null)
 		{
 			turbo = false;
-			StartCoroutine(atraso());
+			esperaAuto = StartCoroutine(atraso());
 		}
 	}
 	
 	public virtual IEnumerator atraso()
 	{
 		yield return new WaitForSeconds(2f);
+		esperaAuto = null;
 		if (modoAuto)
 		{
 			turbo = false;
@@ -1307,8 +1321,8 @@ public class SilverBall : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Auto mode polls jogaAuto every 0.3 s. jogaAuto starts a new atraso each time, so several
-	/// 2-second delayed presses can overlap.
+	/// Auto mode polls jogaAuto every 0.3 s. jogaAuto starts an atraso only when none is waiting,
+	/// so one 2-second delayed press is pending at a time.
 	/// </summary>
 	public virtual void btAuto()
 	{
@@ -1322,7 +1336,11 @@ public class SilverBall : MonoBehaviour
 		{
 			btnAuto.GetComponent<UnityEngine.UI.Button>().interactable = false;
 			CancelInvoke("jogaAuto");
-			CancelInvoke("atraso");
+			if (esperaAuto != null)
+			{
+				StopCoroutine(esperaAuto);
+				esperaAuto = null;
+			}
 			txtAuto.text = "Joga \nAuto";
 		}
 	}

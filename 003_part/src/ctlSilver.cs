@@ -33,7 +33,8 @@ public class ctlSilver : MonoBehaviour
         else
         {
             pisca = true;
-            // Calling BLINK twice starts a second repeating invoke; sync restarts a single one.
+            // A running blink is cancelled first, so calling BLINK twice keeps a single invoke.
+            CancelInvoke("blink");
             InvokeRepeating("blink", 0f, 0.5f);
         }
     }
