@@ -519,6 +519,10 @@ public class HotBingo : MonoBehaviour {
 			tmppg1 = this.premio;
 			SetDbLeitura(3, this.premio);
 			this.premio = 0;
+			// The balance with the whole prize is stored before the count-up, so leaving or
+			// closing the game during it keeps the prize.
+			PlayerPrefs.SetInt("credito", this.credito + tmppg1);
+			PlayerPrefs.Save();
 			// Counts the prize up in steps so the display animates. It moves 1000 at a time above
 			// 10000, 100 above 1000 and 10 above 100, plus 1 on every pass. Example: 1250 goes
 			// down by 101 per pass until it reaches 1000 or less. tmppg2 always ends equal to the
@@ -546,8 +550,7 @@ public class HotBingo : MonoBehaviour {
 				this.txtInfo.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(tmppg1.ToString(), "\t PAGO: "), tmppg2.ToString());
 				this.txtCredito.text = this.credito.ToString();
 			}
-			// Credit is saved once, after the count-up finishes. If the count-up is interrupted,
-			// the stored credit is not updated.
+			// The counted-up credit is saved and announced once the count-up finishes.
 			this.dbase.SetCredito(this.credito);
 			this.txtInfo.text = tmppg2.ToString();
 			yield return new WaitForSeconds((float) 1);

@@ -423,6 +423,10 @@ public class TurboScript : MonoBehaviour
 			// acum is the counter that gets paid out.
 			SetDbLeitura(3,premio);
 			premio = 0;
+			// The balance with the whole prize is stored before the count-up, so leaving or
+			// closing the game during it keeps the prize.
+			PlayerPrefs.SetInt("credito", credito+acum);
+			PlayerPrefs.Save();
 			// The prize is counted out a step per 0.03 s tick. Above 10000 the step is 1000, above
 			// 100 it is 100, above 10 it is 10, and each tick also pays one more unit. For
 			// example, 250 pays 101 on the first tick (leaving 149), then 101 again (leaving 48),

@@ -295,6 +295,26 @@ public abstract class TurboHotTests : SceneTest
     }
 
     [Fact]
+    public void LeavingTheGameWhileThePrizeIsCountedUpKeepsTheWholePrize()
+    {
+        Enter(10000);
+        for (int i = 0; i < 19; i++) Call(Script + ".setAposta");
+        for (int round = 0; ; round++)
+        {
+            Assert.True(round < 20, "no prize with an extra offer in 20 offers");
+            PlayUntilOffer();
+            int prize = Offer().prize;
+            Call(Script + ".joga");
+            if (prize == 0) { WaitUntilPaid(); continue; }
+            int credits = Credits;
+            WaitFor(() => (int)Game.credito > credits);
+            Load(Scene);
+            Assert.Equal(credits + prize, Credits);
+            return;
+        }
+    }
+
+    [Fact]
     public void ExtraOnACleanBoardPlaysATurboRound()
     {
         Enter(1000);
