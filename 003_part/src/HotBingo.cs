@@ -782,6 +782,8 @@ public class HotBingo : MonoBehaviour {
 			int bni = this.bolas[this.sorteadas];
 			// Marks which extra slot was bought. cancelaExtra shows only the slots not bought.
 			setCompra(this.extracnt);
+			// The offer is closed until verExtra sees the bought ball, so Cancela cannot pay first.
+			this.TemExtra = false;
 			this.globo.SetActive(false);
 			this.boca.SetActive(true);
 			int sort = this.sorteadas;

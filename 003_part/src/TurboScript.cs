@@ -717,6 +717,8 @@ public class TurboScript : MonoBehaviour
 			// only the slots still false.
 			compradas[extracnt] = true;
 			comprou = true;
+			// The offer is closed until verExtra sees the bought ball, so Cancela cannot pay first.
+			TemExtra = false;
 			sndExtra.Play();
 			myPathTurbo comp = null;
 			// The extra ball is stored at the current draw position, so sorteadas keeps pointing

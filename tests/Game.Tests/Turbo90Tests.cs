@@ -295,6 +295,28 @@ public abstract class TurboHotTests : SceneTest
     }
 
     [Fact]
+    public void CancelPressedWhileABoughtExtraBallComesIsIgnoredAndTheRoundIsPaidOnce()
+    {
+        for (int attempt = 0; ; attempt++)
+        {
+            Assert.True(attempt < 40, "no extra ball offered in 40 rounds");
+            Enter(1000);
+            if (!PlayRound() || !Plain()) continue;
+            int price = Offer().price, credits = Credits;
+            Call(Script + ".Extra");
+            Call(Script + ".joga");
+            Assert.Null(GameObject.Find(Scene + "/extraX2"));
+            Wait(1f);
+            List<int> drawn = Drawn();
+            drawn.Add((int)((dynamic)GameObject.Find("Extra1(Clone)").GetComponents<MonoBehaviour>()[0]).cor);
+            if (Game.TemExtra) Call(Script + ".joga");
+            WaitUntilPaid();
+            Assert.Equal(credits - price + Enumerable.Range(1, 4).Sum(c => CardPrize(Numbers(c), drawn)), Credits);
+            return;
+        }
+    }
+
+    [Fact]
     public void LeavingTheGameWhileThePrizeIsCountedUpKeepsTheWholePrize()
     {
         Enter(10000);
