@@ -140,6 +140,7 @@ public class HotBingo : MonoBehaviour {
 	public RaffleManager raffleManager;
 	public List<List<int>> cards = new List<List<int>>();
 	private bool comproux;
+	private bool pagou;
 	public Animator bola1anim;
 	public Animator bola2anim;
 
@@ -403,6 +404,7 @@ public class HotBingo : MonoBehaviour {
 		globo.SetActive(false);
 		bolao.SetActive(true);
 		this.pagando = true;
+		this.pagou = false;
 		this.naometoque = true;
 		this.novarodada = false;
 		this.txtInfo.text = "0";
@@ -499,6 +501,9 @@ public class HotBingo : MonoBehaviour {
 	}
 
 	public virtual IEnumerator doPagamento() {
+		// A round is paid once; showMenu during or after its payment pays nothing more.
+		if (this.pagou) yield break;
+		this.pagou = true;
 		// Card prizes are per unit of stake, so each one is multiplied by aposta. Example: a card
 		// prize of 4 with a stake of 3 pays 12.
 		this.premio = this.Cartela1.premio * this.aposta + this.Cartela2.premio * this.aposta + this.Cartela3.premio * this.aposta + this.Cartela4.premio * this.aposta;

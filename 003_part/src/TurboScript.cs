@@ -111,6 +111,7 @@ public class TurboScript : MonoBehaviour
 	public List<List<int>> cards = new List<List<int>>();
 
 	bool comprou;
+	bool pagou;
 	public Animator bola1anim;
 	public Animator bola2anim;
 	public virtual void cancelaExtra()
@@ -299,6 +300,7 @@ public class TurboScript : MonoBehaviour
 		globo.SetActive(false);
 		bolao.SetActive(true);
 		pagando    = true;
+		pagou      = false;
 		novarodada = false;
 		txtInfo.text = "Boa Sorte";
 		// The raffle manager supplies the drawn order here, replacing the local shuffle made in
@@ -400,6 +402,10 @@ public class TurboScript : MonoBehaviour
 
 	public virtual IEnumerator doPagamento()
 	{
+		// A round is paid once; showMenu during or after its payment pays nothing more.
+		if(pagou)
+			yield break;
+		pagou = true;
 		// The card prizes are multiples of the base bet, so each is multiplied by aposta.
 		premio = Cartela1.premio*aposta+Cartela2.premio*aposta+Cartela3.premio*aposta+Cartela4.premio*aposta;
 

@@ -217,6 +217,10 @@ public abstract class TurboHotTests : SceneTest
             Assert.Equal(CreditText(Credits), Text("txtCredito"));
             if (prize == 0) continue;
             Assert.Equal(Blinking, ((Text)Game.GetType().GetField(TierLabel(prize)).GetValue(Game)).color);
+            // The menu opened after the payment pays nothing more.
+            Call(Script + ".showMenu");
+            Wait(3f);
+            Assert.Equal(credits - 4 + prize, Credits);
             break;
         }
     }
