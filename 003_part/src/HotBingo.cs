@@ -145,13 +145,15 @@ public class HotBingo : MonoBehaviour {
 	public Animator bola2anim;
 
 	public virtual void cancelaExtra() {
+		// The slots not bought show the balls that would have come next, taken from the full
+		// raffled list after the extras bought: slot n at sorteadas-extracnt+n.
 		bolas = this.raffleManager.GetAllRaffledNumbers().ToArray();
 
 		myPathHot cs0 = null;
 		extra.SetActive(true);
 		int bni;
 		if (!this.compro1) {
-			bni = this.bolas[this.sorteadas + 1];
+			bni = this.bolas[this.sorteadas - this.extracnt];
 			this.clone = ((GameObject) (Instantiate(this.Extras[0], this.extraFim1.position, this.extraFim1.rotation)));
 			cs0 = ((myPathHot) (this.clone.GetComponent("myPathHot")));
 			cs0.cor = bni;
@@ -159,7 +161,7 @@ public class HotBingo : MonoBehaviour {
 			this.extraX1.SetActive(true);
 		}
 		if (!this.compro2) {
-			bni = this.bolas[this.sorteadas + 2];
+			bni = this.bolas[this.sorteadas - this.extracnt + 1];
 			this.clone = ((GameObject) (Instantiate(this.Extras[1], this.extraFim2.position, this.extraFim2.rotation)));
 			cs0 = ((myPathHot) (this.clone.GetComponent("myPathHot")));
 			cs0.cor = bni;
@@ -167,7 +169,7 @@ public class HotBingo : MonoBehaviour {
 			this.extraX2.SetActive(true);
 		}
 		if (!this.compro3) {
-			bni = this.bolas[this.sorteadas + 3];
+			bni = this.bolas[this.sorteadas - this.extracnt + 2];
 			this.clone = ((GameObject) (Instantiate(this.Extras[2], this.extraFim3.position, this.extraFim3.rotation)));
 			cs0 = ((myPathHot) (this.clone.GetComponent("myPathHot")));
 			cs0.cor = bni;
@@ -175,7 +177,7 @@ public class HotBingo : MonoBehaviour {
 			this.extraX3.SetActive(true);
 		}
 		if (!this.compro4) {
-			bni = this.bolas[this.sorteadas + 4];
+			bni = this.bolas[this.sorteadas - this.extracnt + 3];
 			this.clone = ((GameObject) (Instantiate(this.Extras[3], this.extraFim4.position, this.extraFim4.rotation)));
 			cs0 = ((myPathHot) (this.clone.GetComponent("myPathHot")));
 			cs0.cor = bni;
@@ -183,7 +185,7 @@ public class HotBingo : MonoBehaviour {
 			this.extraX4.SetActive(true);
 		}
 		if (!this.compro5) {
-			bni = this.bolas[this.sorteadas + 5];
+			bni = this.bolas[this.sorteadas - this.extracnt + 4];
 			this.clone = ((GameObject) (Instantiate(this.Extras[4], this.extraFim5.position, this.extraFim5.rotation)));
 			cs0 = ((myPathHot) (this.clone.GetComponent("myPathHot")));
 			cs0.cor = bni;
@@ -191,7 +193,7 @@ public class HotBingo : MonoBehaviour {
 			this.extraX5.SetActive(true);
 		}
 		if (!this.compro6) {
-			bni = this.bolas[this.sorteadas + 6];
+			bni = this.bolas[this.sorteadas - this.extracnt + 5];
 			this.clone = ((GameObject) (Instantiate(this.Extras[5], this.extraFim6.position, this.extraFim6.rotation)));
 			cs0 = ((myPathHot) (this.clone.GetComponent("myPathHot")));
 			cs0.cor = bni;
@@ -199,7 +201,7 @@ public class HotBingo : MonoBehaviour {
 			this.extraX6.SetActive(true);
 		}
 		if (!this.compro7) {
-			bni = this.bolas[this.sorteadas + 7];
+			bni = this.bolas[this.sorteadas - this.extracnt + 6];
 			this.clone = ((GameObject) (Instantiate(this.Extras[6], this.extraFim7.position, this.extraFim7.rotation)));
 			cs0 = ((myPathHot) (this.clone.GetComponent("myPathHot")));
 			cs0.cor = bni;
@@ -207,7 +209,7 @@ public class HotBingo : MonoBehaviour {
 			this.extraX7.SetActive(true);
 		}
 		if (!this.compro8) {
-			bni = this.bolas[this.sorteadas + 8];
+			bni = this.bolas[this.sorteadas - this.extracnt + 7];
 			this.clone = ((GameObject) (Instantiate(this.Extras[7], this.extraFim8.position, this.extraFim8.rotation)));
 			cs0 = ((myPathHot) (this.clone.GetComponent("myPathHot")));
 			cs0.cor = bni;
@@ -215,7 +217,7 @@ public class HotBingo : MonoBehaviour {
 			this.extraX8.SetActive(true);
 		}
 		if (!this.compro9) {
-			bni = this.bolas[this.sorteadas + 9];
+			bni = this.bolas[this.sorteadas - this.extracnt + 8];
 			this.clone = ((GameObject) (Instantiate(this.Extras[8], this.extraFim9.position, this.extraFim9.rotation)));
 			cs0 = ((myPathHot) (this.clone.GetComponent("myPathHot")));
 			cs0.cor = bni;

@@ -117,14 +117,14 @@ public class TurboScript : MonoBehaviour
 	public virtual void cancelaExtra()
 	{
 		// The slots not bought show the balls that would have come next, taken from the full
-		// raffled list at sorteadas+1 to +3.
+		// raffled list after the extras bought: slot n at sorteadas-extracnt+n.
 		bolas = raffleManager.GetAllRaffledNumbers().ToArray();
 		beep.Stop();
 		myPathTurbo comp = null;
 		int extrabola;
 		if(!compradas[0])
 		{
-			extrabola  = bolas[sorteadas+1];
+			extrabola  = bolas[sorteadas-extracnt];
 			clone = Instantiate(Extras[0], extraFim1.position, extraFim1.rotation) as GameObject;
 			comp       = clone.GetComponent("myPathTurbo") as myPathTurbo;
 			comp.cor   = extrabola;
@@ -133,7 +133,7 @@ public class TurboScript : MonoBehaviour
 		}
 		if(!compradas[1])
 		{
-			extrabola  = bolas[sorteadas+2];
+			extrabola  = bolas[sorteadas-extracnt+1];
 			clone = Instantiate(Extras[1], extraFim2.position, extraFim2.rotation) as GameObject;
 			comp       = clone.GetComponent("myPathTurbo") as myPathTurbo;
 			comp.cor   = extrabola;
@@ -142,7 +142,7 @@ public class TurboScript : MonoBehaviour
 		}
 		if(!compradas[2])
 		{
-			extrabola  = bolas[sorteadas+3];
+			extrabola  = bolas[sorteadas-extracnt+2];
 			clone = Instantiate(Extras[2], extraFim3.position, extraFim3.rotation) as GameObject;
 			comp       = clone.GetComponent("myPathTurbo") as myPathTurbo;
 			comp.cor   = extrabola;

@@ -22,6 +22,7 @@ public class myPathHot : MonoBehaviour {
 
 
 	public virtual void setCor(int c) {
+		cor = c;
 		anim.SetInteger("state",c);
 		Update();
 		
