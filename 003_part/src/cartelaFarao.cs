@@ -285,7 +285,10 @@ public class cartelaFarao : UnityEngine.MonoBehaviour
         if (Boo.Lang.Runtime.RuntimeServices.op_Equality((System.Array)this.curPatern, (System.Array)this.fullPatern))
         {
             if (!this.notificou4)
+            {
+                this.notificou4 = true;
                 this.notifica();
+            }
 
             val = true;
         }
@@ -362,14 +365,12 @@ public class cartelaFarao : UnityEngine.MonoBehaviour
         // Extra-ball value from how close the card is: 30 for two lines plus a flashing third with
         // exactly two of cells 6, 7 and 10, otherwise 10, 3 or 1.
         this.extraPrice = 0;
-        if (this.fez_linha1 && this.fez_linha2 && this.piscando_l3)
+        if (this.fez_linha1 && this.fez_linha2 && this.piscando_l3
+            && (this.curPatern[10] && this.curPatern[7] && !this.curPatern[6]
+                || (!this.curPatern[10] && this.curPatern[7] && this.curPatern[6] || this.curPatern[10] && !this.curPatern[7] && this.curPatern[6])))
         {
-            if (this.curPatern[10] && this.curPatern[7] && !this.curPatern[6]
-                || (!this.curPatern[10] && this.curPatern[7] && this.curPatern[6] || this.curPatern[10] && !this.curPatern[7] && this.curPatern[6]))
-            {
-                this.extraPrice = 30;
-                this.meladoBingo = true;
-            }
+            this.extraPrice = 30;
+            this.meladoBingo = true;
         }
         else if (this.fez_linha1 && this.fez_linha2 && this.piscando_l3 || (this.fez_linha1 && this.fez_linha3 && this.piscando_l2 || this.fez_linha2 && this.fez_linha3 && this.piscando_l1))
             this.extraPrice = 10;

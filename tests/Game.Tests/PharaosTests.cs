@@ -171,6 +171,18 @@ public class PharaosTests : FourCardGameTest
     }
 
     [Fact]
+    public void ExtraPriceIsTenForTwoSidesAndAThirdOneShortAndThirtyWithTwoOfTheMiddleCells()
+    {
+        Enter(100);
+        var card = Card(1).GetComponent<cartelaFarao>();
+        foreach (int cell in new[] { 0, 1, 2, 3, 4, 8, 9, 13, 14, 5, 11 }) card.check(Numbers(1)[cell]);
+        Assert.Equal("10", Call("Farao.extraPrice"));
+        card.check(Numbers(1)[6]);
+        card.check(Numbers(1)[7]);
+        Assert.Equal("30", Call("Farao.extraPrice"));
+    }
+
+    [Fact]
     public void TurboPlaysAQuickRoundAndAutoPlaysRoundsUntilPressedAgain()
     {
         Enter(100);
