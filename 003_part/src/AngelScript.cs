@@ -19,7 +19,8 @@ public class AngelScript : UnityEngine.MonoBehaviour
             // State 1 lasts 2.251 seconds, then reverts to 0; any other state stays until set
             // again.
             yield return new UnityEngine.WaitForSeconds(2.251f);
-            this.i_state = 0;
+            if (this.i_state == 1)
+                this.i_state = 0;
         }
         yield break;
     }

@@ -845,10 +845,14 @@ public class Farao : MonoBehaviour
 
 			doClone(txtSorteado.text);
 
-			cart_script1.check(bolas[curBall]);
-			cart_script2.check(bolas[curBall]);
-			cart_script3.check(bolas[curBall]);
-			cart_script4.check(bolas[curBall]);
+			if (cart1a == true )
+				cart_script1.check(bolas[curBall]);
+			if (cart2a == true )
+				cart_script2.check(bolas[curBall]);
+			if (cart3a == true )
+				cart_script3.check(bolas[curBall]);
+			if (cart4a == true )
+				cart_script4.check(bolas[curBall]);
 
 			// When the current ball is the free one, Price is 0 and the matching free marker is
 			// hidden.
