@@ -499,8 +499,10 @@ public class ShowBall3 : MonoBehaviour
             clone.transform.eulerAngles = new Vector3(0.0f, 0.0f, 45f);
             xExtra[gbc].SetActive(true);
             myPathShowBall psb = (myPathShowBall)clone.GetComponent("myPathShowBall");
-            // Unbought slot gbc shows the ball drawn at position sorteadas + gbc.
-            psb.setCor(bolas[sorteadas + gbc]);
+            // Unbought slot gbc shows the ball drawn at position sorteadas + gbc - extraIndex:
+            // bolas holds the bought extras before sorteadas, so the first unbought slot shows the
+            // first ball not drawn.
+            psb.setCor(bolas[sorteadas + gbc - extraIndex]);
             clone.tag = "clone";
         }
         // If ball 41 was not bought, the ball after the last revealed slot is also shown in the
@@ -510,7 +512,7 @@ public class ShowBall3 : MonoBehaviour
             showPrice = false;
             anic.SetActive(false);
             Bolao.SetActive(true);
-            bolaoCor.Play("b" + (object)bolas[sorteadas + gbc + 1], 0);
+            bolaoCor.Play("b" + (object)bolas[sorteadas + gbc - extraIndex], 0);
             tampaExtra.SetActive(false);
         }
         yield return new WaitForSeconds(2f);
@@ -1097,7 +1099,7 @@ public class ShowBall3 : MonoBehaviour
             if (modoAuto)
                 return;
             // Card extra prices are recalculated only once at least one extra has been drawn.
-            if (sorteadas > 31)
+            if (sorteadas > 30)
             {
                 Cartela1_s.calculaAdicional();
                 Cartela2_s.calculaAdicional();

@@ -185,6 +185,27 @@ public class ShowBallTests : FourCardGameTest
     }
 
     [Fact]
+    public void CancelAfterAnExtraRevealsTheNextRaffledBallsInTheUnboughtSlotsAndTheBigBall()
+    {
+        Lucky();
+        Enter(5000);
+        for (int round = 0; ; round++)
+        {
+            Assert.True(round < 30, "no extra-ball offer in 30 rounds");
+            PlayRound("ShowBall3.btTurbo");
+            if (Text("txtTurbo") != "Extra" || Text("txtEprice") == "") continue;
+            BuyExtra();
+            if (Text("txtTurbo") != "Extra") continue;
+            Call("ShowBall3.joga");
+            Wait(0.5f);
+            var raffled = GameObject.Find("ShowBall").GetComponent<ShowBall3>().raffleManager.GetAllRaffledNumbers();
+            Assert.Equal(raffled.Take(40).OrderBy(n => n), Balls().Select(b => b.GetComponent<myPathShowBall>().number).OrderBy(n => n));
+            Assert.Equal("b" + raffled[40], GameObject.Find("ShowBall/Bolao").GetComponent<Animator>().State);
+            return;
+        }
+    }
+
+    [Fact]
     public void QueuedExtraOfACardOneShortOfFullRevealsItsBallOnTheEleventhPress()
     {
         Lucky();
