@@ -831,10 +831,11 @@ public class CartelaSB : MonoBehaviour
                     if (!fezDupla && fez1 || !fezDupla && fez2)
                     {
                         int pb = System.Array.IndexOf(pbs,i);
-                        // This branch returns without removing the blink, unlike the matching
-                        // branches for rows 1 and 2.
                         if (pb > 7)
+                        {
+                            removepisca(l3Patern[i],7);
                             return false; // Cai fora para não dar as linhas depois
+                        }
                         pbs[7] = i;
                         premioMelado[7] = true;
                         pisca(l3Patern[i],7);

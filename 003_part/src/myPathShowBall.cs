@@ -44,6 +44,8 @@ public class myPathShowBall : MonoBehaviour
 	
 	private bool animou;
 	
+	private bool animando;
+	
 	public myPathShowBall()
 	{
 		speed = 30f;
@@ -152,8 +154,11 @@ public class myPathShowBall : MonoBehaviour
 			}
 			else if (animou)
 				transform.eulerAngles = new Vector3((float)0, (float)0, (float)45);
-			else if (isExtra && !animou && terminou)
+			else if (isExtra && !animou && terminou && !animando)
+			{
+				animando = true;
 				StartCoroutine(anima());
+			}
 		}
 	}
 	
