@@ -45,42 +45,28 @@ using UnityEngine.UI;
 		if (p == 11) {//presente do lobo
 			txtValor.text = string.Empty;
 			CancelInvoke("blink");
-			// Only mostrando 0..2 are cleared here, so a shown prize number above 2 stays marked
-			// and showPos will ignore it until reset.
-			for (int rp = 0; rp < 3; rp++) {
-				pos[rp].SetActive (false);//desliga sprite de glow
-				ativo[rp] = false;//seta posicao atual 0,1,2 como inativa
-				mostrando[rp] = false;//seta posicoes 0~28 como inativas
-				rend.color = Color.clear;//fundo fica transparente
-			}
+			reset();//slots, premios mostrados e posIndex voltam ao inicio
 			yield break;
 		}
 		int i = 0;
 		// Yields one frame per checked slot, so the removal can finish a few frames after the
 		// call.
 		while (i < pos.Length) {
-			// This test does not depend on i, so whenever p is any active prize the first slot (i
-			// 0) is the one cleared.
-			if (p == posAtivo0 || p == posAtivo1 || p == posAtivo2) {
+			if (i == 0 && p == posAtivo0 || i == 1 && p == posAtivo1 || i == 2 && p == posAtivo2) {
 				pos[i].SetActive (false);//desliga glow do sprite
 				ativo[i] = false;//seta posicao atual 0,1,2 como inativa
-				mostrando[i] = false;//seta posicoes 0~28 como inativas
+				mostrando[p] = false;//seta posicoes 0~28 como inativas
 				if (i == 0) posAtivo0 = -1;//posicoes ganhas são apagadas
 				if (i == 1) posAtivo1 = -1;//
 				if (i == 2) posAtivo2 = -1;//
 				// If the subtraction would reach zero or below, the total is not stored and the
-				// whole display is cleared instead.
+				// whole marker is reset instead.
 				if (valorAtual > 0 && (valorAtual - valor) > 0) {//Diminui valor dos premios
 					valorAtual -= valor;//valor recebe valor de premio j4 computado
 					txtValor.text = valorAtual.ToString();//mostra novo valor na tela
 				} else {
 					txtValor.text = string.Empty;//mostra novo valor na tela
-					for (int r = 0; r < 3; r++) {
-						pos[r].SetActive (false);//desliga sprite de glow
-						ativo[r] = false;//seta posicao atual 0,1,2 como inativa
-						mostrando[r] = false;//seta posicoes 0~28 como inativas
-						rend.color = Color.clear;//fundo fica transparente
-					}
+					reset();//slots, premios mostrados e posIndex voltam ao inicio
 				}
 				// posIndex goes down by one, but the freed slot may not be the last one filled, so
 				// the next showPos can reuse a slot still in use.
@@ -166,9 +152,9 @@ using UnityEngine.UI;
 		// The background colour is taken again on every call, so the latest ci decides the off
 		// colour for all slots.
 		myBack = cores[tcolor[ci]];
-		// Because of && before ||, this is true whenever posIndex is below 3 and premio differs
-		// from any one of the three slots; at posIndex 3 or more nothing is added.
-		if (posIndex < 3 && premio != posAtivo0 || posIndex < 3 && premio != posAtivo1 || posIndex < 3 && premio != posAtivo2) {//se posicao de premio 0, 1, 2 estiverem desativas
+		// True only while posIndex is below 3 and premio is in none of the three slots; at
+		// posIndex 3 or more nothing is added.
+		if (posIndex < 3 && premio != posAtivo0 && premio != posAtivo1 && premio != posAtivo2) {//se posicao de premio 0, 1, 2 estiverem desativas
 			mostrando[premio] = true;//posicao premiada fica ativa
 			if (posIndex == 0) posAtivo0 = premio;//se posicao premiada for 0 ativa posicao atual
 			if (posIndex == 1) posAtivo1 = premio;//se posicao ganha for 1 ativa posicao atual

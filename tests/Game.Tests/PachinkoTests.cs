@@ -189,6 +189,30 @@ public class PachinkoTests : SceneTest
     }
 
     [Fact]
+    public void ACellsPrizeMarkerFreesTheSlotOfTheRemovedPrize()
+    {
+        Enter(1000);
+        CartelaPachinko card = Game.Cartela1;
+        Pos_premios marker = card.posP_script[0];
+        marker.showPos(1, 8, 0);
+        marker.showPos(5, 50, 0);
+        card.StartCoroutine(marker.removePos(5, 50));
+        Wait(0.2f);
+        Assert.Equal(new[] { true, false }, marker.ativo.Take(2));
+        Assert.Equal("8", marker.txtValor.text);
+        marker.showPos(5, 50, 0);
+        Assert.Equal("58", marker.txtValor.text);
+
+        // The full card's removal clears the marker, so the next prize is shown alone.
+        marker.showPos(11, 3000, 0);
+        card.StartCoroutine(marker.removePos(11, 3000));
+        Wait(0.2f);
+        marker.showPos(5, 50, 0);
+        Assert.Equal("50", marker.txtValor.text);
+        Assert.Equal(new[] { true, false, false }, marker.ativo);
+    }
+
+    [Fact]
     public void ExtraBallOfferIsCancelledWithPaymentOrBoughtThroughTheRaffleManager()
     {
         Enter(1000);
