@@ -182,13 +182,9 @@ public class CartelaPachinko : MonoBehaviour
         0,5,10,15,16,17,12,7,1,2,3,4,
     };
 
-    /// <summary>
-    /// Cell 17 appears twice. A duplicate counts twice in the match count and changes the length
-    /// the "one short" test uses.
-    /// </summary>
     public int[] aPatern =
     {
-        0, 5, 10, 15, 16, 17, 18, 19, 1, 2, 3, 4, 7, 17
+        0, 5, 10, 15, 16, 17, 18, 19, 1, 2, 3, 4, 7
     };
 
     public int[] cPatern =
@@ -1633,17 +1629,14 @@ public class CartelaPachinko : MonoBehaviour
         {
             fez_cheia = true;
             melada = false;
-            // Only cells 0 to 23 blink, so cell 24 is not animated here.
-            for (int i = 0; i < 24; i++)
+            for (int i = 0; i < 25; i++)
             {
                 StartCoroutine(setFeito(i, sndBingoReal.clip.length));
             }
 
 
-            // isAcumulado is only ever set true in reset, so any full card takes this branch.
-            // Whether the accumulated value is actually paid depends on the draw count in
-            // calculaPremio.
-            if (isAcumulado)
+            // The accumulated value is paid only within 30 draws, as in calculaPremio.
+            if (this.conta <= 30 && isAcumulado)
             {
                 pagouAcumulado = true;
                 sndAcumulado.Play();

@@ -189,6 +189,22 @@ public class PachinkoTests : SceneTest
     }
 
     [Fact]
+    public void AFullCardAfterThirtyDrawsPaysTheFullCardPrizeAndNotTheJackpot()
+    {
+        Enter(1000);
+        CartelaPachinko card = Game.Cartela1;
+        int[] numbers = card.Numero.Where((t, i) => i != 12).Select(t => int.Parse(t.text)).ToArray();
+        // Seven drawn balls miss the card, then its 24 numbers are drawn: it is full on draw 31.
+        foreach (int n in Enumerable.Range(1, 75).Except(numbers).Take(7).Concat(numbers))
+        {
+            card.StartCoroutine(card.check(n));
+            Assert.True(Until(() => !card.isChecking && !varcolorpachinko.pausa, 60f));
+        }
+        Assert.Equal("GANHO: 3000", card.txtGanho.text);
+        Assert.False(card.pagouAcumulado);
+    }
+
+    [Fact]
     public void ACellsPrizeMarkerFreesTheSlotOfTheRemovedPrize()
     {
         Enter(1000);
