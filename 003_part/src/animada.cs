@@ -51,12 +51,12 @@ public class animada : UnityEngine.MonoBehaviour
         if (girar) {
             transform.Rotate(0, 0, -9);
         }
-        // Vector2.MoveTowards drops z, so z becomes 0 while moving; at speed 30 and 60 fps each
-        // step is 0.5 units.
-        if (transform.position != pos.position) {
+        // Vector2.MoveTowards drops z, so z becomes 0 while moving and only x and y are compared;
+        // at speed 30 and 60 fps each step is 0.5 units.
+        if ((UnityEngine.Vector2)transform.position != (UnityEngine.Vector2)pos.position) {
             transform.position = UnityEngine.Vector2.MoveTowards(transform.position, pos.position, UnityEngine.Time.deltaTime * speed);
         }
-        else if (transform.position == pos.position) {
+        else if ((UnityEngine.Vector2)transform.position == (UnityEngine.Vector2)pos.position) {
             if ((curPath + 1) < myPath.LongLength && iniciou) {
                 curPath++;
                 pos = myPath[curPath];

@@ -229,6 +229,19 @@ public class PachinkoTests : SceneTest
     }
 
     [Fact]
+    public void AStuckBallWalksAPathWhoseWaypointsHaveDepth()
+    {
+        Load("Pachinko");
+        animada ball = Game.bolasPresas[0];
+        Transform a = SceneBuilder.Obj("a").transform, b = SceneBuilder.Obj("b").transform;
+        a.position = new Vector3(3f, 0f, 1f);
+        b.position = new Vector3(4f, 0f, 1f);
+        ball.myPath = new[] { a, b };
+        Assert.True(Until(() => ball.curPath == 1, 1f));
+        Assert.True(Until(() => ball.curPath == 0, 1f));
+    }
+
+    [Fact]
     public void ExtraBallOfferIsCancelledWithPaymentOrBoughtThroughTheRaffleManager()
     {
         Enter(1000);
