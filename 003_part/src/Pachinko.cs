@@ -359,6 +359,7 @@ public class Pachinko : MonoBehaviour
         compro7 = false;
         compro8 = false;
         compro9 = false;
+        compro10 = false;
         txtBola.text = "00";
         txtBola.color = Color.green;
         jaTocou = false;
