@@ -107,6 +107,8 @@ public class PrizeManager
         nonePrizeProbability = PlayerPrefs.GetFloat(PF_NONE_PRIZE_PROBABILITY, 33) / 100f;
         minExtrasEachRoutine = (int)PlayerPrefs.GetFloat(PF_MIN_EXTRAS_EACH_ROUTINE, 5);
 
+        spentSinceLastPrize = 0;
+
         LoadStatistics();
 
         this.normalBallsAmount = normalBallsAmount;

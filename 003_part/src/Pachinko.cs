@@ -814,7 +814,8 @@ public class Pachinko : MonoBehaviour
     /// Commits the round to the raffle manager and pays the prize into credits. Payment counts up
     /// in steps, each step taking the largest chunk (1000, 100 or 10) that still leaves a
     /// remainder, plus one unit. For example, 1234 goes 1234 → 233 → 132 → 31 → 20 → 9, then drops
-    /// by one per 0.05 s. Credits are saved once, after the loop ends.
+    /// by one per 0.05 s. The balance with the whole prize is saved before the loop, and announced
+    /// after it ends.
     /// </summary>
     public IEnumerator doPagamento()
     {
@@ -831,6 +832,10 @@ public class Pachinko : MonoBehaviour
             // AtualizarGanho or re-entry does not pay the same prize twice.
             SetDbLeitura(3, premio);
             premio = 0;
+            // The balance with the whole prize is stored before the count-up, so leaving or
+            // closing the game during it keeps the prize.
+            PlayerPrefs.SetInt("credito", credito + tmppg1);
+            PlayerPrefs.Save();
             sndPg.loop = true;
             sndPg.Play();
 

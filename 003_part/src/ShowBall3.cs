@@ -1219,6 +1219,10 @@ public class ShowBall3 : MonoBehaviour
             }
             int tmppg1 = premio;
             int premioGanho = default(int);
+            // The balance with the whole prize is stored before the count-up, so leaving or
+            // closing the game during it keeps the prize.
+            PlayerPrefs.SetInt("credito", creditos + tmppg1);
+            PlayerPrefs.Save();
             // The prize counts down in chunks of 1000, 100 or 10, then 1 per tick. For example,
             // 1234 takes one 1000, two 100s, three 10s and four 1s, then pays the last 1 after
             // each chunk.
@@ -1256,8 +1260,8 @@ public class ShowBall3 : MonoBehaviour
             }
         }
         sndPGContinua.Stop();
-        // The payout is logged and credits saved only after the count-up ends, so an interrupted
-        // payout isn't stored.
+        // The payout is logged and the counted-up credits announced only after the count-up
+        // ends, so an interrupted payout is not logged.
         SetDbLeitura(3, premio);
         dbase.SetCredito(creditos);
         premio = 0;

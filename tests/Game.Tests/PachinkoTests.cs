@@ -336,6 +336,19 @@ public class PachinkoTests : SceneTest
     }
 
     [Fact]
+    public void LeavingTheGameWhileThePrizeIsCountedUpKeepsTheWholePrize()
+    {
+        Enter(1000);
+        Force("Letra P");
+        PlayUntilOffer();
+        int credits = Credits, total = credits + Won;
+        Call("Pachinko.joga");
+        Assert.True(Until(() => Credits > credits, 10f));
+        Load("Pachinko");
+        Assert.Equal(total, PlayerPrefs.GetInt("credito"));
+    }
+
+    [Fact]
     public void ShowMenuSettlesTheRoundAndMenuLoadsTheLobby()
     {
         Enter(1000);

@@ -269,6 +269,23 @@ public class ShowBallTests : FourCardGameTest
     }
 
     [Fact]
+    public void LeavingTheGameWhileThePrizeIsCountedUpKeepsTheWholePrize()
+    {
+        Lucky();
+        Enter(100);
+        for (int round = 0; Prize < 2; round++)
+        {
+            Assert.True(round < 15, "no prize in 15 rounds");
+            PlayRound("ShowBall3.btTurbo");
+        }
+        int credits = Credits, total = credits + Prize;
+        Call("ShowBall3.joga");
+        WaitFor(() => int.Parse(Text("txtCreditos")) > credits, 5f);
+        Load("ShowBall");
+        Assert.Equal(total, PlayerPrefs.GetInt("credito"));
+    }
+
+    [Fact]
     public void MenuPaysThePendingPrizeAndFinishesTheGame()
     {
         Lucky();
