@@ -122,7 +122,7 @@ public class cartelaFarao : UnityEngine.MonoBehaviour
 
     public virtual bool anySound()
     {
-        return (this.umalinha.isPlaying || this.duaslinha.isPlaying || this.treslinha.isPlaying || this.acumulado.isPlaying || this.bingo.isPlaying ? 1 : 0) != 0;
+        return this.umalinha.isPlaying || this.duaslinha.isPlaying || this.treslinha.isPlaying || this.acumulado.isPlaying || this.bingo.isPlaying;
     }
 
     public virtual void desativaAcumulado(bool bativa)
@@ -180,17 +180,16 @@ public class cartelaFarao : UnityEngine.MonoBehaviour
     /// </summary>
     public virtual void pisca()
     {
-        var val = true;
         int i;
-        var num2 = default(int);
+        int marcados = 0;
         for (i = 0; i < 5; i++)
         {
-            if (this.curPatern[i] != val) continue;
-            num2++;
+            if (!this.curPatern[i]) continue;
+            marcados++;
         }
 
         // piscando stays true after the line completes, which checkPremio and temExtra rely on.
-        if (num2 == 4 && !this.piscando_l1)
+        if (marcados == 4 && !this.piscando_l1)
         {
             this.piscando_l1 = true;
             for (i = 0; i < 5; i++)
@@ -202,7 +201,7 @@ public class cartelaFarao : UnityEngine.MonoBehaviour
                 break;
             }
         }
-        else if (num2 == 5)
+        else if (marcados == 5)
         {
             for (i = 0; i < 5; i++)
                 this.setFeito(i);
@@ -212,16 +211,16 @@ public class cartelaFarao : UnityEngine.MonoBehaviour
                 this.notifica();
         }
 
-        num2 = 0;
+        marcados = 0;
         for (i = 0; i < 5; i++)
         {
-            if (this.curPatern[this.l2p[i]] != val)
+            if (!this.curPatern[this.l2p[i]])
                 continue;
 
-            num2++;
+            marcados++;
         }
 
-        if (num2 == 4 && !this.piscando_l2)
+        if (marcados == 4 && !this.piscando_l2)
         {
             this.piscando_l2 = true;
             for (i = 0; i < 5; i++)
@@ -233,7 +232,7 @@ public class cartelaFarao : UnityEngine.MonoBehaviour
                 break;
             }
         }
-        else if (num2 == 5)
+        else if (marcados == 5)
         {
             for (i = 0; i < 5; i++)
                 this.setFeito(this.l2p[i]);
@@ -243,16 +242,16 @@ public class cartelaFarao : UnityEngine.MonoBehaviour
                 this.notifica();
         }
 
-        num2 = 0;
+        marcados = 0;
         for (i = 0; i < 5; i++)
         {
-            if (this.curPatern[this.l3p[i]] != val)
+            if (!this.curPatern[this.l3p[i]])
                 continue;
 
-            num2++;
+            marcados++;
         }
 
-        if (num2 == 4 && !this.piscando_l3)
+        if (marcados == 4 && !this.piscando_l3)
         {
             this.piscando_l3 = true;
             for (i = 0; i < 5; i++)
@@ -264,7 +263,7 @@ public class cartelaFarao : UnityEngine.MonoBehaviour
                 break;
             }
         }
-        else if (num2 == 5)
+        else if (marcados == 5)
         {
             for (i = 0; i < 5; i++)
                 this.setFeito(this.l3p[i]);
@@ -279,10 +278,10 @@ public class cartelaFarao : UnityEngine.MonoBehaviour
 
     public virtual bool marcouCheia()
     {
-        var val = false;
+        var cheia = false;
 
         // Element-wise comparison of the two arrays, true only when all 15 cells are marked.
-        if (Boo.Lang.Runtime.RuntimeServices.op_Equality((System.Array)this.curPatern, (System.Array)this.fullPatern))
+        if (Boo.Lang.Runtime.RuntimeServices.op_Equality(this.curPatern, this.fullPatern))
         {
             if (!this.notificou4)
             {
@@ -290,43 +289,25 @@ public class cartelaFarao : UnityEngine.MonoBehaviour
                 this.notifica();
             }
 
-            val = true;
+            cheia = true;
         }
 
-        return val;
+        return cheia;
     }
 
     public virtual bool marcouLinha_1()
     {
-        var val = true;
-        var val2 = false;
-        val2 = (this.curPatern[0] == val && this.curPatern[1] == val && this.curPatern[2] == val && this.curPatern[3] == val && this.curPatern[4] == val
-            ? 1
-            : 0) != 0;
-
-        return val2;
+        return this.curPatern[0] && this.curPatern[1] && this.curPatern[2] && this.curPatern[3] && this.curPatern[4];
     }
 
     public virtual bool marcouLinha_2()
     {
-        var val = true;
-        var val2 = false;
-        val2 = (this.curPatern[0] == val && this.curPatern[8] == val && this.curPatern[9] == val && this.curPatern[13] == val && this.curPatern[14] == val
-            ? 1
-            : 0) != 0;
-
-        return val2;
+        return this.curPatern[0] && this.curPatern[8] && this.curPatern[9] && this.curPatern[13] && this.curPatern[14];
     }
 
     public virtual bool marcouLinha_3()
     {
-        var val = true;
-        var val2 = false;
-        val2 = (this.curPatern[4] == val && this.curPatern[5] == val && this.curPatern[11] == val && this.curPatern[12] == val && this.curPatern[14] == val
-            ? 1
-            : 0) != 0;
-
-        return val2;
+        return this.curPatern[4] && this.curPatern[5] && this.curPatern[11] && this.curPatern[12] && this.curPatern[14];
     }
 
     public virtual void setNum(int pedra, int numero)
@@ -360,8 +341,6 @@ public class cartelaFarao : UnityEngine.MonoBehaviour
 
     public virtual void checkPremio()
     {
-        var val2 = true;
-
         // Extra-ball value from how close the card is: 30 for two lines plus a flashing third with
         // exactly two of cells 6, 7 and 10, otherwise 10, 3 or 1.
         this.extraPrice = 0;
@@ -381,9 +360,9 @@ public class cartelaFarao : UnityEngine.MonoBehaviour
         else if (this.piscando_l1 || this.piscando_l2 || this.piscando_l3)
             this.extraPrice = 1;
 
-        if (Boo.Lang.Runtime.RuntimeServices.op_Equality((System.Array)this.curPatern, (System.Array)this.fullPatern))
+        if (Boo.Lang.Runtime.RuntimeServices.op_Equality(this.curPatern, this.fullPatern))
         {
-            UnityEngine.MonoBehaviour.print((object)"Cartela Cheia");
+            UnityEngine.MonoBehaviour.print("Cartela Cheia");
             this.StartCoroutine(this.showCoin(true));
             this.fez_cheia = true;
             for (var i = 0; i < 15; i++)
@@ -392,7 +371,7 @@ public class cartelaFarao : UnityEngine.MonoBehaviour
 
         // Full card takes precedence; with the jackpot on, the prize is valorAcumulado instead of
         // premios[3].
-        if (this.fez_cheia == val2)
+        if (this.fez_cheia)
             if (this.isAcumulado)
             {
                 this.treslinha.Stop();
@@ -508,9 +487,9 @@ public class cartelaFarao : UnityEngine.MonoBehaviour
     {
         this.drop.SetActive(bshow);
         if (this.isAcumulado)
-            yield return new UnityEngine.WaitForSeconds((float)33);
+            yield return new UnityEngine.WaitForSeconds(33f);
         else
-            yield return new UnityEngine.WaitForSeconds((float)17);
+            yield return new UnityEngine.WaitForSeconds(17f);
         
         this.drop.SetActive(false);
         
@@ -526,7 +505,7 @@ public class cartelaFarao : UnityEngine.MonoBehaviour
             this.ctl[i] = this.ped[i].GetComponent("Ctrl") as Ctrl;
         }
 
-        this.InvokeRepeating("doPiscada", (float)0, 0.3f);
+        this.InvokeRepeating("doPiscada", 0f, 0.3f);
     }
 
     public virtual void Update()
