@@ -418,32 +418,32 @@ public class cartelaFarao : UnityEngine.MonoBehaviour
         return this.premio;
     }
 
-    public virtual void setNormal(int num)
+    public virtual void setNormal(int pedra)
     {
-        this.ctl[num].setState(0);
+        this.ctl[pedra].setState(0);
     }
 
-    public virtual void setMarcado(int num1)
+    public virtual void setMarcado(int pedra)
     {
-        this.ctl[num1].setState(1);
-        this.vm[num1] = false;
-        this.num[num1].color = UnityEngine.Color.white;
+        this.ctl[pedra].setState(1);
+        this.vm[pedra] = false;
+        this.num[pedra].color = UnityEngine.Color.white;
     }
 
-    public virtual void setFeito(int num)
+    public virtual void setFeito(int pedra)
     {
-        this.vm[num] = false;
-        this.ctl[num].setState(2);
+        this.vm[pedra] = false;
+        this.ctl[pedra].setState(2);
     }
 
     /// <summary>
     /// Queues the cell for doPiscada, which toggles it between red and yellow.
     /// </summary>
-    public virtual void setPos(int num1)
+    public virtual void setPos(int pedra)
     {
-        this.vm[num1] = true;
-        this.ctl[num1].setState(255);
-        this.num[num1].color = UnityEngine.Color.white;
+        this.vm[pedra] = true;
+        this.ctl[pedra].setState(255);
+        this.num[pedra].color = UnityEngine.Color.white;
     }
 
     /// <summary>
