@@ -164,21 +164,20 @@ public class Farao : MonoBehaviour
 		apCtrl.setState(aposta);
 		txtAposta.text = "Aposta:";
 		txtValor.text = ValorAposta.ToString();
-        bool a = false;
 
         // The jackpot applies only with all 4 cards and a bet of 3 or more, for example aposta=3,
         // cartelas=4, which costs ValorAposta=12. When it does not apply, portaAcumulado is shown;
         // when it does, the divider is shown and the cards enable the jackpot.
-        a = !(cartelas == 4 && aposta > 2);
+        bool semAcumulado = !(cartelas == 4 && aposta > 2);
 
        
-		portaAcumulado.SetActive(a);
-		divider.SetActive(!a);
-        raffleManager.AccumulatedActive = !a;
-		cart_script1.desativaAcumulado(!a);
-		cart_script2.desativaAcumulado(!a);
-		cart_script3.desativaAcumulado(!a);
-		cart_script4.desativaAcumulado(!a);
+		portaAcumulado.SetActive(semAcumulado);
+		divider.SetActive(!semAcumulado);
+        raffleManager.AccumulatedActive = !semAcumulado;
+		cart_script1.desativaAcumulado(!semAcumulado);
+		cart_script2.desativaAcumulado(!semAcumulado);
+		cart_script3.desativaAcumulado(!semAcumulado);
+		cart_script4.desativaAcumulado(!semAcumulado);
 	}
 
 	public virtual void onClick(GameObject car) {
