@@ -188,10 +188,10 @@ public class Farao : MonoBehaviour
 		if (temExtra && Jogou || modoAuto || !btnAposta.GetComponent<Button>().interactable)
 		return;
 
-		string a = car.name;
+		string nome = car.name;
 		// At least one card always stays active, and removing a card shows its empty slot in its
 		// place.
-		if (a == "cartela1Farao"  )
+		if (nome == "cartela1Farao"  )
 		{ if (cartelas > 1)
 			{
 				fundo1.SetActive(true);
@@ -201,7 +201,7 @@ public class Farao : MonoBehaviour
 				somaAposta();
 			}
 		}
-		else if (a == "cartela2Farao")
+		else if (nome == "cartela2Farao")
 		{ if (cartelas > 1) {
 				fundo2.SetActive(true);
 				car.SetActive(false);
@@ -210,7 +210,7 @@ public class Farao : MonoBehaviour
 				somaAposta();
 			}
 		}
-		else if (a == "cartela3Farao")
+		else if (nome == "cartela3Farao")
 		{ if (cartelas > 1)
 			{
 				fundo3.SetActive(true);
@@ -220,7 +220,7 @@ public class Farao : MonoBehaviour
 				somaAposta();
 			}
 		}
-		else if (a == "cartela4Farao"  )
+		else if (nome == "cartela4Farao"  )
 		{ if (cartelas > 1)
 			{
 				car.SetActive(false);
@@ -230,27 +230,27 @@ public class Farao : MonoBehaviour
 				somaAposta();
 			}
 		}
-		else if (a == "fundo1"  ){
+		else if (nome == "fundo1"  ){
 			fundo1.SetActive(false);
 			Cartela1.SetActive(true);
 			cart1a = true;
 			cartelas++;
 
-		} else if (a == "fundo2"  ){
+		} else if (nome == "fundo2"  ){
 		
 			fundo2.SetActive(false);
 			Cartela2.SetActive(true);
 			cart2a = true;
 			cartelas++;
 
-		} else if (a == "fundo3"  ){
+		} else if (nome == "fundo3"  ){
 		
 			fundo3.SetActive(false);
 			Cartela3.SetActive(true); 
 			cart3a = true; 
 			cartelas++;
 
-		} else if (a == "fundo4"){
+		} else if (nome == "fundo4"){
 			car.SetActive(false);
 			Cartela4.SetActive(true);
 			cart4a = true;
