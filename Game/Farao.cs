@@ -892,9 +892,7 @@ public class Farao : MonoBehaviour
 			txtValor.text = extraPrice();
 		else
 			txtValor.text = ValorAposta.ToString();
-		int ai = 0;
-		ai = (int) Math.Ceiling(acumMin);
-		txtAcumulado.text = ai.ToString();
+		txtAcumulado.text = ((int) Math.Ceiling(acumMin)).ToString();
 	}
 
 	public virtual string extraPrice() {
