@@ -260,10 +260,10 @@ public class Farao : MonoBehaviour
 	}
 
 	public virtual void SetAcumulado(int n) {
-		double f = (double) n;
+		double f = n;
 
 		if (acumMin < dbase.acum1max)
-			acumMin = acumMin += f / (double)100 * (double)acupor;
+			acumMin = acumMin += f / 100 * acupor;
 
 		dbase.SetAcumulado(0, acumMin);
 		raffleManager.AccumulatedReward = (int) acumMin;
