@@ -440,8 +440,8 @@ public class Farao : MonoBehaviour
 	public virtual void limpaClones() {
 
 		GameObject[] toDestroy = GameObject.FindGameObjectsWithTag("clone");
-		foreach (GameObject car in toDestroy)
-			Destroy(car);
+		foreach (GameObject bolaClone in toDestroy)
+			Destroy(bolaClone);
 		
 		limpo = true;
 		Jogou = false;
@@ -1056,17 +1056,17 @@ public class Farao : MonoBehaviour
 		return list;
 	}
 
-	public virtual void shuffle(int[] texts) {
+	public virtual void shuffle(int[] valores) {
 		// Fisher-Yates shuffle in place: each slot i swaps with a random slot in [i, Length), and
 		// Range's int overload excludes the upper bound. Every permutation is reachable, and an
 		// empty array is left as it is.
 		int i;
-		for (i = 0; i < texts.Length; i++) {
-			int a = texts[i];
-			int r = UnityEngine.Random.Range(i, texts.Length);
+		for (i = 0; i < valores.Length; i++) {
+			int aux = valores[i];
+			int r = UnityEngine.Random.Range(i, valores.Length);
 
-			texts[i] = texts[r];
-			texts[r] = a;
+			valores[i] = valores[r];
+			valores[r] = aux;
 		}
 	}
 
