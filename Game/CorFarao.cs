@@ -15,7 +15,7 @@ public class CorFarao : UnityEngine.MonoBehaviour
     /// </summary>
     public virtual void Update()
     {
-        if (((UnityEngine.UI.Text)this.GetComponent(typeof(UnityEngine.UI.Text))).text.Contains("Gr")) ((UnityEngine.UI.Graphic)(UnityEngine.UI.Text)this.GetComponent(typeof(UnityEngine.UI.Text))).color = (UnityEngine.Color)new UnityEngine.Color32((byte)0xfe, (byte)0xcb, (byte)0, (byte)0xff);
-        else ((UnityEngine.UI.Graphic)(UnityEngine.UI.Text)this.GetComponent(typeof(UnityEngine.UI.Text))).color = (UnityEngine.Color)new UnityEngine.Color32((byte)0xef, (byte)0xe1, (byte)0xbe, (byte)0xff);
+        if (((UnityEngine.UI.Text)this.GetComponent(typeof(UnityEngine.UI.Text))).text.Contains("Gr")) ((UnityEngine.UI.Text)this.GetComponent(typeof(UnityEngine.UI.Text))).color = new UnityEngine.Color32(0xfe, 0xcb, 0, 0xff);
+        else ((UnityEngine.UI.Text)this.GetComponent(typeof(UnityEngine.UI.Text))).color = new UnityEngine.Color32(0xef, 0xe1, 0xbe, 0xff);
     }
 }
