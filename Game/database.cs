@@ -41,19 +41,16 @@ using UnityEngine;
 	/// on one draw in ten.
 	/// </summary>
 	public virtual bool downDificult () {
-		bool a;
-		double b;
 		porcentagem = 0;
 		// Payout over bets as a percent, e.g. 1200 won on 1000 bet gives 20; stays 0 when nothing
 		// was bet.
-		if (apostadoTotal > 0) porcentagem = (UnityScript.Lang.UnityBuiltins.parseFloat(ganhoTotal) - UnityScript.Lang.UnityBuiltins.parseFloat(apostadoTotal)) / UnityScript.Lang.UnityBuiltins.parseFloat(apostadoTotal) * 100;
+		if (apostadoTotal > 0) porcentagem = ((float)ganhoTotal - (float)apostadoTotal) / (float)apostadoTotal * 100;
         // The upper bound of Range is exclusive, so acc is 1..10.
         int acc = UnityEngine.Random.Range(1, 11);
-        UnityEngine.Debug.Log((object)Boo.Lang.Runtime.RuntimeServices.op_Addition("TOTAL APOSTA: ", (object)apostadoTotal));
-        UnityEngine.Debug.Log((object)Boo.Lang.Runtime.RuntimeServices.op_Addition("TOTAL GANHO: ", (object)ganhoTotal));
-        UnityEngine.Debug.Log((object)Boo.Lang.Runtime.RuntimeServices.op_Addition("PORCENTAGEM: ", (object)porcentagem));
-		if (UnityScript.Lang.UnityBuiltins.parseInt(porcentagem) <= dificul() || acc == 4) a = true; else a = false;
-		return a;
+        UnityEngine.Debug.Log("TOTAL APOSTA: " + apostadoTotal);
+        UnityEngine.Debug.Log("TOTAL GANHO: " + ganhoTotal);
+        UnityEngine.Debug.Log("PORCENTAGEM: " + porcentagem);
+		return (int)porcentagem <= dificul() || acc == 4;
 	}
 	
 	public static void SetDouble (string key, double val) {
