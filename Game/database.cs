@@ -241,13 +241,13 @@ using UnityEngine;
 	
 	public virtual double GetAcumulado (int n)
 	{
-        double a = default(double);
+        double acumulado = 0;
 		// The first jackpot's default comes from the field acum1ini, loaded by GetAdmin, while the
 		// others read their saved settings.
-		if (n == 0) a = GetDouble("acumatual", acum1ini);
-		else if (n == 1) a = GetDouble("Acum2", Acum2Ini());
-		else if (n == 2) a = GetDouble("Acum3", Acum3Ini());
-		return a;
+		if (n == 0) acumulado = GetDouble("acumatual", acum1ini);
+		else if (n == 1) acumulado = GetDouble("Acum2", Acum2Ini());
+		else if (n == 2) acumulado = GetDouble("Acum3", Acum3Ini());
+		return acumulado;
 	}
 	
 	public virtual void ResetAcumulado ()
