@@ -26,11 +26,11 @@ using System.IO;
 	public virtual void setEntrada (int valor, string data, string xmlPath) {
 		if (File.Exists(variaveis.path))
 			Entradas = Load(variaveis.path).Entradas;
-		Entrada saida = new Entrada();
-		saida.Valor = valor;
-		saida.Data = data;
+		Entrada entrada = new Entrada();
+		entrada.Valor = valor;
+		entrada.Data = data;
 		// New records go first, so the list is newest-first, which the screens depend on.
-		Entradas.Insert(0, saida);
+		Entradas.Insert(0, entrada);
 		XmlSerializer serializer = new XmlSerializer(typeof(DataContainer));
 		// FileMode.Create truncates the file before writing the whole list again.
 		Stream stream = new FileStream(xmlPath, FileMode.Create);
