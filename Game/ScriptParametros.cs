@@ -103,8 +103,8 @@ public void Salva() {
 }
 
 public void onValueChanged () {
-	int num2 = (int)(100 - sldDif.value);
-	txtRet.text = num2 + "%";
+	int ret = (int)(100 - sldDif.value);
+	txtRet.text = ret + "%";
 	txtPer.text = sldPerce.value.ToString("F2");
 }
 
