@@ -52,7 +52,7 @@ public void Start(){
 
 public void CarregaValores() {
 	txtSigla.text = dbase.pegaSigla();
-	sldDif.value = (float)dbase.dificul();
+	sldDif.value = dbase.dificul();
 	sldPerce.value = (float)dbase.acupor;
 
 	// The return label is the complement of difficulty: a slider at 30 shows 70%.
@@ -97,7 +97,7 @@ public void Salva() {
 	dbase.SetAcum1Max(acu1Max);
 	dbase.SetAcum2Max(acu2Max);
 	dbase.SetAcum3Max(acu3Max);
-	dbase.SetAcuPor((double)sldPerce.value);
+	dbase.SetAcuPor(sldPerce.value);
 	// The cast truncates, so a fractional slider value is stored rounded down.
 	dbase.SetDificul((int)sldDif.value);
 }
