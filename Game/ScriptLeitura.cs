@@ -40,45 +40,45 @@ public void Start(){
 	dbase.GetLeitura(0); // Contador de Entradas
 	// Counters are stored in cents; each /100f turns them into reais, so 1250 shows as 1250 and R$
 	// 12,50.
-	float Int;
-	Int = dbase.leitura;
+	float contador;
+	contador = dbase.leitura;
 	float EntradasCopec;
 	float Porcerto;
 	float Entradasreal;
-	EntradasCopec = Int;
-	Porcerto = (Int/100f);
-	Entradasreal = (Int/100f);
+	EntradasCopec = contador;
+	Porcerto = (contador/100f);
+	Entradasreal = (contador/100f);
 
-	txtEntradas.text = Int + " " + Entradasreal.ToString("C", ci);
+	txtEntradas.text = contador + " " + Entradasreal.ToString("C", ci);
 
 	dbase.GetLeitura(1); // Contador de Saídas
-	Int = dbase.leitura;
+	contador = dbase.leitura;
 	float SaidasCopec;
 	float Porcerto2;
 	float Saidasreal;
-	SaidasCopec = Int;
-	Porcerto2 = (Int/100f);
-	Saidasreal = (Int/100f);
+	SaidasCopec = contador;
+	Porcerto2 = (contador/100f);
+	Saidasreal = (contador/100f);
 
-	txtSaidas.text = Int + " " + Saidasreal.ToString("C", ci);
+	txtSaidas.text = contador + " " + Saidasreal.ToString("C", ci);
 
 	dbase.GetLeitura(2); // Contador de Apostas
 
-	Int = dbase.leitura;
+	contador = dbase.leitura;
 	float ApostasCopec;
-	ApostasCopec = Int;
+	ApostasCopec = contador;
 	float Porcerto3;
-	Porcerto3 = (Int/100f);
+	Porcerto3 = (contador/100f);
 
 	txtApostas.text = Porcerto3.ToString("C", ci);
 
 	dbase.GetLeitura(3); // Contador de Prêmios
 
-	Int = dbase.leitura;
+	contador = dbase.leitura;
 	float PremiosCopec;
-	PremiosCopec = Int;
+	PremiosCopec = contador;
 	float Porcerto4;
-	Porcerto4 = (Int/100f);
+	Porcerto4 = (contador/100f);
 
 	txtPremios.text = Porcerto4.ToString("C", ci);
 
