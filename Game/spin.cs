@@ -67,9 +67,8 @@ public class spin : MonoBehaviour
 			// It clicks only when the pointer drops back, so each segment gives one click.
 			if(ponteiro.transform.rotation.z != 0)
 			{
-				int newRot = 0;
 				Quaternion newQuat = ponteiro.transform.rotation;
-				newQuat.z = newRot;
+				newQuat.z = 0;
 				ponteiro.transform.rotation = newQuat;
 				AudioManager.Instance.Play( clickAudioClip );
 			}
@@ -125,10 +124,9 @@ public class spin : MonoBehaviour
 		taxa = (tgain / tspent);
 
 		System.Random rd = new System.Random();
-		int numero = default(int);
 		// numero is 0 to 99. Values 0-59 (60%) pick results 0-6. Each band of ten then gives 10%
 		// to results 7-12, 13-17, 18-21, and 22 or 23.
-		numero = rd.Next(100);
+		int numero = rd.Next(100);
 		int resultado = default(int);
 		
 		if(numero >= 60 && numero < 70)
