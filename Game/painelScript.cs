@@ -639,10 +639,10 @@ gainCoinsFX.Run(PlayerPrefs.GetInt("credito", 0), balance, dailyRewardCoinsStart
             Debug.Log("String: " + output);
 
             //Sincronismo e obtençao do creditos de uma unica vez
-            string[] array = output.Split(new char[] { '#' });
+            string[] campos = output.Split(new char[] { '#' });
 
             //Obtem o timer para a recompensa diaria
-            String tServer = array[12];
+            String tServer = campos[12];
 
             Debug.Log("tempo server: " + tServer);
 
@@ -653,11 +653,11 @@ gainCoinsFX.Run(PlayerPrefs.GetInt("credito", 0), balance, dailyRewardCoinsStart
 
             ShowRecompensa();
 
-            if (array[0].Equals("OK"))
+            if (campos[0].Equals("OK"))
             {
-                IncrementaCredito(int.Parse(array[1]));
-                texto.text = array[2];
-                pgtCredito.text = array[3];
+                IncrementaCredito(int.Parse(campos[1]));
+                texto.text = campos[2];
+                pgtCredito.text = campos[3];
                 ExitObterCreditos();
                 ShowDialog();
             }
@@ -698,9 +698,9 @@ gainCoinsFX.Run(PlayerPrefs.GetInt("credito", 0), balance, dailyRewardCoinsStart
 
             Debug.Log("WWW Ok!: " + output);
 
-            string[] array = output.Split(new char[] { '#' });
+            string[] campos = output.Split(new char[] { '#' });
 
-            if (array[0].Equals("OK"))
+            if (campos[0].Equals("OK"))
             {
                 IncrementaCredito(valorDiario);
                 texto.text = "Parabéns ganhou  " + valorDiario + "  créditos diários";
