@@ -45,7 +45,7 @@ public class MenuScript : MonoBehaviour
 		// Only one wheel clone exists at a time. Calls made while it is alive do nothing.
 		if(!clone)
 		{
-			clone = (GameObject) Instantiate(Roleta, Roleta.transform.position, Roleta.transform.rotation);
+			clone = Instantiate(Roleta, Roleta.transform.position, Roleta.transform.rotation);
 			clone.SetActive(true);
 		}
 	}
