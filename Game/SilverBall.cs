@@ -163,30 +163,29 @@ public class SilverBall : MonoBehaviour
 	
 	/// <summary>
 	/// Stake equals bet times active cards. The jackpot is shown only with 4 cards and a bet above
-	/// 2, and the flag a is true when it is hidden.
+	/// 2, and the flag semAcumulado is true when it is hidden.
 	/// </summary>
 	public virtual void somaAposta()
 	{
-		bool a = default(bool);
 		ValorAposta = (aposta*cartelas);
-		int b = (premios[0]*aposta);
-		int c = (premios[1]*aposta);
-		int e = (premios[2]*aposta);
+		int premioMenor = (premios[0]*aposta);
+		int premioMedio = (premios[1]*aposta);
+		int premioMaior = (premios[2]*aposta);
 		ApostaAnim.SetInteger("state", aposta);
 		txtValor.text = ValorAposta.ToString();
-		a = !((cartelas == 4) && (aposta > 2));
-		portaAcumulado.SetActive(a);
-		raffleManager.AccumulatedActive = !a;
+		bool semAcumulado = !((cartelas == 4) && (aposta > 2));
+		portaAcumulado.SetActive(semAcumulado);
+		raffleManager.AccumulatedActive = !semAcumulado;
 
-		divider.SetActive(!a);
+		divider.SetActive(!semAcumulado);
 
-        cart_script1.desativaAcumulado(!a);
-		cart_script2.desativaAcumulado(!a);
-		cart_script3.desativaAcumulado(!a);
-		cart_script4.desativaAcumulado(!a);
-		for (int g = 0; (g < (txtcAposta).Length); g++)
+        cart_script1.desativaAcumulado(!semAcumulado);
+		cart_script2.desativaAcumulado(!semAcumulado);
+		cart_script3.desativaAcumulado(!semAcumulado);
+		cart_script4.desativaAcumulado(!semAcumulado);
+		for (int i = 0; (i < (txtcAposta).Length); i++)
 		{
-			txtcAposta[g].text = ("Aposta: " + aposta);
+			txtcAposta[i].text = ("Aposta: " + aposta);
 		}
 	}
 	
@@ -205,8 +204,8 @@ public class SilverBall : MonoBehaviour
 		{
 			return;
 		}
-		string a = car.name;
-		if ((a == "Cartela1"))
+		string nome = car.name;
+		if ((nome == "Cartela1"))
 		{
 			if ((cartelas > 1))
 			{
@@ -219,7 +218,7 @@ public class SilverBall : MonoBehaviour
 		}
 		else
 		{
-			if ((a == "Cartela2"))
+			if ((nome == "Cartela2"))
 			{
 				if ((cartelas > 1))
 				{
@@ -232,7 +231,7 @@ public class SilverBall : MonoBehaviour
 			}
 			else
 			{
-				if ((a == "Cartela3"))
+				if ((nome == "Cartela3"))
 				{
 					if ((cartelas > 1))
 					{
@@ -245,7 +244,7 @@ public class SilverBall : MonoBehaviour
 				}
 				else
 				{
-					if ((a == "Cartela4"))
+					if ((nome == "Cartela4"))
 					{
 						if ((cartelas > 1))
 						{
@@ -258,7 +257,7 @@ public class SilverBall : MonoBehaviour
 					}
 					else
 					{
-						if ((a == "fundo1"))
+						if ((nome == "fundo1"))
 						{
 							Debug.Log("fundo1");
 							fundo1.SetActive(false);
@@ -268,7 +267,7 @@ public class SilverBall : MonoBehaviour
 						}
 						else
 						{
-							if ((a == "fundo2"))
+							if ((nome == "fundo2"))
 							{
 								Debug.Log("fundo2");
 								fundo2.SetActive(false);
@@ -278,7 +277,7 @@ public class SilverBall : MonoBehaviour
 							}
 							else
 							{
-								if ((a == "fundo3"))
+								if ((nome == "fundo3"))
 								{
 									fundo3.SetActive(false);
 									Cartela3.SetActive(true);
@@ -287,7 +286,7 @@ public class SilverBall : MonoBehaviour
 								}
 								else
 								{
-									if ((a == "fundo4"))
+									if ((nome == "fundo4"))
 									{
 										car.SetActive(false);
 										Cartela4.SetActive(true);
@@ -311,18 +310,18 @@ public class SilverBall : MonoBehaviour
 	/// </summary>
 	public virtual void SetAcumulado(int n)
 	{
-		double a = n;
+		double valor = n;
 		if ((acumMin < dbase.acum1max))
 		{
-			acumMin = (acumMin + ((a/(float)(100))*acupor));
+			acumMin = (acumMin + ((valor/100f)*acupor));
 		}
 		dbase.SetAcumulado(0, acumMin);
 		raffleManager.AccumulatedReward = (int)acumMin;
-		double b = (Math.Ceiling(acumMin)/aposta);
-		cart_script1.setAcumulado((int)b);
-		cart_script2.setAcumulado((int)b);
-		cart_script3.setAcumulado((int)b);
-		cart_script4.setAcumulado((int)b);
+		double porAposta = (Math.Ceiling(acumMin)/aposta);
+		cart_script1.setAcumulado((int)porAposta);
+		cart_script2.setAcumulado((int)porAposta);
+		cart_script3.setAcumulado((int)porAposta);
+		cart_script4.setAcumulado((int)porAposta);
 	}
 	
 	public virtual void GetDbValues()
@@ -373,19 +372,19 @@ public class SilverBall : MonoBehaviour
 		fundo3.SetActive(false);
 		fundo4.SetActive(false);
 
-		for (int e = 0; (e < 8); e++)
+		for (int i = 0; (i < 8); i++)
 		{
-			extraGratis[e].SetActive(false);
-			cancelada[e].SetActive(false);
+			extraGratis[i].SetActive(false);
+			cancelada[i].SetActive(false);
 		}
 		somaAposta();
 		yield return new WaitForSeconds(0.1f);
 		StartCoroutine(setNumeros());
 		bolas = new int[(60)];
 		numeros = new int[(90)];
-		for (int b = 0; (b < 90); b++)
+		for (int i = 0; (i < 90); i++)
 		{
-			numeros[b] = (b + 1);
+			numeros[i] = (i + 1);
 		}
 		Reset();
 	}
@@ -396,7 +395,7 @@ public class SilverBall : MonoBehaviour
 	/// </summary>
 	public virtual void doClone(string num)
 	{
-		int a = bolas[sorteadas];
+		int numero = bolas[sorteadas];
 		if ((vez == 0))
 		{
 			if ((sorteadas < 18))
@@ -418,14 +417,14 @@ public class SilverBall : MonoBehaviour
 			// branches set it, in opposite order.
 			bolao.transform.SetAsLastSibling();
 			clone.transform.SetSiblingIndex(1);
-			myPathSilver c = ((myPathSilver)(clone.GetComponent("myPathSilver")));
-			c.cor = a;
-			c.setCor(a);
+			myPathSilver caminho = ((myPathSilver)(clone.GetComponent("myPathSilver")));
+			caminho.cor = numero;
+			caminho.setCor(numero);
 			if ((turbo))
 			{
-				c.speed = 40f;
+				caminho.speed = 40f;
 			}
-			c.terminou = false;
+			caminho.terminou = false;
 			vez = 1;
 		}
 		else
@@ -447,14 +446,14 @@ public class SilverBall : MonoBehaviour
 			}
 			clone.transform.SetSiblingIndex(1);
 			bolao.transform.SetAsLastSibling();
-			myPathSilver d = ((myPathSilver)(clone.GetComponent("myPathSilver")));
-			d.cor = a;
-			d.setCor(a);
+			myPathSilver caminho = ((myPathSilver)(clone.GetComponent("myPathSilver")));
+			caminho.cor = numero;
+			caminho.setCor(numero);
 			if ((turbo))
 			{
-				d.speed = 40f;
+				caminho.speed = 40f;
 			}
-			d.terminou = false;
+			caminho.terminou = false;
 			vez = 0;
 		}
 		clone.tag = "clone";
@@ -468,7 +467,7 @@ public class SilverBall : MonoBehaviour
 		bolao.SetActive(false);
 		ligaExtra.SetActive(false);
 		txtExtraPrice.text = string.Empty;
-		int a;
+		int i;
 		fim1.transform.position = new Vector3(stpx1, (fim1.transform.position.y), (fim1.transform.position.z));
 		fim2.transform.position = new Vector3(stpx2, (fim2.transform.position.y), (fim2.transform.position.z));
 		fim3.transform.position = new Vector3((fim3.transform.position.x), stpy1, (fim3.transform.position.z));
@@ -485,10 +484,10 @@ public class SilverBall : MonoBehaviour
 		cancelaCompra = false;
 		temGratis = false;
 		somaAposta();
-		for (a = 0; (a < 8); a++)
+		for (i = 0; (i < 8); i++)
 		{
-			extraGratis[a].SetActive(false);
-			cancelada[a].SetActive(false);
+			extraGratis[i].SetActive(false);
+			cancelada[i].SetActive(false);
 		}
 		temGratis = false;
 		limpaClones();
@@ -502,24 +501,24 @@ public class SilverBall : MonoBehaviour
 	public virtual void cancelaExtra()
 	{
 		bolas = raffleManager.GetAllRaffledNumbers().ToArray();
-		for (int a = 0; (a < 8); a++)
+		for (int i = 0; (i < 8); i++)
 		{
-			extraGratis[a].SetActive(false);
+			extraGratis[i].SetActive(false);
 		}
-		for (int b = extraI; (b < 8); b++)
+		for (int i = extraI; (i < 8); i++)
 		{
-			clone = (GameObject)Instantiate(bola, extraPos[b].position, extraPos[b].rotation);
+			clone = (GameObject)Instantiate(bola, extraPos[i].position, extraPos[i].rotation);
 			((myPathSilver)(clone.GetComponent("myPathSilver"))).setCor(bolas[curBall]);
 			curBall++;
 			clone.tag = "clone";
-			cancelada[b].SetActive(true);
+			cancelada[i].SetActive(true);
 		}
 	}
 	
 	public virtual void limpaClones()
 	{
 		GameObject[] foundgameobjects = GameObject.FindGameObjectsWithTag("clone");
-		for (int uaa = 0; (uaa < (foundgameobjects).Length); uaa++) Destroy(foundgameobjects[uaa]);
+		for (int i = 0; (i < (foundgameobjects).Length); i++) Destroy(foundgameobjects[i]);
 		Jogou = false;
 		btnJoga.GetComponent<UnityEngine.UI.Button>().interactable = true;
 		btnTurbo.GetComponent<UnityEngine.UI.Button>().interactable = true;
@@ -713,27 +712,26 @@ public class SilverBall : MonoBehaviour
 	public virtual void simula()
 	{
 		cart_script1.Reset();
-		int a = UnityEngine.Random.Range(1, 7);
-		int b = (int)(a);
-		if ((b == 1))
+		int r = UnityEngine.Random.Range(1, 7);
+		if ((r == 1))
 		{
 			StartCoroutine(simula_linha1());
 		}
 		else
 		{
-			if ((b == 2))
+			if ((r == 2))
 			{
 				StartCoroutine(simula_linha2());
 			}
 			else
 			{
-				if ((b == 3))
+				if ((r == 3))
 				{
 					StartCoroutine(simula_linha3());
 				}
 				else
 				{
-					if ((b == 4))
+					if ((r == 4))
 					{
 						StartCoroutine(simula_linha1());
 						StartCoroutine(simula_linha2());
@@ -741,21 +739,21 @@ public class SilverBall : MonoBehaviour
 					}
 					else
 					{
-						if ((b == 5))
+						if ((r == 5))
 						{
 							StartCoroutine(simula_linha2());
 							StartCoroutine(simula_linha3());
 						}
 						else
 						{
-							if ((b == 6))
+							if ((r == 6))
 							{
 								StartCoroutine(simula_linha1());
 								StartCoroutine(simula_linha3());
 							}
 							else
 							{
-								if ((b == 7))
+								if ((r == 7))
 								{
 									StartCoroutine(simula_linha1());
 									StartCoroutine(simula_linha2());
@@ -1008,10 +1006,8 @@ public class SilverBall : MonoBehaviour
 		{
 			txtExtraPrice.text = string.Empty;
 		}
-		int a;
-		a = default(int);
-		a = (int)(Math.Ceiling(acumMin));
-		txtAcumulado.text = a.ToString();
+		int ac = (int)(Math.Ceiling(acumMin));
+		txtAcumulado.text = ac.ToString();
 	}
 	
 	/// <summary>
@@ -1021,29 +1017,28 @@ public class SilverBall : MonoBehaviour
 	/// </summary>
 	public virtual string extraPrice()
 	{
-		int a;
-		a = default(int);
-		string b;
+		int n;
+		string rtn;
 		if ((temGratis && (GratisPos == curBall)))
 		{
 			Price = 0;
 			eg.SetActive(true);
-			b = "0";
+			rtn = "0";
 		}
 		else
 		{
 			eg.SetActive(false);
-			a = (((cart_script1.valorExtra() + cart_script2.valorExtra()) + cart_script3.valorExtra()) 
+			n = (((cart_script1.valorExtra() + cart_script2.valorExtra()) + cart_script3.valorExtra()) 
 			    + cart_script4.valorExtra());
-			a = (a*aposta);
-			if ((a <= 0))
+			n = (n*aposta);
+			if ((n <= 0))
 			{
-				a = aposta;
+				n = aposta;
 			}
-			Price = a;
-			b = a.ToString();
+			Price = n;
+			rtn = n.ToString();
 		}
-		return b;
+		return rtn;
 	}
 	
 	/// <summary>
@@ -1052,14 +1047,13 @@ public class SilverBall : MonoBehaviour
 	/// </summary>
 	public virtual void daGratis()
 	{
-		int a;
-		a = default(int);
+		int pos;
 		if ((UnityEngine.Random.Range(1, 10) > 5))
 		{
-			a = UnityEngine.Random.Range(0, 7);
-			extraGratis[a].SetActive(true);
+			pos = UnityEngine.Random.Range(0, 7);
+			extraGratis[pos].SetActive(true);
 			temGratis = true;
-			GratisPos = (33 + a);
+			GratisPos = (33 + pos);
 		}
 	}
 	
@@ -1089,10 +1083,10 @@ public class SilverBall : MonoBehaviour
 					int sc = 0;
 					while ((sc < 30))
 					{
-						float a = (bolao.transform.localScale.x - 0.01f);
-						bolao.transform.localScale = new Vector3(a, (bolao.transform.localScale.y), (bolao.transform.localScale.z));
-						float b = (bolao.transform.localScale.y - 0.011f);
-						bolao.transform.localScale = new Vector3((bolao.transform.localScale.x), b, (bolao.transform.localScale.z));
+						float escalaX = (bolao.transform.localScale.x - 0.01f);
+						bolao.transform.localScale = new Vector3(escalaX, (bolao.transform.localScale.y), (bolao.transform.localScale.z));
+						float escalaY = (bolao.transform.localScale.y - 0.011f);
+						bolao.transform.localScale = new Vector3((bolao.transform.localScale.x), escalaY, (bolao.transform.localScale.z));
 						yield return new WaitForSeconds(0.01f);
 						sc++;
 					}
@@ -1169,12 +1163,12 @@ public class SilverBall : MonoBehaviour
 		sorted3.Sort();
 		sorted4.Sort();
 		
-		for (int i2 = 0; (i2 < 15); i2++)
+		for (int i = 0; (i < 15); i++)
 		{
-			cart_script1.setNum(i2, ((int)(sorted[i2])));
-			cart_script2.setNum(i2, ((int)(sorted2[i2])));
-			cart_script3.setNum(i2, ((int)(sorted3[i2])));
-			cart_script4.setNum(i2, ((int)(sorted4[i2])));
+			cart_script1.setNum(i, ((int)(sorted[i])));
+			cart_script2.setNum(i, ((int)(sorted2[i])));
+			cart_script3.setNum(i, ((int)(sorted3[i])));
+			cart_script4.setNum(i, ((int)(sorted4[i])));
 		}
 		cart_script1.Reset();
 		cart_script2.Reset();
@@ -1204,18 +1198,18 @@ public class SilverBall : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Fisher-Yates shuffle in place: slot uaa swaps with a random index in [uaa, Length), since
+	/// Fisher-Yates shuffle in place: slot i swaps with a random index in [i, Length), since
 	/// Random.Range with ints excludes the upper bound. An empty array is left untouched.
 	/// </summary>
-	public virtual void shuffle(int[] texts)
+	public virtual void shuffle(int[] arr)
 	{
-		int uaa = default(int);
-		for (; (uaa < (texts).Length); uaa++)
+		int i = default(int);
+		for (; (i < (arr).Length); i++)
 		{
-			int i = texts[uaa];
-			int dio = UnityEngine.Random.Range(uaa, (texts).Length);
-			texts[uaa] = texts[dio];
-			texts[dio] = i;
+			int tmp = arr[i];
+			int j = UnityEngine.Random.Range(i, (arr).Length);
+			arr[i] = arr[j];
+			arr[j] = tmp;
 		}
 	}
 	
