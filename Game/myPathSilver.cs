@@ -63,7 +63,7 @@ public class myPathSilver : MonoBehaviour
             {
                 // After the last point, curPath equals Length, the outer condition fails, and the
                 // ball stays there; terminou is never set on this path.
-                if (curPath < myPath.LongLength && iniciou == true)
+                if (curPath < myPath.Length && iniciou == true)
                 {
                     curPath++;
                     if (curPath <= myPath.Length - 1)
@@ -75,40 +75,40 @@ public class myPathSilver : MonoBehaviour
                         {
                             if (pfinal != null)
                             {
-                                float value = pfinal.transform.position.x - reducao;
-                                Vector3 _S = pfinal.transform.position;
-                                _S.x = value;
-                                pfinal.transform.position =  _S;
+                                float novoX = pfinal.transform.position.x - reducao;
+                                Vector3 posicao = pfinal.transform.position;
+                                posicao.x = novoX;
+                                pfinal.transform.position =  posicao;
                             }
                         }
                         else
                         {
                             if (pfinal != null)
                             {
-                                float value = pfinal.transform.position.x + reducao;
-                                Vector3 _S = pfinal.transform.position;
-                                _S.x = value;
-                                pfinal.transform.position = _S;
+                                float novoX = pfinal.transform.position.x + reducao;
+                                Vector3 posicao = pfinal.transform.position;
+                                posicao.x = novoX;
+                                pfinal.transform.position = posicao;
                             }
                         }
                         if (reducaodn == false)
                         {
                             if (pfinal != null)
                             {
-                                float value = pfinal.transform.position.y + reducaoy;
-                                Vector3 _S = pfinal.transform.position;
-                                _S.y = value;
-                                pfinal.transform.position = _S;
+                                float novoY = pfinal.transform.position.y + reducaoy;
+                                Vector3 posicao = pfinal.transform.position;
+                                posicao.y = novoY;
+                                pfinal.transform.position = posicao;
                             }
                         }
                         else
                         {
                             if (pfinal != null)
                             {
-                                float value = pfinal.transform.position.y - reducaoy;
-                                Vector3 _S = pfinal.transform.position;
-                                _S.y = value;
-                                pfinal.transform.position = _S;
+                                float novoY = pfinal.transform.position.y - reducaoy;
+                                Vector3 posicao = pfinal.transform.position;
+                                posicao.y = novoY;
+                                pfinal.transform.position = posicao;
                             }
                         }
                     }
@@ -118,10 +118,8 @@ public class myPathSilver : MonoBehaviour
                 terminou = true;
             // Only the quaternion's z part is set to zero, not the angle, so the result is not a
             // true reset. The Rotate spin above is undone each frame only as far as this allows.
-            float zz = transform.rotation.z;
-            zz = 0;
             Quaternion rot = transform.rotation;
-            rot.z = zz;
+            rot.z = 0;
             transform.rotation = rot;
         }
     }
