@@ -343,7 +343,7 @@ public class NineBals : MonoBehaviour
 		numeros = new int[90];
 		for (var i = 0; i < 90; i++)
 		{
-			numeros[i] = (int)(i + 1);
+			numeros[i] = i + 1;
 		}
 		pnx = e_painel.transform.position.x;
 		Reset();
@@ -424,9 +424,8 @@ public class NineBals : MonoBehaviour
 		int i;
 		if (painel_aberto)
 		{
-			var painelX = pnx;
 			var posicao = e_painel.transform.position;
-			posicao.x = painelX;
+			posicao.x = pnx;
 			e_painel.transform.position = posicao;
 		}
 		for (i = 0; i < 9; i++)
@@ -621,9 +620,9 @@ public class NineBals : MonoBehaviour
 	/// </summary>
 	public virtual void FixEntrada()
 	{
-		var b = System.Globalization.CultureInfo.CreateSpecificCulture("PT-BR");
-		var d = DateTime.Now;
-		var dtstr = d.ToString("d", b) + " - " + d.ToString("t", b);
+		var brCulture = System.Globalization.CultureInfo.CreateSpecificCulture("PT-BR");
+		var data = DateTime.Now;
+		var dtstr = data.ToString("d", brCulture) + " - " + data.ToString("t", brCulture);
 		if (!(eFix <= 0))
 		{
 			es.setEntrada((int) eFix, dtstr, variaveis.path);
@@ -635,8 +634,7 @@ public class NineBals : MonoBehaviour
 	public new virtual void Update()
 	{
 		drawTexts();
-		var txt_cre = "Crédito " + creditos.ToString();
-		txtCredito.text = txt_cre;
+		txtCredito.text = "Crédito " + creditos.ToString();
 		return;
 	}
 
@@ -973,7 +971,6 @@ public class NineBals : MonoBehaviour
 	public virtual string extraPrice()
 	{
 		int n;
-		n = 0;
 		string rtn;
 		if (temGratis && GratisPos == curBall)
 		{
@@ -1170,12 +1167,12 @@ public class NineBals : MonoBehaviour
 
 	public virtual List<int> ArrayToIntList(Array array)
 	{
-		var uintArray = new List<int>();
+		var intList = new List<int>();
 		for (var i = 0; i < array.Count; ++i)
 		{
-			uintArray.Add(RuntimeServices.UnboxInt32(array[i]));
+			intList.Add(RuntimeServices.UnboxInt32(array[i]));
 		}
-		return uintArray;
+		return intList;
 	}
 
 	/// <summary>
