@@ -168,12 +168,12 @@ public class CartelaSilver : MonoBehaviour
     public virtual void pisca()
     {
         bool blink = true;
-        int i = 0, qntNa1 = 0;
+        int i = 0, qntNaLinha = 0;
         for (i = 0; i < 5; i++)
             if (curPatern[l1p[i]] == blink)
-                qntNa1++;
+                qntNaLinha++;
 
-        if (qntNa1 == 4)
+        if (qntNaLinha == 4)
         {
             if (!piscando_l1)
             {
@@ -186,7 +186,7 @@ public class CartelaSilver : MonoBehaviour
                     }
             }
         }
-        else if (qntNa1 == 5)
+        else if (qntNaLinha == 5)
         {
             for (i = 0; i < 5; i++)
                 setFeito(l1p[i]);
@@ -196,12 +196,12 @@ public class CartelaSilver : MonoBehaviour
             if (!notificou1) notifica();
         }
 
-        qntNa1 = 0;
+        qntNaLinha = 0;
         for (i = 0; i < 5; i++)
             if (curPatern[l2p[i]] == blink)
-                qntNa1++;
+                qntNaLinha++;
 
-        if (qntNa1 == 4)
+        if (qntNaLinha == 4)
         {
             if (!piscando_l2)
             {
@@ -214,7 +214,7 @@ public class CartelaSilver : MonoBehaviour
                     }
             }
         }
-        else if (qntNa1 == 5)
+        else if (qntNaLinha == 5)
         {
             for (i = 0; i < 5; i++)
                 setFeito(l2p[i]);
@@ -223,12 +223,12 @@ public class CartelaSilver : MonoBehaviour
             if (!notificou2) notifica();
         }
 
-        qntNa1 = 0;
+        qntNaLinha = 0;
         for (i = 0; i < 5; i++)
             if (curPatern[l3p[i]] == blink)
-                qntNa1++;
+                qntNaLinha++;
 
-        if (qntNa1 == 4)
+        if (qntNaLinha == 4)
         {
             if (!piscando_l3)
             {
@@ -241,7 +241,7 @@ public class CartelaSilver : MonoBehaviour
                     }
             }
         }
-        else if (qntNa1 == 5)
+        else if (qntNaLinha == 5)
         {
             for (i = 0; i < 5; i++)
                 setFeito(l3p[i]);
