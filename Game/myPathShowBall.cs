@@ -97,43 +97,35 @@ public class myPathShowBall : MonoBehaviour
 					{
 						if (pfinal != null)
 						{
-							float num = pfinal.transform.position.x - reducao;
+							float x = pfinal.transform.position.x - reducao;
 							Vector3 position = pfinal.transform.position;
-							float num2;
-							position.x = num2 = num;
-							Vector3 vector;
-							pfinal.transform.position = vector = position;
+							position.x = x;
+							pfinal.transform.position = position;
 						}
 					}
 					else if (pfinal != null)
 					{
-						float num3 = pfinal.transform.position.x + reducao;
-						Vector3 position2 = pfinal.transform.position;
-						float num4;
-						position2.x = num4 = num3;
-						Vector3 vector2;
-						pfinal.transform.position = vector2 = position2;
+						float x = pfinal.transform.position.x + reducao;
+						Vector3 position = pfinal.transform.position;
+						position.x = x;
+						pfinal.transform.position = position;
 					}
 					if (!reducaodn)
 					{
 						if (pfinal != null)
 						{
-							float num5 = pfinal.transform.position.y + reducaoy;
-							Vector3 position3 = pfinal.transform.position;
-							float num6;
-							position3.y = num6 = num5;
-							Vector3 vector3;
-							pfinal.transform.position = vector3 = position3;
+							float y = pfinal.transform.position.y + reducaoy;
+							Vector3 position = pfinal.transform.position;
+							position.y = y;
+							pfinal.transform.position = position;
 						}
 					}
 					else if (pfinal != null)
 					{
-						float num7 = pfinal.transform.position.y - reducaoy;
-						Vector3 position4 = pfinal.transform.position;
-						float num8;
-						position4.y = num8 = num7;
-						Vector3 vector4;
-						pfinal.transform.position = vector4 = position4;
+						float y = pfinal.transform.position.y - reducaoy;
+						Vector3 position = pfinal.transform.position;
+						position.y = y;
+						pfinal.transform.position = position;
 					}
 				}
 			}
@@ -145,12 +137,9 @@ public class myPathShowBall : MonoBehaviour
 			terminou = true;
 			if (!isExtra)
 			{
-				int num9 = 0;
 				Quaternion rotation = transform.rotation;
-				float num10;
-				rotation.z = num10 = num9;
-				Quaternion quaternion;
-				transform.rotation = quaternion = rotation;
+				rotation.z = 0f;
+				transform.rotation = rotation;
 			}
 			else if (animou)
 				transform.eulerAngles = new Vector3((float)0, (float)0, (float)45);
