@@ -1,9 +1,7 @@
 using System;
 using System.Collections;
-using Boo.Lang.Runtime;
 using UnityEngine;
 using UnityScript.Lang;
-using Array = System.Array;
 
 [Serializable]
 public class myPathShowBall : MonoBehaviour
@@ -55,7 +53,7 @@ public class myPathShowBall : MonoBehaviour
 	public virtual void setCor(int c)
 	{
 		number = c;
-		anim.Play(RuntimeServices.op_Addition("sb", c.ToString()), 0);
+		anim.Play("sb" + c.ToString(), 0);
 	}
 	
 	public virtual void Start()
@@ -67,30 +65,30 @@ public class myPathShowBall : MonoBehaviour
 		// Only objects tagged "clone" move; the template stays put.
 		if (gameObject.tag != "clone")
 			return;
-		if (anim != null && !iniciou && ((Array) myPath).Length > 0)
+		if (anim != null && !iniciou && myPath.Length > 0)
 		{
 			iniciou = true;
 			curPath = 0;
 			pos = myPath[0];
 		}
-		if (!terminou && curPath < ((Array) myPath).Length)
+		if (!terminou && curPath < myPath.Length)
 		{
 			if (girar)
 				if (curPath == 0)
-					transform.Rotate((float)0, (float)0, 1.5f * speed);
+					transform.Rotate(0f, 0f, 1.5f * speed);
 				else
-					transform.Rotate((float)0, (float)0, -1.5f * speed);
+					transform.Rotate(0f, 0f, -1.5f * speed);
 			if (transform.position != pos.position)
 				transform.position = Vector2.MoveTowards(transform.position, pos.position, Time.deltaTime * speed);
 			else
 			{
 				// Advances only after reaching the current waypoint exactly; MoveTowards clamps so
 				// the equality is eventually met.
-				if (curPath < ((Array) myPath).LongLength && iniciou)
+				if (curPath < myPath.Length && iniciou)
 					curPath++;
-				if (curPath <= ((Array) myPath).Length - 1)
+				if (curPath <= myPath.Length - 1)
 					pos = myPath[curPath];
-				else if (curPath == ((Array) myPath).Length && !moveu)
+				else if (curPath == myPath.Length && !moveu)
 				{
 					moveu = true;
 					if (!esquerda)
@@ -142,7 +140,7 @@ public class myPathShowBall : MonoBehaviour
 				transform.rotation = rotation;
 			}
 			else if (animou)
-				transform.eulerAngles = new Vector3((float)0, (float)0, (float)45);
+				transform.eulerAngles = new Vector3(0f, 0f, 45f);
 			else if (isExtra && !animou && terminou && !animando)
 			{
 				animando = true;
@@ -153,7 +151,7 @@ public class myPathShowBall : MonoBehaviour
 	
 	public virtual IEnumerator anima()
 	{
-		transform.Rotate((float)0, (float)0, 3 * speed);
+		transform.Rotate(0f, 0f, 3 * speed);
 		yield return new WaitForSeconds(0.1f);
 		animou = true;
 	}
