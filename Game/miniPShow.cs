@@ -1,10 +1,8 @@
 using System;
-using Boo.Lang;
 using Boo.Lang.Runtime;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityScript.Lang;
-using Array = System.Array;
 
 [Serializable]
 public class miniPShow : MonoBehaviour
@@ -43,7 +41,7 @@ public class miniPShow : MonoBehaviour
 	public virtual void desligaBloco(int[] bl)
 	{
 		int a = default(int);
-		for (; a < ((Array) bl).Length; a++)
+		for (; a < bl.Length; a++)
 		{
 			vm[bl[a]] = false;
 			transp(bl[a]);
@@ -69,7 +67,7 @@ public class miniPShow : MonoBehaviour
 	
 	public virtual void Start()
 	{
-		InvokeRepeating("doPiscada", (float)0, 0.2f);
+		InvokeRepeating("doPiscada", 0f, 0.2f);
 	}
 	
 	public virtual void Update()
