@@ -1,5 +1,4 @@
 using System;
-using Boo.Lang;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityScript.Lang;
@@ -39,7 +38,7 @@ public class extraCorSB : MonoBehaviour
 	
 	public virtual void Start()
 	{
-		InvokeRepeating("blink", (float)0, 0.3f);
+		InvokeRepeating("blink", 0f, 0.3f);
 	}
 	
 	public virtual void Update()
