@@ -1,5 +1,4 @@
 using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
 using UnityScript.Lang;
 
@@ -22,7 +21,7 @@ public class sbCtl : MonoBehaviour
 	/// </summary>
 	public virtual void setNum(int n)
 	{
-		anim.Play(RuntimeServices.op_Addition("sb", n.ToString()), 0);
+		anim.Play("sb" + n.ToString(), 0);
 	}
 	
 	public virtual void Update()
