@@ -273,8 +273,7 @@ public class ShowBall3 : MonoBehaviour
         {
             // Each prize label shows the base prize times the per-card bet, for example 40 at bet
             // 5 shows 200.
-            int num = premios[index] * aposta;
-            txtPremios[index].text = num.ToString();
+            txtPremios[index].text = (premios[index] * aposta).ToString();
         }
         somaAposta();
     }
@@ -683,11 +682,10 @@ public class ShowBall3 : MonoBehaviour
 
     public virtual void SetAcumulado(int n)
     {
-        double num = n;
         // The jackpot grows by acupor percent of the amount spent, and stops growing once it
         // reaches acum1max. For example, 12 at 5% adds 0.6.
         if (acumMin < dbase.acum1max)
-            acumMin += num / 100.0 * acupor;
+            acumMin += n / 100.0 * acupor;
         dbase.SetAcumulado(0, acumMin);
         // The jackpot is kept as a double so fractions add up; the raffle manager and the cards
         // get the truncated integer.
@@ -756,8 +754,7 @@ public class ShowBall3 : MonoBehaviour
         fimx5 = fim5.position.x;
         for (int index = 0; index < txtPremios.Length; ++index)
         {
-            int num = premios[index] * aposta;
-            txtPremios[index].text = num.ToString();
+            txtPremios[index].text = (premios[index] * aposta).ToString();
         }
         bolas = new int[60];
         numeros = new int[90];
@@ -806,8 +803,7 @@ public class ShowBall3 : MonoBehaviour
     public virtual void Update()
     {
         // The jackpot shown is rounded up, so any fraction shows as the next whole number.
-        int num = (int)Math.Ceiling(acumMin);
-        txtAcumulado.text = num.ToString();
+        txtAcumulado.text = ((int)Math.Ceiling(acumMin)).ToString();
         txtCreditos.text = creditos.ToString(string.Empty);
         // extraPrice also sets Price and the free-ball marker, so it runs every frame while the
         // price is shown.
