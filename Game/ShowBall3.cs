@@ -125,18 +125,18 @@ public class ShowBall3 : MonoBehaviour
     private int cnt;
     private bool canTouch = true;
 
-    public virtual void shuffle(int[] texts)
+    public virtual void shuffle(int[] valores)
     {
         int index = 0;
-        for (; index < texts.Length; index++)
+        for (; index < valores.Length; index++)
         {
-            int value = texts[index];
+            int value = valores[index];
             // Fisher-Yates shuffle: the swap partner is taken from index up to the end (Range's
             // int form excludes the max), so every permutation is equally likely and the array
             // keeps the same values, just reordered.
-            int num = UnityEngine.Random.Range(index, texts.Length);
-            texts[index] = texts[num];
-            texts[num] = value;
+            int troca = UnityEngine.Random.Range(index, valores.Length);
+            valores[index] = valores[troca];
+            valores[troca] = value;
         }
     }
 
@@ -364,7 +364,7 @@ public class ShowBall3 : MonoBehaviour
             SetAcumulado(Price);
             SetDbValues();
             bolas[curBall] = raffleManager.RaffleExtra(Price);
-            int num1 = bolas[curBall];
+            int bni = bolas[curBall];
             // The first five extras use one ball prefab and the next five another; from the tenth
             // on no clone is made.
             if (extraIndex < 5)
@@ -385,7 +385,7 @@ public class ShowBall3 : MonoBehaviour
                 // comprada marks which of the ten extra slots were bought, so cancelling only
                 // shows the slots after the last one bought.
                 comprada[extraIndex] = true;
-                psb.setCor(num1);
+                psb.setCor(bni);
                 psb.terminou = false;
                 if (cart1a)
                     Cartela1_s.check(bolas[curBall]);
@@ -985,7 +985,7 @@ public class ShowBall3 : MonoBehaviour
 
     public IEnumerator setNumeros()
     {
-        int[] num = new int[90];
+        int[] copia = new int[90];
         UnityScript.Lang.Array sorted = new UnityScript.Lang.Array();
         UnityScript.Lang.Array sorted2 = new UnityScript.Lang.Array();
         UnityScript.Lang.Array sorted3 = new UnityScript.Lang.Array();
@@ -995,13 +995,13 @@ public class ShowBall3 : MonoBehaviour
         // The shuffled pool is copied, then cards are dealt as four blocks of 15 from the first 60
         // numbers, so no number appears on two cards.
         for (int index = 0; index < 90; ++index)
-            num[index] = numeros[index];
+            copia[index] = numeros[index];
         for (int index = 0; index < 15; ++index)
         {
-            sorted[index] = num[index];
-            sorted2[index] = num[index + 15];
-            sorted3[index] = num[index + 30];
-            sorted4[index] = num[index + 45];
+            sorted[index] = copia[index];
+            sorted2[index] = copia[index + 15];
+            sorted3[index] = copia[index + 30];
+            sorted4[index] = copia[index + 45];
         }
         // Each card's numbers are sorted before they are placed in its cells.
         sorted.Sort();
@@ -1077,10 +1077,10 @@ public class ShowBall3 : MonoBehaviour
 
     public virtual void check_Premio()
     {
-        int num = Cartela1_s.Ganho() + Cartela2_s.Ganho() + Cartela3_s.Ganho() + Cartela4_s.Ganho();
+        int ganho = Cartela1_s.Ganho() + Cartela2_s.Ganho() + Cartela3_s.Ganho() + Cartela4_s.Ganho();
         posPremio = Cartela1_s.posPremio() + Cartela2_s.posPremio() + Cartela3_s.posPremio() + Cartela4_s.posPremio();
         txtPosPremio.text = posPremio.ToString();
-        premio = num;
+        premio = ganho;
         if (premio > 0)
         {
             txtPremio.text = premio.ToString(string.Empty);
