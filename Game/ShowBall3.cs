@@ -199,7 +199,7 @@ public class ShowBall3 : MonoBehaviour
         podeResetar = false;
         infAni.Play("st", 0);
         Bolao.SetActive(true);
-        bolaoCor.Play("b" + (object)bolas[curBall], 0);
+        bolaoCor.Play("b" + bolas[curBall], 0);
         // The first 30 balls come from the prebuilt raffle list; indices 30 and up are reserved
         // for extra balls.
         while (curBall < 30)
@@ -208,7 +208,7 @@ public class ShowBall3 : MonoBehaviour
             // finish before the next one is shown.
             while (Cartela1_s.anySound() || Cartela2_s.anySound() || (Cartela3_s.anySound() || Cartela4_s.anySound()))
                 yield return new WaitForSeconds(0.2f);
-            bolaoCor.Play("b" + (object)bolas[curBall], 0);
+            bolaoCor.Play("b" + bolas[curBall], 0);
             doClone();
             txtBolas.text = (curBall + 1).ToString();
             if (cart1a)
@@ -344,7 +344,7 @@ public class ShowBall3 : MonoBehaviour
             showPrice = false;
             tampaExtra.SetActive(false);
             Bolao.SetActive(true);
-            bolaoCor.Play("b" + (object)bolas[curBall], 0);
+            bolaoCor.Play("b" + bolas[curBall], 0);
             infAni.Play("st", 0);
             comprou = false;
             filando = true;
@@ -379,7 +379,7 @@ public class ShowBall3 : MonoBehaviour
                 showPrice = false;
                 tampaExtra.SetActive(false);
                 Bolao.SetActive(true);
-                bolaoCor.Play("b" + (object)bolas[curBall], 0);
+                bolaoCor.Play("b" + bolas[curBall], 0);
                 myPathShowBall psb = (myPathShowBall)clone.GetComponent("myPathShowBall");
                 psb.speed = 30;
                 // comprada marks which of the ten extra slots were bought, so cancelling only
@@ -420,7 +420,7 @@ public class ShowBall3 : MonoBehaviour
             showPrice = false;
             tampaExtra.SetActive(false);
             Bolao.SetActive(true);
-            bolaoCor.Play("b" + (object)bolas[curBall], 0);
+            bolaoCor.Play("b" + bolas[curBall], 0);
             infAni.Play("st", 0);
             filaIndex = 0;
             filaAni.Play("filar_1", 0);
@@ -440,7 +440,7 @@ public class ShowBall3 : MonoBehaviour
             showPrice = false;
             tampaExtra.SetActive(false);
             Bolao.SetActive(true);
-            bolaoCor.Play("b" + (object)bolas[curBall], 0);
+            bolaoCor.Play("b" + bolas[curBall], 0);
             infAni.Play("st", 0);
             filaIndex = 0;
             filaAni.Play("fila_1", 0);
@@ -511,7 +511,7 @@ public class ShowBall3 : MonoBehaviour
             showPrice = false;
             anic.SetActive(false);
             Bolao.SetActive(true);
-            bolaoCor.Play("b" + (object)bolas[sorteadas + gbc - extraIndex], 0);
+            bolaoCor.Play("b" + bolas[sorteadas + gbc - extraIndex], 0);
             tampaExtra.SetActive(false);
         }
         yield return new WaitForSeconds(2f);
@@ -837,7 +837,7 @@ public class ShowBall3 : MonoBehaviour
                 sndFilar.loop = false;
                 sndFilar.Play();
                 ++filaIndex;
-                filaAni.Play("a" + (object)filaIndex, 0);
+                filaAni.Play("a" + filaIndex, 0);
                 comprou = false;
             }
             else
@@ -849,7 +849,7 @@ public class ShowBall3 : MonoBehaviour
                 while (filaIndex < 17)
                 {
                     ++filaIndex;
-                    filaAni.Play("a" + (object)filaIndex, 0);
+                    filaAni.Play("a" + filaIndex, 0);
                     yield return new WaitForSeconds(0.03f);
                 }
                 // Here extraIndex is raised before the slot is marked, unlike doExtra, so the
@@ -1291,14 +1291,14 @@ public class ShowBall3 : MonoBehaviour
         {
             if (!(eFix <= 0.0))
                 FixEntrada();
-            print("ja chamou essa merda: " + (object)eFix);
+            print("ja chamou essa merda: " + eFix);
             waiter = 0;
         }
         else
         {
             yield return new WaitForSeconds(0.001f);
             --waiter;
-            print("resta: " + (object)waiter);
+            print("resta: " + waiter);
             callPrefix();
         }
     }
