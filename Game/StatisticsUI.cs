@@ -63,11 +63,10 @@ public class StatisticsUI : MonoBehaviour
         }
         catch
         {
-            string qm = "?";
-            luck = qm;
-            rate = qm;
-            spent = qm;
-            gain = qm;
+            luck = "?";
+            rate = "?";
+            spent = "?";
+            gain = "?";
         }
 
         gainText.text = "Ganho: " + gain;
