@@ -104,7 +104,7 @@ public class HotBingoRaffleManager : Turbo90RaffleManager
 
         float multiplierDice = UnityEngine.Random.value;
         bool isCheckLowMaxRate = true;
-        int remainderBingoRoundOldRewardMultiplier = this.RewardMultiplier;
+        int oldRewardMultiplier = this.RewardMultiplier;
 
         if (multiplierDice < 0.5f)
         {
@@ -129,7 +129,7 @@ public class HotBingoRaffleManager : Turbo90RaffleManager
         List<int> remainderNumbers = this.InsertRemainderPrizeNumbers(cardNumbers, prize, false);
         if ((isCheckLowMaxRate && this.InstantGainRate > this.level3.MaxRate.Value) || this.ProhibitedPrizeWasRaffled)
         {
-            this.RewardMultiplier = remainderBingoRoundOldRewardMultiplier;
+            this.RewardMultiplier = oldRewardMultiplier;
 
             // Undo the insert
             foreach (int remainderNumber in remainderNumbers)
