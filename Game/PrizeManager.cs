@@ -155,15 +155,15 @@ public class PrizeManager
             // can become maxPrize.
             if (p.Level != 5)
             {
-                List<Prize> pps;
+                List<Prize> prizesOfLevel;
 
-                if (!levelPrizes.TryGetValue(p.Level, out pps))
+                if (!levelPrizes.TryGetValue(p.Level, out prizesOfLevel))
                 {
-                    pps = new List<Prize>();
-                    levelPrizes.Add(p.Level, pps);
+                    prizesOfLevel = new List<Prize>();
+                    levelPrizes.Add(p.Level, prizesOfLevel);
                 }
 
-                pps.Add(p);
+                prizesOfLevel.Add(p);
             }
 
             if (p.Extra)
@@ -456,9 +456,9 @@ public class PrizeManager
 
         var rate = (float)(simulationTotalGain + prize.Value * prizeMultiplier) / totalSpent;
 
-        var maxRate = prize.Level == 4 ? Level4MaxRate : NormalMaxRate;
+        var levelMaxRate = prize.Level == 4 ? Level4MaxRate : NormalMaxRate;
 
-        if (rate > maxRate)
+        if (rate > levelMaxRate)
         {
             return;
         }
@@ -624,9 +624,9 @@ public class PrizeManager
 
     private Prize GetRandomPrizeFromCollection(List<Prize> prizeCollection)
     {
-        var destinationIndex = UnityEngine.Random.Range(0, prizeCollection.Count);
+        var randomIndex = UnityEngine.Random.Range(0, prizeCollection.Count);
 
-        var prize = prizeCollection[destinationIndex];
+        var prize = prizeCollection[randomIndex];
 
         return prize;
     }
@@ -731,9 +731,9 @@ public class PrizeManager
 
     private void InsertRandomNumber()
     {
-        var destinationIndex = UnityEngine.Random.Range(0, availableNumbers.Count);
+        var randomIndex = UnityEngine.Random.Range(0, availableNumbers.Count);
 
-        var number = availableNumbers[destinationIndex];
+        var number = availableNumbers[randomIndex];
 
         InsertNumber(number);
     }
