@@ -827,10 +827,10 @@ public abstract class RaffleManager
 
         while (almostPrizes.Count > 0)
         {
-            var random = GetRandom(almostPrizes);
-            almostPrizes.Remove(random);
+            var almostPrize = GetRandom(almostPrizes);
+            almostPrizes.Remove(almostPrize);
 
-            number = random.Prize.GetRemainderNumbers(random.Card, raffledNumbers)[0];
+            number = almostPrize.Prize.GetRemainderNumbers(almostPrize.Card, raffledNumbers)[0];
             InsertNumber(number);
 
             var newPrizes = GetRaffledPrizes(true);
@@ -1831,14 +1831,14 @@ public abstract class RaffleManager
                 return false;
             }
 
-            var prize = other as PrizeInCard;
+            var otherPrizeInCard = other as PrizeInCard;
 
-            if (prize == null)
+            if (otherPrizeInCard == null)
             {
                 return false;
             }
 
-            return this.Prize == prize.Prize && this.Card == prize.Card;
+            return this.Prize == otherPrizeInCard.Prize && this.Card == otherPrizeInCard.Card;
         }
 
         public override int GetHashCode()
@@ -1910,15 +1910,15 @@ public abstract class RaffleManager
 
         public List<Prize> GetPrizesByTag(string tag)
         {
-            List<Prize> namePrizes = new List<Prize>();
+            List<Prize> tagPrizes = new List<Prize>();
             foreach (var prize in prizes)
             {
                 if (prize.Tag.Equals(tag))
                 {
-                    namePrizes.Add(prize);
+                    tagPrizes.Add(prize);
                 }
             }
-            return namePrizes;
+            return tagPrizes;
         }
 
         public virtual CurrentLevel CreateCurrentLevel()
