@@ -137,11 +137,11 @@ public class ScoreManager : MonoBehaviour
         if (level == 0)
             return 0;
 
-        float score = 0;
+        float minScore = 0;
 
         for (int i = 0; i < level; i++)
-            score += 100 * (i + 1);
+            minScore += 100 * (i + 1);
 
-        return score;
+        return minScore;
     }
 }
