@@ -39,14 +39,14 @@ public class RouletteMath : MonoBehaviour
             // Picks the largest reward that keeps total gain at or under 75% of spent. Example:
             // with spent 100 and gain 60, reward 10 gives 0.70 and is kept, while reward 20 gives
             // 0.80 and stops the loop.
-            foreach (Result rr in results)
+            foreach (Result candidate in results)
             {
-                float rate = (float)(totalGain + rr.reward) / (float)totalSpent;
+                float rate = (float)(totalGain + candidate.reward) / (float)totalSpent;
 
                 if (rate > MAX_RATE)
                     break;
 
-                r = rr;
+                r = candidate;
             }
         }
 
