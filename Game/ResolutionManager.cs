@@ -25,11 +25,11 @@ public class ResolutionManager : MonoBehaviour
             INVERSE_PROPORTION = (float) Screen.height/(float) NEW_HEIGHT;
         }
 
-        foreach (Transform transform in objectsToMaintain)
+        foreach (Transform objectToMaintain in objectsToMaintain)
         {
-            Vector3 scale = transform.localScale;
+            Vector3 scale = objectToMaintain.localScale;
             scale.x *= INVERSE_PROPORTION;
-            transform.localScale = scale;
+            objectToMaintain.localScale = scale;
         }
 
         Screen.SetResolution(Screen.width, NEW_HEIGHT, Screen.fullScreen);
