@@ -172,10 +172,10 @@ public class GainCoinsFX : MonoBehaviour
 
     void PlayCoinSound()
     {
-        float time = Time.time - lastCoinSoundTime;
+        float timeSinceLastSound = Time.time - lastCoinSoundTime;
 
         // Allows at most one coin sound per 0.05 s, so coins landing together don't stack sounds.
-        if (time > 0.05f)
+        if (timeSinceLastSound > 0.05f)
         {
             AudioManager.Instance.Play(coinAudioClip);
             lastCoinSoundTime = Time.time;
