@@ -250,13 +250,10 @@ public class HotBingo : MonoBehaviour {
 	}
 
 	public virtual void reset() {
-		GameObject[] go = ((GameObject[]) (GameObject.FindGameObjectsWithTag("clone")));
-		GameObject uaa;
-		int i = 0;
-		foreach (GameObject uah in go)
+		GameObject[] clones = GameObject.FindGameObjectsWithTag("clone");
+		foreach (GameObject copia in clones)
 		{
-			UnityEngine.Object.Destroy(uah);
-			i++;
+			UnityEngine.Object.Destroy(copia);
 		}
 		this.frameExtra.SetActive(false);
 		this.txte_price.text = string.Empty;
@@ -266,35 +263,18 @@ public class HotBingo : MonoBehaviour {
 		this.novarodada = true;
 		this.limpar = false;
 		this.sorteadas = 0;
-		float fla = posF;
 		Vector3 fimPOS = this.fim.position;
-		float flb;
-		Vector3 fimPOS2;
-		float flc;
-		Vector3 fimPOS3;
-		float fld;
-		Vector3 fimPOS4;
-		fimPOS.x = fld = fla;
-		Vector3 G2003 = fimPOS;
-		fim.position = G2003;
-		flb = posF2;
-		fimPOS2 = this.fim2.position;
-		float flh;
-		fimPOS2.x = flh = flb;
-		Vector3 G2004 = fimPOS2;
-		fim2.position = G2004;
-		flc = posF3;
-		fimPOS3 = this.fim3.position;
-		float fli;
-		fimPOS3.x = fli = flc;
-		Vector3 G2005 = fimPOS3;
-		fim3.position = G2005;
-		fld = posF4;
-		fimPOS4 = this.fim4.position;
-		float flj;
-		fimPOS4.x = flj = fld;
-		Vector3 G2006 = fimPOS4;
-		fim4.position = G2006;
+		fimPOS.x = posF;
+		fim.position = fimPOS;
+		Vector3 fimPOS2 = this.fim2.position;
+		fimPOS2.x = posF2;
+		fim2.position = fimPOS2;
+		Vector3 fimPOS3 = this.fim3.position;
+		fimPOS3.x = posF3;
+		fim3.position = fimPOS3;
+		Vector3 fimPOS4 = this.fim4.position;
+		fimPOS4.x = posF4;
+		fim4.position = fimPOS4;
 		this.vez = 0;
 		Cartela1.reset();
 		Cartela2.reset();
