@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using UnityEngine.UI;
 using UnityScript.Lang;
-using Boo.Lang.Runtime;
 using System;
 using Array = UnityScript.Lang.Array;
 
@@ -534,7 +533,7 @@ public class HotBingo : MonoBehaviour {
 					this.credito = this.credito + 1;
 				}
 				yield return new WaitForSeconds(0.03f);
-				this.txtInfo.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(tmppg1.ToString(), "\t PAGO: "), tmppg2.ToString());
+				this.txtInfo.text = tmppg1.ToString() + "\t PAGO: " + tmppg2.ToString();
 				this.txtCredito.text = this.credito.ToString();
 			}
 			// The counted-up credit is saved and announced once the count-up finishes.
@@ -568,8 +567,8 @@ public class HotBingo : MonoBehaviour {
 		raffleManager.AccumulatedActive = false;
 		this.piao.raffleManager = (HotBingoRaffleManager) this.raffleManager;
 		// Both paths must be set before the Database is constructed, in case it reads them.
-		variaveis.path = RuntimeServices.op_Addition(Application.persistentDataPath, "/entrada.xml");
-		variaveis.path2 = RuntimeServices.op_Addition(Application.persistentDataPath, "/saidas.xml");
+		variaveis.path = Application.persistentDataPath + "/entrada.xml";
+		variaveis.path2 = Application.persistentDataPath + "/saidas.xml";
 		this.dbase = new Database();
 		this.GetDbValues();
 		this.es = new DataContainer();
