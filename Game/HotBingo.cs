@@ -498,47 +498,44 @@ public class HotBingo : MonoBehaviour {
 			}
 			this.txtInfo.text = this.premio.ToString();
 			yield return new WaitForSeconds((float) 2);
-			int tmppg1;
-			int tmppg2;
-			tmppg1 = default(int);
-			tmppg2 = default(int);
-			tmppg1 = this.premio;
+			int restante = this.premio;
+			int pago = 0;
 			SetDbLeitura(3, this.premio);
 			this.premio = 0;
 			// The balance with the whole prize is stored before the count-up, so leaving or
 			// closing the game during it keeps the prize.
-			PlayerPrefs.SetInt("credito", this.credito + tmppg1);
+			PlayerPrefs.SetInt("credito", this.credito + restante);
 			PlayerPrefs.Save();
 			// Counts the prize up in steps so the display animates. It moves 1000 at a time above
 			// 10000, 100 above 1000 and 10 above 100, plus 1 on every pass. Example: 1250 goes
-			// down by 101 per pass until it reaches 1000 or less. tmppg2 always ends equal to the
+			// down by 101 per pass until it reaches 1000 or less. pago always ends equal to the
 			// full prize.
-			while (tmppg1 > 0) {
-				if (tmppg1 > 10000) {
-					tmppg1 -= 1000;
-					tmppg2 += 1000;
+			while (restante > 0) {
+				if (restante > 10000) {
+					restante -= 1000;
+					pago += 1000;
 					this.credito = this.credito + 1000;
-				} else if (tmppg1 > 1000) {
-					tmppg1 -= 100;
-					tmppg2 += 100;
+				} else if (restante > 1000) {
+					restante -= 100;
+					pago += 100;
 					this.credito = this.credito + 100;
-				} else if (tmppg1 > 100) {
-					tmppg1 -= 10;
-					tmppg2 += 10;
+				} else if (restante > 100) {
+					restante -= 10;
+					pago += 10;
 					this.credito = this.credito + 10;
 				}
-				if (tmppg1 > 0) {
-					tmppg1 -= 1;
-					tmppg2 += 1;
+				if (restante > 0) {
+					restante -= 1;
+					pago += 1;
 					this.credito = this.credito + 1;
 				}
 				yield return new WaitForSeconds(0.03f);
-				this.txtInfo.text = tmppg1.ToString() + "\t PAGO: " + tmppg2.ToString();
+				this.txtInfo.text = restante.ToString() + "\t PAGO: " + pago.ToString();
 				this.txtCredito.text = this.credito.ToString();
 			}
 			// The counted-up credit is saved and announced once the count-up finishes.
 			this.dbase.SetCredito(this.credito);
-			this.txtInfo.text = tmppg2.ToString();
+			this.txtInfo.text = pago.ToString();
 			yield return new WaitForSeconds((float) 1);
 			this.txtInfo.text = "0";
 			this.pagando = false;
