@@ -369,7 +369,6 @@ public class HotBingo : MonoBehaviour {
 		// balls come from StartRaffle and not from setNumeros.
 		this.bolas = this.raffleManager.StartRaffle(this.valorAposta, this.cartelas).ToArray();
 		bool acu;
-		acu = default(bool);
 		// The jackpot only counts while all four cards are active and the stake is at least 3.
 		// atualizaAposta applies the same rule, so the jackpot shown matches the jackpot that can
 		// be paid.
@@ -389,13 +388,11 @@ public class HotBingo : MonoBehaviour {
 		this.naometoque = true;
 		this.novarodada = false;
 		this.txtInfo.text = "0";
-		int sort;
 		// doClone runs as its own coroutine and is the only place sorteadas is incremented. This
 		// loop therefore depends on each started doClone advancing the count, or the loop would
 		// never end.
 		while (sorteadas < 30) {
-			sort = 1 + sorteadas;
-			this.txtBola.text = sort.ToString();
+			this.txtBola.text = (1 + sorteadas).ToString();
 			// A spinner pause holds the draw here in steps of 0.5 s until varcolorHot.pausa
 			// clears.
 			if (varcolorHot.pausa) while (varcolorHot.pausa) yield return new WaitForSeconds(0.5f);
@@ -412,8 +409,7 @@ public class HotBingo : MonoBehaviour {
 			StartCoroutine(this.doClone());
 			// This reads sorteadas after doClone starts, so the label can lag one ball behind
 			// while that coroutine is still running.
-			sort = this.sorteadas;
-			this.txtBola.text = sort.ToString();
+			this.txtBola.text = this.sorteadas.ToString();
 			if (!this.turbo) yield return new WaitForSeconds(0.1f); else yield return new WaitForSeconds(0.04f);
 		}
 		yield return new WaitForSeconds((float) 1);
@@ -696,18 +692,14 @@ public class HotBingo : MonoBehaviour {
 	}
 
 	public virtual void Update() {
-		int tmpAcu;
-		tmpAcu = default(int);
 		// The jackpot is shown rounded up to a whole number, while acumMin keeps its fraction.
-		tmpAcu = (int) Math.Ceiling(this.acumMin);
-		this.txtAcumulado.text = tmpAcu.ToString();
+		int acumulado = (int) Math.Ceiling(this.acumMin);
+		this.txtAcumulado.text = acumulado.ToString();
 		this.txtCredito.text = this.credito.ToString();
 		this.txtAposta.text = this.valorAposta.ToString();
 	}
 	public virtual int extraPrice() {
-		int value;
-		value = default(int);
-		value = (Cartela1.valorExtra() + Cartela2.valorExtra() + Cartela3.valorExtra() + Cartela4.valorExtra());
+		int value = (Cartela1.valorExtra() + Cartela2.valorExtra() + Cartela3.valorExtra() + Cartela4.valorExtra());
 		value *= this.aposta;
 		// If no card reports an extra value, the extra ball costs one stake instead of being free.
 		if (value <= 0) value = this.aposta;
@@ -717,9 +709,7 @@ public class HotBingo : MonoBehaviour {
 	public virtual void Extra() => cExtra();
 
 	public virtual void cExtra() {
-		int value;
-		value = default(int);
-		value = extraPrice();
+		int value = extraPrice();
 		// comproux blocks a second purchase until doExtra finishes its 1-second wait, so a double
 		// tap cannot buy two balls.
 		if (comproux) return;
@@ -746,8 +736,7 @@ public class HotBingo : MonoBehaviour {
 	}
 
 	public virtual void setCompra(int n) {
-		int n2 = n;
-		if (n2==0) this.compro1 = true; else if (n2==1) this.compro2 = true; else if (n2==2) this.compro3 = true; else if (n2==3) this.compro4 = true; else if (n2==4) this.compro5 = true; else if (n2==5) this.compro6 = true; else if (n2==6) this.compro7 = true; else if (n2==7) this.compro8 = true; else if (n2==8) this.compro9 = true;
+		if (n==0) this.compro1 = true; else if (n==1) this.compro2 = true; else if (n==2) this.compro3 = true; else if (n==3) this.compro4 = true; else if (n==4) this.compro5 = true; else if (n==5) this.compro6 = true; else if (n==6) this.compro7 = true; else if (n==7) this.compro8 = true; else if (n==8) this.compro9 = true;
 	}
 
 	public virtual IEnumerator doExtra() {
@@ -769,8 +758,7 @@ public class HotBingo : MonoBehaviour {
 			this.TemExtra = false;
 			this.globo.SetActive(false);
 			this.boca.SetActive(true);
-			int sort = this.sorteadas;
-			this.txtBola.text = sort.ToString();
+			this.txtBola.text = this.sorteadas.ToString();
 			this.bolao.SetActive(true);
 			this.bolaoAnim.SetInteger("state", bni);
 			yield return new WaitForSeconds(0.5f);
