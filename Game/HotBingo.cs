@@ -153,7 +153,7 @@ public class HotBingo : MonoBehaviour {
 		int bni;
 		if (!this.compro1) {
 			bni = this.bolas[this.sorteadas - this.extracnt];
-			this.clone = ((GameObject) (Instantiate(this.Extras[0], this.extraFim1.position, this.extraFim1.rotation)));
+			this.clone = Instantiate(this.Extras[0], this.extraFim1.position, this.extraFim1.rotation);
 			cs0 = ((myPathHot) (this.clone.GetComponent("myPathHot")));
 			cs0.cor = bni;
 			this.clone.tag = "clone";
@@ -161,7 +161,7 @@ public class HotBingo : MonoBehaviour {
 		}
 		if (!this.compro2) {
 			bni = this.bolas[this.sorteadas - this.extracnt + 1];
-			this.clone = ((GameObject) (Instantiate(this.Extras[1], this.extraFim2.position, this.extraFim2.rotation)));
+			this.clone = Instantiate(this.Extras[1], this.extraFim2.position, this.extraFim2.rotation);
 			cs0 = ((myPathHot) (this.clone.GetComponent("myPathHot")));
 			cs0.cor = bni;
 			this.clone.tag = "clone";
@@ -169,7 +169,7 @@ public class HotBingo : MonoBehaviour {
 		}
 		if (!this.compro3) {
 			bni = this.bolas[this.sorteadas - this.extracnt + 2];
-			this.clone = ((GameObject) (Instantiate(this.Extras[2], this.extraFim3.position, this.extraFim3.rotation)));
+			this.clone = Instantiate(this.Extras[2], this.extraFim3.position, this.extraFim3.rotation);
 			cs0 = ((myPathHot) (this.clone.GetComponent("myPathHot")));
 			cs0.cor = bni;
 			this.clone.tag = "clone";
@@ -177,7 +177,7 @@ public class HotBingo : MonoBehaviour {
 		}
 		if (!this.compro4) {
 			bni = this.bolas[this.sorteadas - this.extracnt + 3];
-			this.clone = ((GameObject) (Instantiate(this.Extras[3], this.extraFim4.position, this.extraFim4.rotation)));
+			this.clone = Instantiate(this.Extras[3], this.extraFim4.position, this.extraFim4.rotation);
 			cs0 = ((myPathHot) (this.clone.GetComponent("myPathHot")));
 			cs0.cor = bni;
 			this.clone.tag = "clone";
@@ -185,7 +185,7 @@ public class HotBingo : MonoBehaviour {
 		}
 		if (!this.compro5) {
 			bni = this.bolas[this.sorteadas - this.extracnt + 4];
-			this.clone = ((GameObject) (Instantiate(this.Extras[4], this.extraFim5.position, this.extraFim5.rotation)));
+			this.clone = Instantiate(this.Extras[4], this.extraFim5.position, this.extraFim5.rotation);
 			cs0 = ((myPathHot) (this.clone.GetComponent("myPathHot")));
 			cs0.cor = bni;
 			this.clone.tag = "clone";
@@ -193,7 +193,7 @@ public class HotBingo : MonoBehaviour {
 		}
 		if (!this.compro6) {
 			bni = this.bolas[this.sorteadas - this.extracnt + 5];
-			this.clone = ((GameObject) (Instantiate(this.Extras[5], this.extraFim6.position, this.extraFim6.rotation)));
+			this.clone = Instantiate(this.Extras[5], this.extraFim6.position, this.extraFim6.rotation);
 			cs0 = ((myPathHot) (this.clone.GetComponent("myPathHot")));
 			cs0.cor = bni;
 			this.clone.tag = "clone";
@@ -201,7 +201,7 @@ public class HotBingo : MonoBehaviour {
 		}
 		if (!this.compro7) {
 			bni = this.bolas[this.sorteadas - this.extracnt + 6];
-			this.clone = ((GameObject) (Instantiate(this.Extras[6], this.extraFim7.position, this.extraFim7.rotation)));
+			this.clone = Instantiate(this.Extras[6], this.extraFim7.position, this.extraFim7.rotation);
 			cs0 = ((myPathHot) (this.clone.GetComponent("myPathHot")));
 			cs0.cor = bni;
 			this.clone.tag = "clone";
@@ -209,7 +209,7 @@ public class HotBingo : MonoBehaviour {
 		}
 		if (!this.compro8) {
 			bni = this.bolas[this.sorteadas - this.extracnt + 7];
-			this.clone = ((GameObject) (Instantiate(this.Extras[7], this.extraFim8.position, this.extraFim8.rotation)));
+			this.clone = Instantiate(this.Extras[7], this.extraFim8.position, this.extraFim8.rotation);
 			cs0 = ((myPathHot) (this.clone.GetComponent("myPathHot")));
 			cs0.cor = bni;
 			this.clone.tag = "clone";
@@ -217,7 +217,7 @@ public class HotBingo : MonoBehaviour {
 		}
 		if (!this.compro9) {
 			bni = this.bolas[this.sorteadas - this.extracnt + 8];
-			this.clone = ((GameObject) (Instantiate(this.Extras[8], this.extraFim9.position, this.extraFim9.rotation)));
+			this.clone = Instantiate(this.Extras[8], this.extraFim9.position, this.extraFim9.rotation);
 			cs0 = ((myPathHot) (this.clone.GetComponent("myPathHot")));
 			cs0.cor = bni;
 			this.clone.tag = "clone";
@@ -412,7 +412,7 @@ public class HotBingo : MonoBehaviour {
 			this.txtBola.text = this.sorteadas.ToString();
 			if (!this.turbo) yield return new WaitForSeconds(0.1f); else yield return new WaitForSeconds(0.04f);
 		}
-		yield return new WaitForSeconds((float) 1);
+		yield return new WaitForSeconds(1f);
 		this.boca.SetActive(false);
 		this.txtBola.text = string.Empty;
 		this.globo.SetActive(true);
@@ -421,7 +421,7 @@ public class HotBingo : MonoBehaviour {
 		// verExtra decides whether the round pauses to offer extra balls or moves straight to
 		// payment.
 		this.StartCoroutine(this.verExtra());
-		yield return new WaitForSeconds((float) 1);
+		yield return new WaitForSeconds(1f);
 		this.naometoque = false;
 		this.novarodada = true;
 		(this.btnJoga.GetComponent<Button>()).interactable = true;
@@ -493,7 +493,7 @@ public class HotBingo : MonoBehaviour {
 				this.acumMin = this.dbase.acum1ini;
 			}
 			this.txtInfo.text = this.premio.ToString();
-			yield return new WaitForSeconds((float) 2);
+			yield return new WaitForSeconds(2f);
 			int restante = this.premio;
 			int pago = 0;
 			SetDbLeitura(3, this.premio);
@@ -532,7 +532,7 @@ public class HotBingo : MonoBehaviour {
 			// The counted-up credit is saved and announced once the count-up finishes.
 			this.dbase.SetCredito(this.credito);
 			this.txtInfo.text = pago.ToString();
-			yield return new WaitForSeconds((float) 1);
+			yield return new WaitForSeconds(1f);
 			this.txtInfo.text = "0";
 			this.pagando = false;
 			this.txtTurbo.text = "Turbo";
@@ -541,7 +541,7 @@ public class HotBingo : MonoBehaviour {
 			this.frameExtra.SetActive(false);
 			this.enableButton();
 		} else {
-			if (this.modoAuto) yield return new WaitForSeconds((float) 1);
+			if (this.modoAuto) yield return new WaitForSeconds(1f);
 			this.enableButton();
 			this.pagando = false;
 			this.txtTurbo.text = "Turbo";
@@ -762,7 +762,7 @@ public class HotBingo : MonoBehaviour {
 			this.bolao.SetActive(true);
 			this.bolaoAnim.SetInteger("state", bni);
 			yield return new WaitForSeconds(0.5f);
-			this.clone = ((GameObject) (Instantiate(this.Extras[this.extracnt], this.startPos.transform.position, this.startPos.transform.rotation)));
+			this.clone = Instantiate(this.Extras[this.extracnt], this.startPos.transform.position, this.startPos.transform.rotation);
 			cs0 = ((myPathHot) (this.clone.GetComponent("myPathHot")));
 			cs0.cor = bni;
 			cs0.girar = false;
@@ -783,7 +783,7 @@ public class HotBingo : MonoBehaviour {
 		} else this.TemExtra = false;
 		this.premio = this.Cartela1.premio * this.aposta + this.Cartela2.premio * this.aposta + this.Cartela3.premio * this.aposta + this.Cartela4.premio * this.aposta;
 		this.txtInfo.text = this.premio.ToString();
-		yield return new WaitForSeconds((float) 1);
+		yield return new WaitForSeconds(1f);
 		comproux = false;
 	}
 	public virtual IEnumerator doClone() {
@@ -796,7 +796,7 @@ public class HotBingo : MonoBehaviour {
 			this.vez = 1;
 			// The ball prefab depends on how many balls have been drawn (under 15, under 28, under
 			// 30, under 32, the rest), and vez alternates between two sets of prefabs.
-			if (this.sorteadas < 15) this.clone = ((GameObject) (Instantiate(bola1, this.startPos.transform.position, this.startPos.transform.rotation))); else if (this.sorteadas < 28) this.clone = ((GameObject) (Instantiate(bola3, this.startPos.transform.position, this.startPos.transform.rotation))); else if (this.sorteadas < 30) this.clone = ((GameObject) (Instantiate(bola5, this.startPos.transform.position, this.startPos.transform.rotation))); else if (this.sorteadas < 32) this.clone = ((GameObject) (Instantiate(bola7, this.startPos.transform.position, this.startPos.transform.rotation))); else this.clone = ((GameObject) (Instantiate(bola9, this.startPos.transform.position, this.startPos.transform.rotation)));
+			if (this.sorteadas < 15) this.clone = Instantiate(bola1, this.startPos.transform.position, this.startPos.transform.rotation); else if (this.sorteadas < 28) this.clone = Instantiate(bola3, this.startPos.transform.position, this.startPos.transform.rotation); else if (this.sorteadas < 30) this.clone = Instantiate(bola5, this.startPos.transform.position, this.startPos.transform.rotation); else if (this.sorteadas < 32) this.clone = Instantiate(bola7, this.startPos.transform.position, this.startPos.transform.rotation); else this.clone = Instantiate(bola9, this.startPos.transform.position, this.startPos.transform.rotation);
 			this.bolao.transform.SetAsLastSibling();
 			// Keeps the new ball near the back of the sibling order while bolao is drawn on top.
 			this.clone.transform.SetSiblingIndex(1);
@@ -809,7 +809,7 @@ public class HotBingo : MonoBehaviour {
 		} else {
 			bola2anim.SetInteger("state", bni);
 			this.vez = 0;
-			if (this.sorteadas < 15) this.clone = ((GameObject) (Instantiate(bola2, this.startPos.transform.position, this.startPos.transform.rotation))); else if (this.sorteadas < 28) this.clone = ((GameObject) (Instantiate(bola4, this.startPos.transform.position, this.startPos.transform.rotation))); else if (this.sorteadas < 30) this.clone = ((GameObject) (Instantiate(bola6, this.startPos.transform.position, this.startPos.transform.rotation))); else if (this.sorteadas < 32) this.clone = ((GameObject) (Instantiate(bola8, this.startPos.transform.position, this.startPos.transform.rotation))); else this.clone = ((GameObject) (Instantiate(bola9, this.startPos.transform.position, this.startPos.transform.rotation)));
+			if (this.sorteadas < 15) this.clone = Instantiate(bola2, this.startPos.transform.position, this.startPos.transform.rotation); else if (this.sorteadas < 28) this.clone = Instantiate(bola4, this.startPos.transform.position, this.startPos.transform.rotation); else if (this.sorteadas < 30) this.clone = Instantiate(bola6, this.startPos.transform.position, this.startPos.transform.rotation); else if (this.sorteadas < 32) this.clone = Instantiate(bola8, this.startPos.transform.position, this.startPos.transform.rotation); else this.clone = Instantiate(bola9, this.startPos.transform.position, this.startPos.transform.rotation);
 			this.clone.transform.SetSiblingIndex(1);
 			this.bolao.transform.SetAsLastSibling();
 			cs1 = ((myPathHot) (this.clone.GetComponent("myPathHot")));
@@ -846,7 +846,7 @@ public class HotBingo : MonoBehaviour {
 	}
 
 	public virtual void SetAcumulado(int n) {
-		double valor = ((double) n);
+		double valor = n;
 		// The pool stops growing once it reaches acum1max. Below that, it grows by n/100 × acupor.
 		// Example: n = 12 and acupor = 5 add 0.6.
 		if (!(acumMin>=dbase.acum1max))
@@ -884,7 +884,7 @@ public class HotBingo : MonoBehaviour {
 	public virtual IEnumerator atraso() {
 		// In auto mode, the next round starts 5 seconds after this tick, unless the spinner is
 		// paused at that moment.
-		yield return new WaitForSeconds((float) 5);
+		yield return new WaitForSeconds(5f);
 		if (this.modoAuto && !varcolorHot.pausa) this.joga();
 	}
 
