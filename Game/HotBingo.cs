@@ -316,19 +316,19 @@ public class HotBingo : MonoBehaviour {
 	}
 
 	public virtual IEnumerator setNumeros() {
-		int[] num = new int[90];
+		int[] embaralhados = new int[90];
 		Array sorted = new Array();
 		Array sorted2 = new Array();
 		Array sorted3 = new Array();
 		Array sorted4 = new Array();
 		this.shuffle(this.numeros);
 		yield return new WaitForSeconds(0.05f);
-		for (int n = 0; n < 90; n++) num[n] = this.numeros[n];
+		for (int n = 0; n < 90; n++) embaralhados[n] = this.numeros[n];
 		// Deals the first 60 shuffled numbers into four 15-number blocks, one block per card, so
 		// no number appears on two cards. bolas receives the same 60 numbers, so every drawn ball
 		// lands on some card.
-		for (int i = 0; i < 15; sorted2[i] = num[i + 15], sorted3[i] = num[i + 30], sorted4[i] = num[i + 45], bolas[i] = num[i], bolas[i + 15] = num[i + 15], bolas[i + 30] = num[i + 30], bolas[i + 45] = num[i + 45], i++)
-			sorted[i] = num[i];
+		for (int i = 0; i < 15; sorted2[i] = embaralhados[i + 15], sorted3[i] = embaralhados[i + 30], sorted4[i] = embaralhados[i + 45], bolas[i] = embaralhados[i], bolas[i + 15] = embaralhados[i + 15], bolas[i + 30] = embaralhados[i + 30], bolas[i + 45] = embaralhados[i + 45], i++)
+			sorted[i] = embaralhados[i];
 		// The draw order is shuffled separately from the card numbers; a card's numbers are the
 		// ones dealt to it, not the ones drawn first.
 		this.shuffle(bolas);
