@@ -184,8 +184,8 @@ public class TurboScript : MonoBehaviour
 	{
 		GameObject[] destroyClones = GameObject.FindGameObjectsWithTag("clone");
 		
-		foreach(GameObject uaa in destroyClones)
-			Destroy(uaa);
+		foreach(GameObject copia in destroyClones)
+			Destroy(copia);
 
 		compradas = new bool[3];
 		naometoque = false;
@@ -232,7 +232,7 @@ public class TurboScript : MonoBehaviour
 			yield break;
 		if(naometoque)
 			yield break;
-		int[]          num      = new int[90];
+		int[]          embaralhados      = new int[90];
 		UnityScript.Lang.Array sorted   = new UnityScript.Lang.Array();
 		UnityScript.Lang.Array sorted2  = new UnityScript.Lang.Array();
 		UnityScript.Lang.Array sorted3  = new UnityScript.Lang.Array();
@@ -244,12 +244,12 @@ public class TurboScript : MonoBehaviour
 
 		for(int n=0;n<90;n++)
 		{
-			num[n] = numeros[n];
+			embaralhados[n] = numeros[n];
 		}
 		// Cards take disjoint 15-number slices of the shuffled 1..90 (0-14, 15-29, 30-44, 45-59),
 		// so no number repeats across cards. The same 60 numbers also fill bolas.
-		for (int i=0;i<15;sorted2[i] = num[i+15], sorted3[i] = num[i+30], sorted4[i] = num[i+45],bolas[i]    = num[i],bolas[i+15] = num[i+15],bolas[i+30] = num[i+30],bolas[i+45] = num[i+45],i++) 
-			sorted[i] = num[i];
+		for (int i=0;i<15;sorted2[i] = embaralhados[i+15], sorted3[i] = embaralhados[i+30], sorted4[i] = embaralhados[i+45],bolas[i]    = embaralhados[i],bolas[i+15] = embaralhados[i+15],bolas[i+30] = embaralhados[i+30],bolas[i+45] = embaralhados[i+45],i++) 
+			sorted[i] = embaralhados[i];
 		shuffle(bolas);
 		sorted.Sort();
 		sorted2.Sort();
@@ -655,8 +655,8 @@ public class TurboScript : MonoBehaviour
 	public void Update()
 	{
 		// The jackpot is kept as a double and shown rounded up.
-		int admin = (int)Math.Ceiling(acumMin);
-		txtAcumulado.text = admin.ToString();
+		int acumulado = (int)Math.Ceiling(acumMin);
+		txtAcumulado.text = acumulado.ToString();
 		txtCredito.text = "CRÉDITO "+credito.ToString();
 		txtAposta.text = valorAposta.ToString();
 	}
@@ -851,20 +851,20 @@ public class TurboScript : MonoBehaviour
 
 	public virtual void SetAcumulado(int n)
 	{
-		double player = n;
+		double valor = n;
 		// The jackpot grows by acupor percent of each amount bet until it reaches acum1max. For
 		// example, a bet of 12 with acupor 5 adds 0.6.
 		if(!(acumMin>=dbase.acum1max))
-			acumMin += ((player/100)*acupor);
+			acumMin += ((valor/100)*acupor);
 		dbase.SetAcumulado(0,acumMin);
 		raffleManager.AccumulatedReward = (int)acumMin;
 		// Cards receive the jackpot in bet units, rounded up first, since their prizes are
 		// multiplied by aposta at payment.
-		double isAcum = Math.Ceiling(acumMin)/aposta;
-		Cartela1.setAcumulado((int)isAcum);
-		Cartela2.setAcumulado((int)isAcum);
-		Cartela3.setAcumulado((int)isAcum);
-		Cartela4.setAcumulado((int)isAcum);
+		double acumPorAposta = Math.Ceiling(acumMin)/aposta;
+		Cartela1.setAcumulado((int)acumPorAposta);
+		Cartela2.setAcumulado((int)acumPorAposta);
+		Cartela3.setAcumulado((int)acumPorAposta);
+		Cartela4.setAcumulado((int)acumPorAposta);
 	}
 
 	public virtual void GetDbValues()
