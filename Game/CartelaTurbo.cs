@@ -263,7 +263,7 @@ public class CartelaTurbo : MonoBehaviour
 			{
 				if (vm[i])
 				{
-					((Animator)((Component)corFundo[i]).GetComponent(typeof(Animator))).Play("pink", 0);
+					((Animator)corFundo[i].GetComponent(typeof(Animator))).Play("pink", 0);
 				}
 				for (int j = 0; j < 6; j = checked(j + 1))
 				{
@@ -281,7 +281,7 @@ public class CartelaTurbo : MonoBehaviour
 
 	public virtual void check(int n)
 	{
-		string text = n.ToString(string.Empty);
+		string numTexto = n.ToString(string.Empty);
 		int i = 0;
 		checked
 		{
@@ -289,7 +289,7 @@ public class CartelaTurbo : MonoBehaviour
 			{
 				// Only the first cell showing this number is marked; a number not on the card
 				// changes nothing.
-				if (Numero[i].text == text)
+				if (Numero[i].text == numTexto)
 				{
 					setMarcado(i);
 					curPatern[i] = true;
@@ -306,7 +306,7 @@ public class CartelaTurbo : MonoBehaviour
 
 	public virtual void pisca()
 	{
-		int num = 0;
+		int marcados = 0;
 		int i = 0;
 		checked
 		{
@@ -314,13 +314,13 @@ public class CartelaTurbo : MonoBehaviour
 			{
 				if (curPatern[l1p[i]])
 				{
-					num++;
+					marcados++;
 				}
 				i++;
 			}
 			// Four of five marked means one cell is missing; piscando_l1 keeps the sound and
 			// highlight from repeating on later calls.
-			if (num == 4 && !piscando_l1)
+			if (marcados == 4 && !piscando_l1)
 			{
 				piscando_l1 = true;
 				sndPisca.Play();
@@ -335,7 +335,7 @@ public class CartelaTurbo : MonoBehaviour
 					i++;
 				}
 			}
-			else if (num == 5)
+			else if (marcados == 5)
 			{
 				i = 0;
 				while (i < 5)
@@ -353,17 +353,17 @@ public class CartelaTurbo : MonoBehaviour
 					notificou1 = true;
 				}
 			}
-			num = 0;
+			marcados = 0;
 			i = 0;
 			while (i < 5)
 			{
 				if (curPatern[l2p[i]])
 				{
-					num++;
+					marcados++;
 				}
 				i++;
 			}
-			if (num == 4 && !piscando_l2)
+			if (marcados == 4 && !piscando_l2)
 			{
 				sndPisca.Play();
 				piscando_l2 = true;
@@ -378,7 +378,7 @@ public class CartelaTurbo : MonoBehaviour
 					i++;
 				}
 			}
-			else if (num == 5)
+			else if (marcados == 5)
 			{
 				i = 0;
 				while (i < 5)
@@ -394,17 +394,17 @@ public class CartelaTurbo : MonoBehaviour
 					notificou2 = true;
 				}
 			}
-			num = 0;
+			marcados = 0;
 			i = 0;
 			while (i < 5)
 			{
 				if (curPatern[l3p[i]])
 				{
-					num++;
+					marcados++;
 				}
 				i++;
 			}
-			if (num == 4 && !piscando_l3)
+			if (marcados == 4 && !piscando_l3)
 			{
 				piscando_l3 = true;
 				sndPisca.Play();
@@ -419,7 +419,7 @@ public class CartelaTurbo : MonoBehaviour
 					i++;
 				}
 			}
-			else if (num == 5)
+			else if (marcados == 5)
 			{
 				i = 0;
 				while (i < 5)
@@ -435,18 +435,18 @@ public class CartelaTurbo : MonoBehaviour
 					notificou3 = true;
 				}
 			}
-			num = 0;
+			marcados = 0;
 			i = 0;
 			while (i < 4)
 			{
 				if (curPatern[cantoPatern[i]])
 				{
-					num++;
+					marcados++;
 				}
 				i++;
 			}
 			// Corners need three of four to flash and all four to pay.
-			if (num == 3 && !piscando_canto)
+			if (marcados == 3 && !piscando_canto)
 			{
 				piscando_canto = true;
 				sndPisca.Play();
@@ -461,7 +461,7 @@ public class CartelaTurbo : MonoBehaviour
 					i++;
 				}
 			}
-			else if (num == 4)
+			else if (marcados == 4)
 			{
 				i = 0;
 				while (i < 4)
@@ -600,70 +600,61 @@ public class CartelaTurbo : MonoBehaviour
 
 	public virtual void Update()
 	{
-		int num = 0;
 		checked
 		{
 			// Each row owns two arrows: row 1 uses 0 and 5, row 2 uses 1 and 4, row 3 uses 2 and
 			// 3.
-			setas[num].SetActive(piscando_l1);
-			num = 5;
-			setas[num].SetActive(piscando_l1);
-			num = 1;
-			setas[num].SetActive(piscando_l2);
-			num = 4;
-			setas[num].SetActive(piscando_l2);
-			num = 2;
-			setas[num].SetActive(piscando_l3);
-			num = 3;
-			setas[num].SetActive(piscando_l3);
-			num = 0;
-			linhas[num].SetActive(fez_linha1);
-			num = 1;
-			linhas[num].SetActive(fez_linha2);
-			num = 2;
-			linhas[num].SetActive(fez_linha3);
+			setas[0].SetActive(piscando_l1);
+			setas[5].SetActive(piscando_l1);
+			setas[1].SetActive(piscando_l2);
+			setas[4].SetActive(piscando_l2);
+			setas[2].SetActive(piscando_l3);
+			setas[3].SetActive(piscando_l3);
+			linhas[0].SetActive(fez_linha1);
+			linhas[1].SetActive(fez_linha2);
+			linhas[2].SetActive(fez_linha3);
 		}
 	}
 
 	public virtual bool marcouCheia()
 	{
-		int result;
-		if (Boo.Lang.Runtime.RuntimeServices.op_Equality((Array)curPatern, (Array)fullPatern))
+		bool result;
+		if (Boo.Lang.Runtime.RuntimeServices.op_Equality(curPatern, fullPatern))
 		{
 			if (!notificou4)
 			{
 				notifica();
 			}
-			result = 1;
+			result = true;
 		}
 		else
 		{
-			result = 0;
+			result = false;
 		}
-		return result != 0;
+		return result;
 	}
 
 	public virtual bool marcouLinha_1()
 	{
-		bool flag = true;
-		return (curPatern[0] == flag && curPatern[3] == flag && curPatern[6] == flag && curPatern[9] == flag && curPatern[12] == flag) ? true : false;
+		bool igual = true;
+		return (curPatern[0] == igual && curPatern[3] == igual && curPatern[6] == igual && curPatern[9] == igual && curPatern[12] == igual) ? true : false;
 	}
 
 	public virtual bool marcouLinha_2()
 	{
-		bool flag = true;
-		return (curPatern[1] == flag && curPatern[4] == flag && curPatern[7] == flag && curPatern[10] == flag && curPatern[13] == flag) ? true : false;
+		bool igual = true;
+		return (curPatern[1] == igual && curPatern[4] == igual && curPatern[7] == igual && curPatern[10] == igual && curPatern[13] == igual) ? true : false;
 	}
 
 	public virtual bool marcouLinha_3()
 	{
-		bool flag = true;
-		return (curPatern[2] == flag && curPatern[5] == flag && curPatern[8] == flag && curPatern[11] == flag && curPatern[14] == flag) ? true : false;
+		bool igual = true;
+		return (curPatern[2] == igual && curPatern[5] == igual && curPatern[8] == igual && curPatern[11] == igual && curPatern[14] == igual) ? true : false;
 	}
 
 	public virtual void checkPremio()
 	{
-		bool flag = true;
+		bool igual = true;
 		// Extra-ball price by best chance: two rows done and the third one short costs 30, one
 		// done and another short costs 3, only a near row costs 1, otherwise 0.
 		extraPrice = 0;
@@ -715,7 +706,7 @@ public class CartelaTurbo : MonoBehaviour
 		{
 			extraPrice = 1;
 		}
-		if (Boo.Lang.Runtime.RuntimeServices.op_Equality((Array)curPatern, (Array)fullPatern))
+		if (Boo.Lang.Runtime.RuntimeServices.op_Equality(curPatern, fullPatern))
 		{
 			print("Cartela Cheia");
 			fez_cheia = true;
@@ -727,7 +718,7 @@ public class CartelaTurbo : MonoBehaviour
 		}
 		// Prizes do not stack; only the highest reached pattern is paid. With isAcumulado set, a
 		// full card pays valorAcumulado instead of 1000.
-		if (fez_cheia == flag)
+		if (fez_cheia == igual)
 		{
 			premio = premios[3];
 			if (!isAcumulado)
