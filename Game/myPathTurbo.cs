@@ -56,7 +56,7 @@ public class myPathTurbo : MonoBehaviour
 			return;
 		}
 		// Reapplies cor every frame, so setCor's state only lasts until cor changes.
-		if ((bool)anim)
+		if (anim)
 		{
 			anim.SetInteger("state", cor);
 		}
@@ -64,16 +64,16 @@ public class myPathTurbo : MonoBehaviour
 		{
 			if (girar)
 			{
-				((Component)this).transform.Rotate(0f, 0f, -9f);
+				transform.Rotate(0f, 0f, -9f);
 			}
 			// Moves at most speed*deltaTime per frame and returns; the next waypoint is taken only
 			// on exact arrival.
-			if (((Component)this).transform.position != pos.position)
+			if (transform.position != pos.position)
 			{
-				((Component)this).transform.position = Vector2.MoveTowards(((Component)this).transform.position, pos.position, Time.deltaTime * speed);
+				transform.position = Vector2.MoveTowards(transform.position, pos.position, Time.deltaTime * speed);
 				return;
 			}
-			if (!(((Component)this).transform.position == pos.position) || curPath >= myPath.Length)
+			if (!(transform.position == pos.position) || curPath >= myPath.Length)
 			{
 				return;
 			}
@@ -104,8 +104,8 @@ public class myPathTurbo : MonoBehaviour
 		// Reached when the path ends or is empty; the z component of the rotation quaternion is
 		// zeroed.
 		terminou = true;
-		Quaternion rotation = ((Component)this).transform.rotation;
+		Quaternion rotation = transform.rotation;
 		rotation.z = 0f;
-		((Component)this).transform.rotation = rotation;
+		transform.rotation = rotation;
 	}
 }
