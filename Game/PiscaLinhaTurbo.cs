@@ -16,13 +16,13 @@ public class PiscaLinhaTurbo : UnityEngine.MonoBehaviour
 	{
 		if (varcolorTurbo.piscalinha)
 		{
-			((Graphic)flashingText).color = UnityEngine.Color.yellow;
+			flashingText.color = UnityEngine.Color.yellow;
 			ativo = !ativo;
 			flashingText.gameObject.SetActive(ativo);
 		}
 		else
 		{
-			((Graphic)flashingText).color = UnityEngine.Color.white;
+			flashingText.color = UnityEngine.Color.white;
 			flashingText.gameObject.SetActive(true);
 		}
 	}

@@ -16,21 +16,21 @@ public class infoTurbo : UnityEngine.MonoBehaviour
 	{
 		if (flashingText.text.Contains("Aperte Jogar") && !vm)
 		{
-			((Graphic)flashingText).color = UnityEngine.Color.red;
+			flashingText.color = UnityEngine.Color.red;
 			vm = true;
 		}
 		else if (flashingText.text.Contains("Aperte Jogar") && vm)
 		{
-			((Graphic)flashingText).color = UnityEngine.Color.yellow;
+			flashingText.color = UnityEngine.Color.yellow;
 			vm = false;
 		}
 		else if (!(flashingText.text == "BOLA EXTRA"))
 		{
-			((Graphic)flashingText).color = UnityEngine.Color.yellow;
+			flashingText.color = UnityEngine.Color.yellow;
 		}
 		else if (flashingText.text == "BOLA EXTRA")
 		{
-			((Graphic)flashingText).color = UnityEngine.Color.red;
+			flashingText.color = UnityEngine.Color.red;
 		}
 	}
 
@@ -45,7 +45,7 @@ public class infoTurbo : UnityEngine.MonoBehaviour
 		// blink call.
 		if (flashingText.text == "BOLA EXTRA")
 		{
-			((Graphic)flashingText).color = UnityEngine.Color.red;
+			flashingText.color = UnityEngine.Color.red;
 		}
 	}
 }

@@ -16,13 +16,13 @@ public class piscaCantoTurbo : UnityEngine.MonoBehaviour
 	{
 		if (varcolorTurbo.piscacanto)
 		{
-			((Graphic)flashingText).color = UnityEngine.Color.yellow;
+			flashingText.color = UnityEngine.Color.yellow;
 			ativo = !ativo;
 			flashingText.gameObject.SetActive(ativo);
 		}
 		else
 		{
-			((Graphic)flashingText).color = UnityEngine.Color.white;
+			flashingText.color = UnityEngine.Color.white;
 			flashingText.gameObject.SetActive(true);
 		}
 	}
