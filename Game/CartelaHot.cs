@@ -595,8 +595,7 @@ public class CartelaHot : MonoBehaviour
             // with mult 3 pays 12.
             if(varcolorHot.mult > 0)
             {
-                int mult = (premio * varcolorHot.mult);
-                premio = mult;
+                premio = (premio * varcolorHot.mult);
             }
         }
     }
