@@ -56,8 +56,8 @@ public int[] premio = new int[]{2, 5, 10};
 
 		
 
-		anim.SetInteger("state",premio[(int)p]);
-		varcolorHot.mult = premio[(int)p];
+		anim.SetInteger("state",premio[p]);
+		varcolorHot.mult = premio[p];
 
 		
 		yield return new WaitForSeconds(3.5f);
