@@ -62,7 +62,7 @@ if (transform.position != pos.position) {
 transform.position = Vector2.MoveTowards(transform.position, pos.position, Time.deltaTime*speed);
 
 			}
-else if (transform.position == pos.position && curPath < myPath.LongLength && iniciou == true) {
+else if (transform.position == pos.position && curPath < myPath.Length && iniciou == true) {
 curPath++;
 
 
