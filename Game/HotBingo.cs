@@ -148,78 +148,78 @@ public class HotBingo : MonoBehaviour {
 		// raffled list after the extras bought: slot n at sorteadas-extracnt+n.
 		bolas = this.raffleManager.GetAllRaffledNumbers().ToArray();
 
-		myPathHot cs0 = null;
+		myPathHot comp = null;
 		extra.SetActive(true);
 		int bni;
 		if (!this.compro1) {
 			bni = this.bolas[this.sorteadas - this.extracnt];
 			this.clone = Instantiate(this.Extras[0], this.extraFim1.position, this.extraFim1.rotation);
-			cs0 = ((myPathHot) (this.clone.GetComponent("myPathHot")));
-			cs0.cor = bni;
+			comp = ((myPathHot) (this.clone.GetComponent("myPathHot")));
+			comp.cor = bni;
 			this.clone.tag = "clone";
 			this.extraX1.SetActive(true);
 		}
 		if (!this.compro2) {
 			bni = this.bolas[this.sorteadas - this.extracnt + 1];
 			this.clone = Instantiate(this.Extras[1], this.extraFim2.position, this.extraFim2.rotation);
-			cs0 = ((myPathHot) (this.clone.GetComponent("myPathHot")));
-			cs0.cor = bni;
+			comp = ((myPathHot) (this.clone.GetComponent("myPathHot")));
+			comp.cor = bni;
 			this.clone.tag = "clone";
 			this.extraX2.SetActive(true);
 		}
 		if (!this.compro3) {
 			bni = this.bolas[this.sorteadas - this.extracnt + 2];
 			this.clone = Instantiate(this.Extras[2], this.extraFim3.position, this.extraFim3.rotation);
-			cs0 = ((myPathHot) (this.clone.GetComponent("myPathHot")));
-			cs0.cor = bni;
+			comp = ((myPathHot) (this.clone.GetComponent("myPathHot")));
+			comp.cor = bni;
 			this.clone.tag = "clone";
 			this.extraX3.SetActive(true);
 		}
 		if (!this.compro4) {
 			bni = this.bolas[this.sorteadas - this.extracnt + 3];
 			this.clone = Instantiate(this.Extras[3], this.extraFim4.position, this.extraFim4.rotation);
-			cs0 = ((myPathHot) (this.clone.GetComponent("myPathHot")));
-			cs0.cor = bni;
+			comp = ((myPathHot) (this.clone.GetComponent("myPathHot")));
+			comp.cor = bni;
 			this.clone.tag = "clone";
 			this.extraX4.SetActive(true);
 		}
 		if (!this.compro5) {
 			bni = this.bolas[this.sorteadas - this.extracnt + 4];
 			this.clone = Instantiate(this.Extras[4], this.extraFim5.position, this.extraFim5.rotation);
-			cs0 = ((myPathHot) (this.clone.GetComponent("myPathHot")));
-			cs0.cor = bni;
+			comp = ((myPathHot) (this.clone.GetComponent("myPathHot")));
+			comp.cor = bni;
 			this.clone.tag = "clone";
 			this.extraX5.SetActive(true);
 		}
 		if (!this.compro6) {
 			bni = this.bolas[this.sorteadas - this.extracnt + 5];
 			this.clone = Instantiate(this.Extras[5], this.extraFim6.position, this.extraFim6.rotation);
-			cs0 = ((myPathHot) (this.clone.GetComponent("myPathHot")));
-			cs0.cor = bni;
+			comp = ((myPathHot) (this.clone.GetComponent("myPathHot")));
+			comp.cor = bni;
 			this.clone.tag = "clone";
 			this.extraX6.SetActive(true);
 		}
 		if (!this.compro7) {
 			bni = this.bolas[this.sorteadas - this.extracnt + 6];
 			this.clone = Instantiate(this.Extras[6], this.extraFim7.position, this.extraFim7.rotation);
-			cs0 = ((myPathHot) (this.clone.GetComponent("myPathHot")));
-			cs0.cor = bni;
+			comp = ((myPathHot) (this.clone.GetComponent("myPathHot")));
+			comp.cor = bni;
 			this.clone.tag = "clone";
 			this.extraX7.SetActive(true);
 		}
 		if (!this.compro8) {
 			bni = this.bolas[this.sorteadas - this.extracnt + 7];
 			this.clone = Instantiate(this.Extras[7], this.extraFim8.position, this.extraFim8.rotation);
-			cs0 = ((myPathHot) (this.clone.GetComponent("myPathHot")));
-			cs0.cor = bni;
+			comp = ((myPathHot) (this.clone.GetComponent("myPathHot")));
+			comp.cor = bni;
 			this.clone.tag = "clone";
 			this.extraX8.SetActive(true);
 		}
 		if (!this.compro9) {
 			bni = this.bolas[this.sorteadas - this.extracnt + 8];
 			this.clone = Instantiate(this.Extras[8], this.extraFim9.position, this.extraFim9.rotation);
-			cs0 = ((myPathHot) (this.clone.GetComponent("myPathHot")));
-			cs0.cor = bni;
+			comp = ((myPathHot) (this.clone.GetComponent("myPathHot")));
+			comp.cor = bni;
 			this.clone.tag = "clone";
 			this.extraX9.SetActive(true);
 		}
@@ -745,7 +745,7 @@ public class HotBingo : MonoBehaviour {
 		if (this.extracnt <= 9) {
 			int price = this.extraPrice();
 			this.sndExtra.Play();
-			myPathHot cs0 = null;
+			myPathHot comp = null;
 			// sorteadas is incremented before writing, so the extra ball follows the last regular
 			// ball in bolas. After the 33 regular balls (indices 0 to 32), extra balls go to
 			// indices 33 and up.
@@ -763,10 +763,10 @@ public class HotBingo : MonoBehaviour {
 			this.bolaoAnim.SetInteger("state", bni);
 			yield return new WaitForSeconds(0.5f);
 			this.clone = Instantiate(this.Extras[this.extracnt], this.startPos.transform.position, this.startPos.transform.rotation);
-			cs0 = ((myPathHot) (this.clone.GetComponent("myPathHot")));
-			cs0.cor = bni;
-			cs0.girar = false;
-			cs0.terminou = false;
+			comp = ((myPathHot) (this.clone.GetComponent("myPathHot")));
+			comp.cor = bni;
+			comp.girar = false;
+			comp.terminou = false;
 			this.clone.tag = "clone";
 			// extracnt indexes Extras and the compro flags, so it must advance only after this
 			// extra slot has been used.
@@ -789,8 +789,8 @@ public class HotBingo : MonoBehaviour {
 	public virtual IEnumerator doClone() {
 		int bni = this.bolas[this.sorteadas];
 		bolaoAnim.SetInteger("state", bni);
-		myPathHot cs0 = default(myPathHot);
-		myPathHot cs1 = default(myPathHot);
+		myPathHot comp1 = default(myPathHot);
+		myPathHot comp2 = default(myPathHot);
 		if (this.vez == 0) {
 			bola1anim.SetInteger("state", bni);
 			this.vez = 1;
@@ -800,11 +800,11 @@ public class HotBingo : MonoBehaviour {
 			this.bolao.transform.SetAsLastSibling();
 			// Keeps the new ball near the back of the sibling order while bolao is drawn on top.
 			this.clone.transform.SetSiblingIndex(1);
-			cs0 = ((myPathHot) (this.clone.GetComponent("myPathHot")));
-			cs0.cor = bni;
-			cs0.setCor(bni);
-			if (this.turbo) cs0.speed = 40;
-			cs0.terminou = false;
+			comp1 = ((myPathHot) (this.clone.GetComponent("myPathHot")));
+			comp1.cor = bni;
+			comp1.setCor(bni);
+			if (this.turbo) comp1.speed = 40;
+			comp1.terminou = false;
 			this.sndBola.Play();
 		} else {
 			bola2anim.SetInteger("state", bni);
@@ -812,12 +812,12 @@ public class HotBingo : MonoBehaviour {
 			if (this.sorteadas < 15) this.clone = Instantiate(bola2, this.startPos.transform.position, this.startPos.transform.rotation); else if (this.sorteadas < 28) this.clone = Instantiate(bola4, this.startPos.transform.position, this.startPos.transform.rotation); else if (this.sorteadas < 30) this.clone = Instantiate(bola6, this.startPos.transform.position, this.startPos.transform.rotation); else if (this.sorteadas < 32) this.clone = Instantiate(bola8, this.startPos.transform.position, this.startPos.transform.rotation); else this.clone = Instantiate(bola9, this.startPos.transform.position, this.startPos.transform.rotation);
 			this.clone.transform.SetSiblingIndex(1);
 			this.bolao.transform.SetAsLastSibling();
-			cs1 = ((myPathHot) (this.clone.GetComponent("myPathHot")));
-			cs1.esquerda = true;
-			cs1.cor = bni;
-			cs1.setCor(bni);
-			if (this.turbo) cs1.speed = 40; else this.sndBola.Play();
-			cs1.terminou = false;
+			comp2 = ((myPathHot) (this.clone.GetComponent("myPathHot")));
+			comp2.esquerda = true;
+			comp2.cor = bni;
+			comp2.setCor(bni);
+			if (this.turbo) comp2.speed = 40; else this.sndBola.Play();
+			comp2.terminou = false;
 		}
 		this.clone.tag = "clone";
 		if (this.cart1a) Cartela1.check(bni);
