@@ -832,16 +832,16 @@ public class HotBingo : MonoBehaviour {
 		this.txtInfo.text = this.premio.ToString();
 	}
 
-	public virtual void shuffle(int[] texts) {
+	public virtual void shuffle(int[] valores) {
 		int counter;
 		counter = default(int);
 		// Fisher–Yates shuffle in place. Each position swaps with a random index from itself to
 		// the end of the array.
-		for (; counter < texts.Length; counter++) {
-			int temp = texts[counter];
-			int randomIndex = UnityEngine.Random.Range(counter, texts.Length);
-			texts[counter] = texts[randomIndex];
-			texts[randomIndex] = temp;
+		for (; counter < valores.Length; counter++) {
+			int temp = valores[counter];
+			int randomIndex = UnityEngine.Random.Range(counter, valores.Length);
+			valores[counter] = valores[randomIndex];
+			valores[randomIndex] = temp;
 		}
 	}
 
