@@ -837,15 +837,15 @@ public class TurboScript : MonoBehaviour
 		yield return typeof(WaitForFixedUpdate);
 	}
 
-	public virtual void shuffle(int[] texts) 
+	public virtual void shuffle(int[] valores) 
 	{
 		 // Fisher-Yates shuffle. The int Range excludes its maximum, so r runs from i to Length-1
 		 // and every permutation stays reachable.
-		 for (int i=0;i<texts.Length;i++) { 
-			 int tmp   = texts[i];
-			 int r     = UnityEngine.Random.Range(i, texts.Length);
-			 texts[i]  = texts[r];
-			 texts[r]  = tmp;
+		 for (int i=0;i<valores.Length;i++) { 
+			 int tmp   = valores[i];
+			 int r     = UnityEngine.Random.Range(i, valores.Length);
+			 valores[i]  = valores[r];
+			 valores[r]  = tmp;
 		 }
 	}
 
