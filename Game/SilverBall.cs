@@ -1201,15 +1201,15 @@ public class SilverBall : MonoBehaviour
 	/// Fisher-Yates shuffle in place: slot i swaps with a random index in [i, Length), since
 	/// Random.Range with ints excludes the upper bound. An empty array is left untouched.
 	/// </summary>
-	public virtual void shuffle(int[] arr)
+	public virtual void shuffle(int[] valores)
 	{
 		int i = default(int);
-		for (; (i < (arr).Length); i++)
+		for (; (i < (valores).Length); i++)
 		{
-			int tmp = arr[i];
-			int j = UnityEngine.Random.Range(i, (arr).Length);
-			arr[i] = arr[j];
-			arr[j] = tmp;
+			int tmp = valores[i];
+			int j = UnityEngine.Random.Range(i, (valores).Length);
+			valores[i] = valores[j];
+			valores[j] = tmp;
 		}
 	}
 	
