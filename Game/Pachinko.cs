@@ -281,9 +281,9 @@ public class Pachinko : MonoBehaviour
         txtInfo.fontSize = 22;
 
         GameObject[] allObjects = GameObject.FindGameObjectsWithTag("clone");
-        foreach (GameObject allObjects2 in allObjects)
+        foreach (GameObject objeto in allObjects)
         {
-            Destroy(allObjects2);
+            Destroy(objeto);
         }
 
         frameExtra.SetActive(false);
@@ -451,7 +451,7 @@ public class Pachinko : MonoBehaviour
     /// </summary>
     public IEnumerator setNumeros()
     {
-        int[] num = new int[100];
+        int[] numerosCartelas = new int[100];
 
         UnityScript.Lang.Array sorted = new UnityScript.Lang.Array();
         UnityScript.Lang.Array sorted2 = new UnityScript.Lang.Array();
@@ -460,17 +460,17 @@ public class Pachinko : MonoBehaviour
 
 
         // This relies on numeros holding exactly 75 entries, which Start sets to 1..75. A shorter
-        // array would leave zeros in num.
+        // array would leave zeros in numerosCartelas.
         shuffle(numeros);
 
         for (int i = 0; i < 75; i++)
         {
-            num[i] = numeros[i];
+            numerosCartelas[i] = numeros[i];
         }
         shuffle(numeros);
         for (int i = 75; i < 100; i++)
         {
-            num[i] = numeros[i - 75];
+            numerosCartelas[i] = numeros[i - 75];
         }
 
         yield return new WaitForSeconds(0.05f);
@@ -478,10 +478,10 @@ public class Pachinko : MonoBehaviour
         for (int i = 0; i < 25; i++)
         {
 
-            sorted[i] = (int)num[i];
-            sorted2[i] = (int)num[i + 25];
-            sorted3[i] = (int)num[i + 50];
-            sorted4[i] = (int)num[i + 75];
+            sorted[i] = (int)numerosCartelas[i];
+            sorted2[i] = (int)numerosCartelas[i + 25];
+            sorted3[i] = (int)numerosCartelas[i + 50];
+            sorted4[i] = (int)numerosCartelas[i + 75];
 
             
         }
@@ -825,52 +825,52 @@ public class Pachinko : MonoBehaviour
         {
             sndInipg.Play();
             yield return new WaitForSeconds(2f);
-            int tmppg1 = 0;
-            int tmppg2 = 0;
-            tmppg1 = premio;
+            int aPagar = 0;
+            int pago = 0;
+            aPagar = premio;
             // The reading is logged, and premio is zeroed before counting starts, so a later
             // AtualizarGanho or re-entry does not pay the same prize twice.
             SetDbLeitura(3, premio);
             premio = 0;
             // The balance with the whole prize is stored before the count-up, so leaving or
             // closing the game during it keeps the prize.
-            PlayerPrefs.SetInt("credito", credito + tmppg1);
+            PlayerPrefs.SetInt("credito", credito + aPagar);
             PlayerPrefs.Save();
             sndPg.loop = true;
             sndPg.Play();
 
-            while (tmppg1 > 0)
+            while (aPagar > 0)
             {
-                if (tmppg1 > 1000)
+                if (aPagar > 1000)
                 {
-                    tmppg1 -= 1000;
-                    tmppg2 += 1000;
+                    aPagar -= 1000;
+                    pago += 1000;
                     credito = (credito + 1000);
                 }
-                else if (tmppg1 > 100)
+                else if (aPagar > 100)
                 {
-                    tmppg1 -= 100;
-                    tmppg2 += 100;
+                    aPagar -= 100;
+                    pago += 100;
                     credito = (credito + 100);
                 }
-                else if (tmppg1 > 10)
+                else if (aPagar > 10)
                 {
-                    tmppg1 -= 10;
-                    tmppg2 += 10;
+                    aPagar -= 10;
+                    pago += 10;
                     credito = (credito + 10);
                 }
 
-                if (tmppg1 > 0)
+                if (aPagar > 0)
                 {
-                    tmppg1--;
-                    tmppg2++;
+                    aPagar--;
+                    pago++;
                     credito++;
                 }
 
                 yield return new WaitForSeconds(0.05f);
-                txtGanho.text = tmppg1.ToString();
+                txtGanho.text = aPagar.ToString();
                 txtInfo.fontSize = 16;
-                txtInfo.text = "<color=#00ff00ff> Ganhou " + tmppg2 + " \n </color> <color=#ffff00ff>Tecle Jogar</color>";
+                txtInfo.text = "<color=#00ff00ff> Ganhou " + pago + " \n </color> <color=#ffff00ff>Tecle Jogar</color>";
                 txtCredito.text = credito.ToString();
             }
             sndPg.Stop();
@@ -1050,20 +1050,20 @@ public class Pachinko : MonoBehaviour
             txtAposta.text = valorAposta.ToString();
             // This is true only when all four cards are open. The jackpot is enabled only then,
             // and the cover is hidden only then.
-            bool cartelas_below_max = cartelas > 3;
-            tampao.SetActive(!cartelas_below_max);
+            bool todasAbertas = cartelas > 3;
+            tampao.SetActive(!todasAbertas);
 
-            raffleManager.AccumulatedActive = cartelas_below_max;
+            raffleManager.AccumulatedActive = todasAbertas;
 
             Cartela1.reset();
             Cartela2.reset();
             Cartela3.reset();
             Cartela4.reset();
 
-            Cartela1.isAcumulado = cartelas_below_max;
-            Cartela2.isAcumulado = cartelas_below_max;
-            Cartela3.isAcumulado = cartelas_below_max;
-            Cartela4.isAcumulado = cartelas_below_max;
+            Cartela1.isAcumulado = todasAbertas;
+            Cartela2.isAcumulado = todasAbertas;
+            Cartela3.isAcumulado = todasAbertas;
+            Cartela4.isAcumulado = todasAbertas;
             CultureInfo ci = CultureInfo.CreateSpecificCulture("PT-BR");
 
             for (int i = 0; i < 12; i++)
@@ -1091,11 +1091,11 @@ public class Pachinko : MonoBehaviour
         valor_acu = (int)Math.Ceiling((double)int_acu);
         txtAcumulado.text = valor_acu.ToString();
         raffleManager.AccumulatedReward = int_acu;
-        double mfilo = Math.Ceiling((double) int_acu);
-        Cartela1.setAcumulado((int)(mfilo));
-        Cartela2.setAcumulado((int)(mfilo));
-        Cartela3.setAcumulado((int)(mfilo));
-        Cartela4.setAcumulado((int)(mfilo));
+        double acumArredondado = Math.Ceiling((double) int_acu);
+        Cartela1.setAcumulado((int)(acumArredondado));
+        Cartela2.setAcumulado((int)(acumArredondado));
+        Cartela3.setAcumulado((int)(acumArredondado));
+        Cartela4.setAcumulado((int)(acumArredondado));
     }
 
     public void AtualizarLinhas()
@@ -1547,16 +1547,16 @@ public class Pachinko : MonoBehaviour
     /// In-place Fisher–Yates shuffle. The integer Random.Range excludes its upper bound, so each
     /// index swaps with itself or a later one.
     /// </summary>
-    public void shuffle(int[] texts)
+    public void shuffle(int[] lista)
     {
-        int int_acu;
-        int_acu = 0;
-        for (; int_acu < texts.Length; int_acu++)
+        int i;
+        i = 0;
+        for (; i < lista.Length; i++)
         {
-            var equals = texts[int_acu];
-            var int_val = UnityEngine.Random.Range(int_acu, texts.Length);
-            texts[int_acu] = texts[int_val];
-            texts[int_val] = equals;
+            var valor = lista[i];
+            var j = UnityEngine.Random.Range(i, lista.Length);
+            lista[i] = lista[j];
+            lista[j] = valor;
         }
     }
 
@@ -1567,10 +1567,10 @@ public class Pachinko : MonoBehaviour
     /// </summary>
     public void SetAcumulado(int n)
     {
-        double x = (int)n;
+        double valor = (int)n;
         if (!(this.acumMin >= dbase.acum1max))
         {
-            this.acumMin += ((x / 100) * this.acupor);
+            this.acumMin += ((valor / 100) * this.acupor);
         }
         dbase.SetAcumulado(0, this.acumMin);
         AtualizaAcumulado();
