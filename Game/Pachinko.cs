@@ -478,10 +478,10 @@ public class Pachinko : MonoBehaviour
         for (int i = 0; i < 25; i++)
         {
 
-            sorted[i] = (int)numerosCartelas[i];
-            sorted2[i] = (int)numerosCartelas[i + 25];
-            sorted3[i] = (int)numerosCartelas[i + 50];
-            sorted4[i] = (int)numerosCartelas[i + 75];
+            sorted[i] = numerosCartelas[i];
+            sorted2[i] = numerosCartelas[i + 25];
+            sorted3[i] = numerosCartelas[i + 50];
+            sorted4[i] = numerosCartelas[i + 75];
 
             
         }
@@ -616,8 +616,7 @@ public class Pachinko : MonoBehaviour
 		// only after it starts.
 		while (sorteadas < 40)
 		{
-			var sort  = 1+sorteadas;
-			txtBola.text = sort.ToString();
+			txtBola.text = (1 + sorteadas).ToString();
 			while (tocando())
 			{
 				yield return new WaitForSeconds(0.5f);
@@ -660,8 +659,7 @@ public class Pachinko : MonoBehaviour
 				yield return new WaitForSeconds(0.5f);
 			}
 			StartCoroutine(doClone());
-			var sort = sorteadas;
-			txtBola.text = sort.ToString();
+			txtBola.text = sorteadas.ToString();
 			if (turbo == false)
 			{
 				yield return new WaitForSeconds(0.313f);
@@ -1310,7 +1308,7 @@ public class Pachinko : MonoBehaviour
     /// </summary>
     public void setCompra(int n)
     {
-        int i = (int)n;
+        int i = n;
         if (i == 0)
         {
             compro1 = true;
@@ -1396,11 +1394,9 @@ public class Pachinko : MonoBehaviour
         txtBola.color = Color.red;
         if (extracnt <= 10)
         {
-            myPathPachinko cs0 = null;
             int bni = bolas[sorteadas + 1];
             setCompra(extracnt);
-            var sort = sorteadas + 1;
-            txtBola.text = sort.ToString();
+            txtBola.text = (sorteadas + 1).ToString();
             bolao.SetActive(true);
             bolaoAnim.SetInteger("state", bni);
 
@@ -1438,8 +1434,7 @@ public class Pachinko : MonoBehaviour
             bolas[sorteadas] = raffleManager.RaffleExtra(this.extraPrice());
             int bni = bolas[sorteadas];
             setCompra(extracnt);
-            var sort = sorteadas;
-            txtBola.text = sort.ToString();
+            txtBola.text = sorteadas.ToString();
             bolao.SetActive(true);
             bolaoAnim.SetInteger("state", bni);
             
@@ -1567,7 +1562,7 @@ public class Pachinko : MonoBehaviour
     /// </summary>
     public void SetAcumulado(int n)
     {
-        double valor = (int)n;
+        double valor = n;
         if (!(this.acumMin >= dbase.acum1max))
         {
             this.acumMin += ((valor / 100) * this.acupor);
@@ -1648,21 +1643,20 @@ public class Pachinko : MonoBehaviour
 
     public int contaCartela()
     {
-        bool drawCard = true;
         int result = 0;
-        if (cart1a == drawCard)
+        if (cart1a == true)
         {
             result = result  + 1;
         }
-        if (cart2a == drawCard)
+        if (cart2a == true)
         {
             result = result + 1;
         }
-        if (cart3a == drawCard)
+        if (cart3a == true)
         {
             result = result + 1;
         }
-        if (cart4a == drawCard)
+        if (cart4a == true)
         {
             result = result + 1;
         }
