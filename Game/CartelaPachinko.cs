@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
-using Boo.Lang;
 using System.Linq;
 
 [System.Serializable]
@@ -309,11 +308,10 @@ public class CartelaPachinko : MonoBehaviour
     /// </summary>
     public virtual bool marcouCheia()
     {
-        bool trueValue = true;
         int oi = 0;
         for (var i = 0; i < fullPaternIndex.Length; i++)
         {
-            if (curPatern[fullPaternIndex[i]] == trueValue)
+            if (curPatern[fullPaternIndex[i]])
             {
                 oi++;
             }
@@ -350,11 +348,10 @@ public class CartelaPachinko : MonoBehaviour
     /// </summary>
     public virtual bool marcouLinha5()
     {
-        bool trueValue = true;
         int oi = 0;
         for (var i = 0; i < l5p.Length; i++)
         {
-            if (curPatern[l5p[i]] == trueValue)
+            if (curPatern[l5p[i]])
                 oi++;
         }
 
@@ -401,11 +398,10 @@ public class CartelaPachinko : MonoBehaviour
 
     public virtual bool marcouLinha4()
     {
-        bool trueValue = true;
         int oi = 0;
         for (var i = 0; i < l4p.Length; i++)
         {
-            if (curPatern[l4p[i]] == trueValue)
+            if (curPatern[l4p[i]])
                 oi++;
         }
 
@@ -447,11 +443,10 @@ public class CartelaPachinko : MonoBehaviour
 
     public virtual bool marcouLinha3()
     {
-        bool trueValue = true;
         int oi = 0;
         for (var i = 0; i < l3p.Length; i++)
         {
-            if (curPatern[l3p[i]] == trueValue)
+            if (curPatern[l3p[i]])
                 oi++;
         }
 
@@ -492,11 +487,10 @@ public class CartelaPachinko : MonoBehaviour
 
     public virtual bool marcouLinha2()
     {
-        bool trueValue = true;
         int oi = 0;
         for (var i = 0; i < l2p.Length; i++)
         {
-            if (curPatern[l2p[i]] == trueValue)
+            if (curPatern[l2p[i]])
                 oi++;
         }
 
@@ -536,11 +530,10 @@ public class CartelaPachinko : MonoBehaviour
 
     public virtual bool marcouLinha1()
     {
-        bool trueValue = true;
         int oi = 0;
         for (var i = 0; i < l1p.Length; i++)
         {
-            if (curPatern[l1p[i]] == trueValue)
+            if (curPatern[l1p[i]])
                 oi++;
         }
 
@@ -586,11 +579,10 @@ public class CartelaPachinko : MonoBehaviour
     /// </summary>
     public virtual bool marcouLetraN()
     {
-        bool trueValue = true;
         int oi = 0;
         for (var i = 0; i < nPatern.Length; i++)
         {
-            if (curPatern[nPatern[i]] == trueValue)
+            if (curPatern[nPatern[i]])
                 oi++;
         }
 
@@ -617,11 +609,10 @@ public class CartelaPachinko : MonoBehaviour
 
     public virtual bool marcouLetraK()
     {
-        bool trueValue = true;
         int oi = 0;
         for (var i = 0; i < kPatern.Length; i++)
         {
-            if (curPatern[kPatern[i]] == trueValue)
+            if (curPatern[kPatern[i]])
                 oi++;
         }
 
@@ -648,11 +639,10 @@ public class CartelaPachinko : MonoBehaviour
 
     public virtual bool marcouLetraO()
     {
-        bool trueValue = true;
         int oi = 0;
         for (var i = 0; i < oPatern.Length; i++)
         {
-            if (curPatern[oPatern[i]] == trueValue)
+            if (curPatern[oPatern[i]])
                 oi++;
         }
 
@@ -679,11 +669,10 @@ public class CartelaPachinko : MonoBehaviour
 
     public virtual bool marcouLetraI()
     {
-        bool trueValue = true;
         int oi = 0;
         for (var i = 0; i < iPatern.Length; i++)
         {
-            if (curPatern[iPatern[i]] == trueValue)
+            if (curPatern[iPatern[i]])
                 oi++;
         }
 
@@ -710,11 +699,10 @@ public class CartelaPachinko : MonoBehaviour
 
     public virtual bool marcouLetraH()
     {
-        bool trueValue = true;
         int oi = 0;
         for (var i = 0; i < hPatern.Length; i++)
         {
-            if (curPatern[hPatern[i]] == trueValue)
+            if (curPatern[hPatern[i]])
                 oi++;
         }
 
@@ -741,11 +729,10 @@ public class CartelaPachinko : MonoBehaviour
 
     public virtual bool marcouLetraC()
     {
-        bool trueValue = true;
         int oi = 0;
         for (var i = 0; i < cPatern.Length; i++)
         {
-            if (curPatern[cPatern[i]] == trueValue)
+            if (curPatern[cPatern[i]])
                 oi++;
         }
 
@@ -772,11 +759,10 @@ public class CartelaPachinko : MonoBehaviour
 
     public virtual bool marcouLetraP()
     {
-        bool trueValue = true;
         int oi = 0;
         for (var i = 0; i < pPatern.Length; i++)
         {
-            if (curPatern[pPatern[i]] == trueValue)
+            if (curPatern[pPatern[i]])
                 oi++;
         }
 
@@ -803,11 +789,10 @@ public class CartelaPachinko : MonoBehaviour
 
     public virtual bool marcouLetraA()
     {
-        bool trueValue = true;
         int oi = 0;
         for (var i = 0; i < aPatern.Length; i++)
         {
-            if (curPatern[aPatern[i]] == trueValue)
+            if (curPatern[aPatern[i]])
                 oi++;
         }
 
@@ -834,11 +819,10 @@ public class CartelaPachinko : MonoBehaviour
 
     public virtual bool marcouAlmost()
     {
-        bool trueValue = true;
         int oi = 0;
         for (var i = 0; i < almostPatern.Length; i++)
         {
-            if (curPatern[almostPatern[i]] == trueValue)
+            if (curPatern[almostPatern[i]])
                 oi++;
         }
 
@@ -863,11 +847,10 @@ public class CartelaPachinko : MonoBehaviour
 
     public virtual bool marcouVelha()
     {
-        bool trueValue = true;
         int oi = 0;
         for (var i = 0; i < velhaPatern.Length; i++)
         {
-            if (curPatern[velhaPatern[i]] == trueValue)
+            if (curPatern[velhaPatern[i]])
                 oi++;
         }
 
@@ -893,11 +876,10 @@ public class CartelaPachinko : MonoBehaviour
 
     public virtual bool marcouPerimetro()
     {
-        bool trueValue = true;
         int oi = 0;
         for (var i = 0; i < perPatern.Length; i++)
         {
-            if (curPatern[perPatern[i]] == trueValue)
+            if (curPatern[perPatern[i]])
                 oi++;
         }
 
@@ -923,11 +905,10 @@ public class CartelaPachinko : MonoBehaviour
 
     public virtual bool marcouDw()
     {
-        bool trueValue = true;
         int oi = 0;
         for (var i = 0; i < dwPatern.Length; i++)
         {
-            if (curPatern[dwPatern[i]] == trueValue)
+            if (curPatern[dwPatern[i]])
                 oi++;
         }
 
@@ -953,11 +934,10 @@ public class CartelaPachinko : MonoBehaviour
 
     public virtual bool marcouQuad()
     {
-        bool trueValue = true;
         int oi = 0;
         for (var i = 0; i < quadPatern.Length; i++)
         {
-            if (curPatern[quadPatern[i]] == trueValue)
+            if (curPatern[quadPatern[i]])
                 oi++;
         }
 
@@ -983,11 +963,10 @@ public class CartelaPachinko : MonoBehaviour
 
     public virtual bool marcouCruz()
     {
-        bool trueValue = true;
         int oi = 0;
         for (var i = 0; i < cruzPatern.Length; i++)
         {
-            if (curPatern[cruzPatern[i]] == trueValue)
+            if (curPatern[cruzPatern[i]])
                 oi++;
         }
 
@@ -1013,11 +992,10 @@ public class CartelaPachinko : MonoBehaviour
 
     public virtual bool marcouCanto()
     {
-        bool trueValue = true;
         int oi = 0;
         for (var i = 0; i < cantoPatern.Length; i++)
         {
-            if (curPatern[cantoPatern[i]] == trueValue)
+            if (curPatern[cantoPatern[i]])
                 oi++;
         }
 
@@ -2081,8 +2059,7 @@ public class CartelaPachinko : MonoBehaviour
         if (quantasLinha > 1)
         {
 
-            var arr = new UnityScript.Lang.Array();
-            arr = temp.ToArray();
+            UnityScript.Lang.Array arr = temp.ToArray();
             arr.Shift();
             linhasPatern = (int[])arr.ToBuiltin(typeof(int));
             syncDestaque();
