@@ -308,16 +308,16 @@ public class CartelaPachinko : MonoBehaviour
     /// </summary>
     public virtual bool marcouCheia()
     {
-        int oi = 0;
+        int marcadas = 0;
         for (var i = 0; i < fullPaternIndex.Length; i++)
         {
             if (curPatern[fullPaternIndex[i]])
             {
-                oi++;
+                marcadas++;
             }
         }
 
-        if (oi == fullPaternIndex.Length - 1)
+        if (marcadas == fullPaternIndex.Length - 1)
         {
 
             for (int x = 0; x < fullPaternIndex.Length; x++)
@@ -335,9 +335,9 @@ public class CartelaPachinko : MonoBehaviour
         }
 
         // fullPatern also has 25 entries, so this agrees with the return value.
-        if (fullPatern.Length == oi) premioMelado[11] = false;
+        if (fullPatern.Length == marcadas) premioMelado[11] = false;
 
-        return (fullPaternIndex.Length == oi);
+        return (fullPaternIndex.Length == marcadas);
     }
 
     /// <summary>
@@ -348,14 +348,14 @@ public class CartelaPachinko : MonoBehaviour
     /// </summary>
     public virtual bool marcouLinha5()
     {
-        int oi = 0;
+        int marcadas = 0;
         for (var i = 0; i < l5p.Length; i++)
         {
             if (curPatern[l5p[i]])
-                oi++;
+                marcadas++;
         }
 
-        if (oi == l5p.Length - 1)
+        if (marcadas == l5p.Length - 1)
         {
             // In this line and in lines 1, 2 and 4, linhasMeladas is counted before the other-line
             // test. marcouLinha3 counts only inside that test.
@@ -391,21 +391,21 @@ public class CartelaPachinko : MonoBehaviour
         }
         // The fezN flags are written on every call, so they always reflect the cells marked so
         // far. They feed the line rules in calculaPremio and check_quadrado.
-        fez5 = (l5p.Length == oi);
+        fez5 = (l5p.Length == marcadas);
         return (fez5);
 
     }
 
     public virtual bool marcouLinha4()
     {
-        int oi = 0;
+        int marcadas = 0;
         for (var i = 0; i < l4p.Length; i++)
         {
             if (curPatern[l4p[i]])
-                oi++;
+                marcadas++;
         }
 
-        if (oi == l4p.Length - 1)
+        if (marcadas == l4p.Length - 1)
         {
             linhasMeladas++;
             if (fez1 || fez3 || fez2 || fez5)
@@ -436,21 +436,21 @@ public class CartelaPachinko : MonoBehaviour
                 }
             }
         }
-        fez4 = (l4p.Length == oi);
+        fez4 = (l4p.Length == marcadas);
         return (fez4);
 
     }
 
     public virtual bool marcouLinha3()
     {
-        int oi = 0;
+        int marcadas = 0;
         for (var i = 0; i < l3p.Length; i++)
         {
             if (curPatern[l3p[i]])
-                oi++;
+                marcadas++;
         }
 
-        if (oi == l3p.Length - 1)
+        if (marcadas == l3p.Length - 1)
         {
             if (fez4 || fez1 || fez2 || fez5)
             {
@@ -480,21 +480,21 @@ public class CartelaPachinko : MonoBehaviour
                 }
             }
         }
-        fez3 = (l3p.Length == oi);
+        fez3 = (l3p.Length == marcadas);
         return (fez3);
 
     }
 
     public virtual bool marcouLinha2()
     {
-        int oi = 0;
+        int marcadas = 0;
         for (var i = 0; i < l2p.Length; i++)
         {
             if (curPatern[l2p[i]])
-                oi++;
+                marcadas++;
         }
 
-        if (oi == l2p.Length - 1)
+        if (marcadas == l2p.Length - 1)
         {
             linhasMeladas++;
             if (fez4 || fez3 || fez1 || fez5)
@@ -523,21 +523,21 @@ public class CartelaPachinko : MonoBehaviour
                 }
             }
         }
-        fez2 = (l2p.Length == oi);
+        fez2 = (l2p.Length == marcadas);
         return (fez2);
 
     }
 
     public virtual bool marcouLinha1()
     {
-        int oi = 0;
+        int marcadas = 0;
         for (var i = 0; i < l1p.Length; i++)
         {
             if (curPatern[l1p[i]])
-                oi++;
+                marcadas++;
         }
 
-        if (oi == l1p.Length - 1)
+        if (marcadas == l1p.Length - 1)
         {
             linhasMeladas++;
             if (fez4 || fez3 || fez2 || fez5)
@@ -567,7 +567,7 @@ public class CartelaPachinko : MonoBehaviour
                 }
             }
         }
-        fez1 = (l1p.Length == oi);
+        fez1 = (l1p.Length == marcadas);
         return (fez1);
 
     }
@@ -579,14 +579,14 @@ public class CartelaPachinko : MonoBehaviour
     /// </summary>
     public virtual bool marcouLetraN()
     {
-        int oi = 0;
+        int marcadas = 0;
         for (var i = 0; i < nPatern.Length; i++)
         {
             if (curPatern[nPatern[i]])
-                oi++;
+                marcadas++;
         }
 
-        if (oi == nPatern.Length - 1)
+        if (marcadas == nPatern.Length - 1)
         {
             premioMelado[6] = true;
             for (int x = 0; x < nPatern.Length; x++)
@@ -602,21 +602,21 @@ public class CartelaPachinko : MonoBehaviour
 
         }
 
-        if (nPatern.Length == oi) premioMelado[6] = false;
+        if (nPatern.Length == marcadas) premioMelado[6] = false;
 
-        return (nPatern.Length == oi);
+        return (nPatern.Length == marcadas);
     }
 
     public virtual bool marcouLetraK()
     {
-        int oi = 0;
+        int marcadas = 0;
         for (var i = 0; i < kPatern.Length; i++)
         {
             if (curPatern[kPatern[i]])
-                oi++;
+                marcadas++;
         }
 
-        if (oi == kPatern.Length - 1)
+        if (marcadas == kPatern.Length - 1)
         {
             premioMelado[6] = true;
             for (int x = 0; x < kPatern.Length; x++)
@@ -632,21 +632,21 @@ public class CartelaPachinko : MonoBehaviour
 
         }
 
-        if (kPatern.Length == oi) premioMelado[6] = false;
+        if (kPatern.Length == marcadas) premioMelado[6] = false;
 
-        return (kPatern.Length == oi);
+        return (kPatern.Length == marcadas);
     }
 
     public virtual bool marcouLetraO()
     {
-        int oi = 0;
+        int marcadas = 0;
         for (var i = 0; i < oPatern.Length; i++)
         {
             if (curPatern[oPatern[i]])
-                oi++;
+                marcadas++;
         }
 
-        if (oi == oPatern.Length - 1)
+        if (marcadas == oPatern.Length - 1)
         {
             premioMelado[6] = true;
             for (int x = 0; x < oPatern.Length; x++)
@@ -662,21 +662,21 @@ public class CartelaPachinko : MonoBehaviour
 
         }
 
-        if (oPatern.Length == oi) premioMelado[6] = false;
+        if (oPatern.Length == marcadas) premioMelado[6] = false;
 
-        return (oPatern.Length == oi);
+        return (oPatern.Length == marcadas);
     }
 
     public virtual bool marcouLetraI()
     {
-        int oi = 0;
+        int marcadas = 0;
         for (var i = 0; i < iPatern.Length; i++)
         {
             if (curPatern[iPatern[i]])
-                oi++;
+                marcadas++;
         }
 
-        if (oi == iPatern.Length - 1)
+        if (marcadas == iPatern.Length - 1)
         {
             premioMelado[6] = true;
             for (int x = 0; x < iPatern.Length; x++)
@@ -692,21 +692,21 @@ public class CartelaPachinko : MonoBehaviour
 
         }
 
-        if (iPatern.Length == oi) premioMelado[6] = false;
+        if (iPatern.Length == marcadas) premioMelado[6] = false;
 
-        return (iPatern.Length == oi);
+        return (iPatern.Length == marcadas);
     }
 
     public virtual bool marcouLetraH()
     {
-        int oi = 0;
+        int marcadas = 0;
         for (var i = 0; i < hPatern.Length; i++)
         {
             if (curPatern[hPatern[i]])
-                oi++;
+                marcadas++;
         }
 
-        if (oi == hPatern.Length - 1)
+        if (marcadas == hPatern.Length - 1)
         {
             premioMelado[6] = true;
             for (int x = 0; x < hPatern.Length; x++)
@@ -722,21 +722,21 @@ public class CartelaPachinko : MonoBehaviour
 
         }
 
-        if (hPatern.Length == oi) premioMelado[6] = false;
+        if (hPatern.Length == marcadas) premioMelado[6] = false;
 
-        return (hPatern.Length == oi);
+        return (hPatern.Length == marcadas);
     }
 
     public virtual bool marcouLetraC()
     {
-        int oi = 0;
+        int marcadas = 0;
         for (var i = 0; i < cPatern.Length; i++)
         {
             if (curPatern[cPatern[i]])
-                oi++;
+                marcadas++;
         }
 
-        if (oi == cPatern.Length - 1)
+        if (marcadas == cPatern.Length - 1)
         {
             premioMelado[6] = true;
             for (int x = 0; x < cPatern.Length; x++)
@@ -752,21 +752,21 @@ public class CartelaPachinko : MonoBehaviour
 
         }
 
-        if (cPatern.Length == oi) premioMelado[6] = false;
+        if (cPatern.Length == marcadas) premioMelado[6] = false;
 
-        return (cPatern.Length == oi);
+        return (cPatern.Length == marcadas);
     }
 
     public virtual bool marcouLetraP()
     {
-        int oi = 0;
+        int marcadas = 0;
         for (var i = 0; i < pPatern.Length; i++)
         {
             if (curPatern[pPatern[i]])
-                oi++;
+                marcadas++;
         }
 
-        if (oi == pPatern.Length - 1)
+        if (marcadas == pPatern.Length - 1)
         {
             premioMelado[6] = true;
             for (int x = 0; x < pPatern.Length; x++)
@@ -782,21 +782,21 @@ public class CartelaPachinko : MonoBehaviour
 
         }
 
-        if (pPatern.Length == oi) premioMelado[6] = false;
+        if (pPatern.Length == marcadas) premioMelado[6] = false;
 
-        return (pPatern.Length == oi);
+        return (pPatern.Length == marcadas);
     }
 
     public virtual bool marcouLetraA()
     {
-        int oi = 0;
+        int marcadas = 0;
         for (var i = 0; i < aPatern.Length; i++)
         {
             if (curPatern[aPatern[i]])
-                oi++;
+                marcadas++;
         }
 
-        if (oi == aPatern.Length - 1)
+        if (marcadas == aPatern.Length - 1)
         {
             premioMelado[6] = true;
             for (int x = 0; x < aPatern.Length; x++)
@@ -812,21 +812,21 @@ public class CartelaPachinko : MonoBehaviour
 
         }
 
-        if (aPatern.Length == oi) premioMelado[6] = false;
+        if (aPatern.Length == marcadas) premioMelado[6] = false;
 
-        return (aPatern.Length == oi);
+        return (aPatern.Length == marcadas);
     }
 
     public virtual bool marcouAlmost()
     {
-        int oi = 0;
+        int marcadas = 0;
         for (var i = 0; i < almostPatern.Length; i++)
         {
             if (curPatern[almostPatern[i]])
-                oi++;
+                marcadas++;
         }
 
-        if (oi == almostPatern.Length - 1)
+        if (marcadas == almostPatern.Length - 1)
         {
             premioMelado[10] = true;
             for (int x = 0; x < almostPatern.Length; x++)
@@ -841,20 +841,20 @@ public class CartelaPachinko : MonoBehaviour
             }
 
         }
-        if (almostPatern.Length == oi) premioMelado[10] = false;
-        return (almostPatern.Length == oi);
+        if (almostPatern.Length == marcadas) premioMelado[10] = false;
+        return (almostPatern.Length == marcadas);
     }
 
     public virtual bool marcouVelha()
     {
-        int oi = 0;
+        int marcadas = 0;
         for (var i = 0; i < velhaPatern.Length; i++)
         {
             if (curPatern[velhaPatern[i]])
-                oi++;
+                marcadas++;
         }
 
-        if (oi == velhaPatern.Length - 1)
+        if (marcadas == velhaPatern.Length - 1)
         {
             premioMelado[7] = true;
             for (int x = 0; x < velhaPatern.Length; x++)
@@ -870,20 +870,20 @@ public class CartelaPachinko : MonoBehaviour
 
         }
 
-        if (velhaPatern.Length == oi) premioMelado[7] = false;
-        return (velhaPatern.Length == oi);
+        if (velhaPatern.Length == marcadas) premioMelado[7] = false;
+        return (velhaPatern.Length == marcadas);
     }
 
     public virtual bool marcouPerimetro()
     {
-        int oi = 0;
+        int marcadas = 0;
         for (var i = 0; i < perPatern.Length; i++)
         {
             if (curPatern[perPatern[i]])
-                oi++;
+                marcadas++;
         }
 
-        if (oi == perPatern.Length - 1)
+        if (marcadas == perPatern.Length - 1)
         {
             premioMelado[8] = true;
             for (int x = 0; x < perPatern.Length; x++)
@@ -899,20 +899,20 @@ public class CartelaPachinko : MonoBehaviour
 
         }
 
-        if (perPatern.Length == oi) premioMelado[8] = false;
-        return (perPatern.Length == oi);
+        if (perPatern.Length == marcadas) premioMelado[8] = false;
+        return (perPatern.Length == marcadas);
     }
 
     public virtual bool marcouDw()
     {
-        int oi = 0;
+        int marcadas = 0;
         for (var i = 0; i < dwPatern.Length; i++)
         {
             if (curPatern[dwPatern[i]])
-                oi++;
+                marcadas++;
         }
 
-        if (oi == dwPatern.Length - 1)
+        if (marcadas == dwPatern.Length - 1)
         {
             premioMelado[4] = true;
             for (int x = 0; x < dwPatern.Length; x++)
@@ -928,20 +928,20 @@ public class CartelaPachinko : MonoBehaviour
 
         }
 
-        if (dwPatern.Length == oi) premioMelado[4] = false;
-        return (dwPatern.Length == oi);
+        if (dwPatern.Length == marcadas) premioMelado[4] = false;
+        return (dwPatern.Length == marcadas);
     }
 
     public virtual bool marcouQuad()
     {
-        int oi = 0;
+        int marcadas = 0;
         for (var i = 0; i < quadPatern.Length; i++)
         {
             if (curPatern[quadPatern[i]])
-                oi++;
+                marcadas++;
         }
 
-        if (oi == quadPatern.Length - 1)
+        if (marcadas == quadPatern.Length - 1)
         {
             premioMelado[3] = true;
             for (int x = 0; x < quadPatern.Length; x++)
@@ -957,20 +957,20 @@ public class CartelaPachinko : MonoBehaviour
 
         }
 
-        if (quadPatern.Length == oi) premioMelado[3] = false;
-        return (quadPatern.Length == oi);
+        if (quadPatern.Length == marcadas) premioMelado[3] = false;
+        return (quadPatern.Length == marcadas);
     }
 
     public virtual bool marcouCruz()
     {
-        int oi = 0;
+        int marcadas = 0;
         for (var i = 0; i < cruzPatern.Length; i++)
         {
             if (curPatern[cruzPatern[i]])
-                oi++;
+                marcadas++;
         }
 
-        if (oi == cruzPatern.Length - 1)
+        if (marcadas == cruzPatern.Length - 1)
         {
             premioMelado[2] = true;
             for (int x = 0; x < cruzPatern.Length; x++)
@@ -986,20 +986,20 @@ public class CartelaPachinko : MonoBehaviour
 
         }
 
-        if (cruzPatern.Length == oi) premioMelado[2] = false;
-        return (cruzPatern.Length == oi);
+        if (cruzPatern.Length == marcadas) premioMelado[2] = false;
+        return (cruzPatern.Length == marcadas);
     }
 
     public virtual bool marcouCanto()
     {
-        int oi = 0;
+        int marcadas = 0;
         for (var i = 0; i < cantoPatern.Length; i++)
         {
             if (curPatern[cantoPatern[i]])
-                oi++;
+                marcadas++;
         }
 
-        if (oi == cantoPatern.Length - 1)
+        if (marcadas == cantoPatern.Length - 1)
         {
             premioMelado[0] = true;
             for (int x = 0; x < cantoPatern.Length; x++)
@@ -1015,8 +1015,8 @@ public class CartelaPachinko : MonoBehaviour
 
         }
 
-        if (cantoPatern.Length == oi) premioMelado[0] = false;
-        return (cantoPatern.Length == oi);
+        if (cantoPatern.Length == marcadas) premioMelado[0] = false;
+        return (cantoPatern.Length == marcadas);
     }
 
     /// <summary>
