@@ -144,10 +144,9 @@ using UnityEngine.UI;
 	}
 
 	public virtual void showPos (int premio, int valor, int ci) {//mostra posicoes premiadoras 
-		bool a = true;
 		// A prize already on screen is ignored, so repeated calls for the same win do not add
 		// valor twice.
-		if (mostrando[premio] == a) return;//se posicao estiver ativa para
+		if (mostrando[premio]) return;//se posicao estiver ativa para
 		if (!gameObject.activeSelf) gameObject.SetActive(true);//ativa gameObject pos_premios
 		// The background colour is taken again on every call, so the latest ci decides the off
 		// colour for all slots.
