@@ -57,7 +57,7 @@ public class animada : UnityEngine.MonoBehaviour
             transform.position = UnityEngine.Vector2.MoveTowards(transform.position, pos.position, UnityEngine.Time.deltaTime * speed);
         }
         else if ((UnityEngine.Vector2)transform.position == (UnityEngine.Vector2)pos.position) {
-            if ((curPath + 1) < myPath.LongLength && iniciou) {
+            if ((curPath + 1) < myPath.Length && iniciou) {
                 curPath++;
                 pos = myPath[curPath];
             }
