@@ -1542,16 +1542,16 @@ public class Pachinko : MonoBehaviour
     /// In-place Fisher–Yates shuffle. The integer Random.Range excludes its upper bound, so each
     /// index swaps with itself or a later one.
     /// </summary>
-    public void shuffle(int[] lista)
+    public void shuffle(int[] valores)
     {
         int i;
         i = 0;
-        for (; i < lista.Length; i++)
+        for (; i < valores.Length; i++)
         {
-            var valor = lista[i];
-            var j = UnityEngine.Random.Range(i, lista.Length);
-            lista[i] = lista[j];
-            lista[j] = valor;
+            var valor = valores[i];
+            var j = UnityEngine.Random.Range(i, valores.Length);
+            valores[i] = valores[j];
+            valores[j] = valor;
         }
     }
 
