@@ -1001,34 +1001,34 @@ public class Farao : MonoBehaviour
 		UnityScript.Lang.Array card3 = new UnityScript.Lang.Array();
 		UnityScript.Lang.Array card4 = new UnityScript.Lang.Array();
 
-		int[] num = new int[90];
+		int[] embaralhados = new int[90];
 
 		shuffle(numeros);
 		yield return new WaitForSeconds(0.05f);
 
 		for (int i = 0; i < 90; i++) {
-			num[i] = numeros[i];
+			embaralhados[i] = numeros[i];
 		}
 
 		// Four cards of 15 distinct numbers come from consecutive slices of the shuffled 1..90
 		// pool (0-14, 15-29, 30-44, 45-59), so no number appears on two cards. bolas gets those
 		// same 60 numbers, which fills its 60 slots exactly.
 		for (int i = 0; i < 15; i++) {
-			card1[i] = num[i];
-			card2[i] = num[i + 15];
-			card3[i] = num[i + 30];
-			card4[i] = num[i + 45];
+			card1[i] = embaralhados[i];
+			card2[i] = embaralhados[i + 15];
+			card3[i] = embaralhados[i + 30];
+			card4[i] = embaralhados[i + 45];
 
 
-			cart_script1.setNum(i , num[i]);
-			cart_script2.setNum(i , num[i+15]);
-			cart_script3.setNum(i , num[i+30]);
-			cart_script4.setNum(i , num[i+45]);
+			cart_script1.setNum(i , embaralhados[i]);
+			cart_script2.setNum(i , embaralhados[i+15]);
+			cart_script3.setNum(i , embaralhados[i+30]);
+			cart_script4.setNum(i , embaralhados[i+45]);
 
-			bolas[i] = num[i];
-			bolas[i + 15] = num[i + 15];
-			bolas[i + 30] = num[i + 30];
-			bolas[i + 45] = num[i + 45];
+			bolas[i] = embaralhados[i];
+			bolas[i + 15] = embaralhados[i + 15];
+			bolas[i + 30] = embaralhados[i + 30];
+			bolas[i + 45] = embaralhados[i + 45];
 
 		}
 

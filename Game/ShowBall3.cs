@@ -985,7 +985,7 @@ public class ShowBall3 : MonoBehaviour
 
     public IEnumerator setNumeros()
     {
-        int[] copia = new int[90];
+        int[] embaralhados = new int[90];
         UnityScript.Lang.Array sorted = new UnityScript.Lang.Array();
         UnityScript.Lang.Array sorted2 = new UnityScript.Lang.Array();
         UnityScript.Lang.Array sorted3 = new UnityScript.Lang.Array();
@@ -995,13 +995,13 @@ public class ShowBall3 : MonoBehaviour
         // The shuffled pool is copied, then cards are dealt as four blocks of 15 from the first 60
         // numbers, so no number appears on two cards.
         for (int index = 0; index < 90; ++index)
-            copia[index] = numeros[index];
+            embaralhados[index] = numeros[index];
         for (int index = 0; index < 15; ++index)
         {
-            sorted[index] = copia[index];
-            sorted2[index] = copia[index + 15];
-            sorted3[index] = copia[index + 30];
-            sorted4[index] = copia[index + 45];
+            sorted[index] = embaralhados[index];
+            sorted2[index] = embaralhados[index + 15];
+            sorted3[index] = embaralhados[index + 30];
+            sorted4[index] = embaralhados[index + 45];
         }
         // Each card's numbers are sorted before they are placed in its cells.
         sorted.Sort();

@@ -1131,7 +1131,7 @@ public class SilverBall : MonoBehaviour
 	/// </summary>
 	public virtual IEnumerator setNumeros()
 	{	
-		int[] num = new int[(90)];
+		int[] embaralhados = new int[(90)];
 		UnityScript.Lang.Array sorted = new UnityScript.Lang.Array();
 		UnityScript.Lang.Array sorted2 = new UnityScript.Lang.Array();
 		UnityScript.Lang.Array sorted3 = new UnityScript.Lang.Array();
@@ -1142,18 +1142,18 @@ public class SilverBall : MonoBehaviour
 		yield return new WaitForSeconds(0.05f);
 		for (int n = 0; (n < 90); n++)
 		{
-			num[n] = numeros[n];
+			embaralhados[n] = numeros[n];
 		}
 		for (int i = 0; (i < 15); i++)
 		{
-			sorted[i] = num[i];
-			sorted2[i] = num[(i + 15)];
-			sorted3[i] = num[(i + 30)];
-			sorted4[i] = num[(i + 45)];
-			bolas[i] = num[i];
-			bolas[(i + 15)] = num[(i + 15)];
-			bolas[(i + 30)] = num[(i + 30)];
-			bolas[(i + 45)] = num[(i + 45)];
+			sorted[i] = embaralhados[i];
+			sorted2[i] = embaralhados[(i + 15)];
+			sorted3[i] = embaralhados[(i + 30)];
+			sorted4[i] = embaralhados[(i + 45)];
+			bolas[i] = embaralhados[i];
+			bolas[(i + 15)] = embaralhados[(i + 15)];
+			bolas[(i + 30)] = embaralhados[(i + 30)];
+			bolas[(i + 45)] = embaralhados[(i + 45)];
 		}
 		// bolas is shuffled before the cards are sorted, so the draw order does not follow card
 		// order. sortea later replaces it with the raffle manager's sequence.
