@@ -823,50 +823,50 @@ public class Pachinko : MonoBehaviour
         {
             sndInipg.Play();
             yield return new WaitForSeconds(2f);
-            int aPagar = 0;
+            int restante = 0;
             int pago = 0;
-            aPagar = premio;
+            restante = premio;
             // The reading is logged, and premio is zeroed before counting starts, so a later
             // AtualizarGanho or re-entry does not pay the same prize twice.
             SetDbLeitura(3, premio);
             premio = 0;
             // The balance with the whole prize is stored before the count-up, so leaving or
             // closing the game during it keeps the prize.
-            PlayerPrefs.SetInt("credito", credito + aPagar);
+            PlayerPrefs.SetInt("credito", credito + restante);
             PlayerPrefs.Save();
             sndPg.loop = true;
             sndPg.Play();
 
-            while (aPagar > 0)
+            while (restante > 0)
             {
-                if (aPagar > 1000)
+                if (restante > 1000)
                 {
-                    aPagar -= 1000;
+                    restante -= 1000;
                     pago += 1000;
                     credito = (credito + 1000);
                 }
-                else if (aPagar > 100)
+                else if (restante > 100)
                 {
-                    aPagar -= 100;
+                    restante -= 100;
                     pago += 100;
                     credito = (credito + 100);
                 }
-                else if (aPagar > 10)
+                else if (restante > 10)
                 {
-                    aPagar -= 10;
+                    restante -= 10;
                     pago += 10;
                     credito = (credito + 10);
                 }
 
-                if (aPagar > 0)
+                if (restante > 0)
                 {
-                    aPagar--;
+                    restante--;
                     pago++;
                     credito++;
                 }
 
                 yield return new WaitForSeconds(0.05f);
-                txtGanho.text = aPagar.ToString();
+                txtGanho.text = restante.ToString();
                 txtInfo.fontSize = 16;
                 txtInfo.text = "<color=#00ff00ff> Ganhou " + pago + " \n </color> <color=#ffff00ff>Tecle Jogar</color>";
                 txtCredito.text = credito.ToString();
