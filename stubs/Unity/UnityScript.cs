@@ -1,5 +1,5 @@
-// Stand-in for the UnityScript runtime (UnityScript.Lang): its growable untyped Array and the
-// parseInt/parseFloat built-ins, as scripts converted from UnityScript use them.
+// Stand-in for the UnityScript runtime (UnityScript.Lang): its growable untyped Array, as scripts
+// converted from UnityScript use it.
 using System;
 using System.Collections;
 
@@ -54,13 +54,5 @@ namespace UnityScript.Lang
         {
             return InnerList.ToArray(type);
         }
-    }
-
-    public static class UnityBuiltins
-    {
-        /// <summary>The whole part of the number.</summary>
-        public static int parseInt(double value) { return (int)value; }
-
-        public static float parseFloat(int value) { return value; }
     }
 }
