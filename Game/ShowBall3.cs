@@ -1213,45 +1213,45 @@ public class ShowBall3 : MonoBehaviour
                 dbase.ResetAcumulado();
                 acumMin = dbase.acum1ini;
             }
-            int tmppg1 = premio;
+            int restante = premio;
             int premioGanho = default(int);
             // The balance with the whole prize is stored before the count-up, so leaving or
             // closing the game during it keeps the prize.
-            PlayerPrefs.SetInt("credito", creditos + tmppg1);
+            PlayerPrefs.SetInt("credito", creditos + restante);
             PlayerPrefs.Save();
             // The prize counts down in chunks of 1000, 100 or 10, then 1 per tick. For example,
             // 1234 takes one 1000, two 100s, three 10s and four 1s, then pays the last 1 after
             // each chunk.
-            while (tmppg1 > 0)
+            while (restante > 0)
             {
                 pagando = true;
-                if (tmppg1 > 1000)
+                if (restante > 1000)
                 {
-                    tmppg1 -= 1000;
+                    restante -= 1000;
                     premioGanho += 1000;
                     creditos += 1000;
                 }
-                else if (tmppg1 > 100)
+                else if (restante > 100)
                 {
-                    tmppg1 -= 100;
+                    restante -= 100;
                     premioGanho += 100;
                     creditos += 100;
                 }
-                else if (tmppg1 > 10)
+                else if (restante > 10)
                 {
-                    tmppg1 -= 10;
+                    restante -= 10;
                     premioGanho += 10;
                     creditos += 10;
                 }
-                if (tmppg1 > 0)
+                if (restante > 0)
                 {
-                    --tmppg1;
+                    --restante;
                     ++premioGanho;
                     ++creditos;
                 }
                 yield return new WaitForSeconds(0.1f);
                 txtCreditos.text = creditos.ToString();
-                txtPremio.text = tmppg1.ToString();
+                txtPremio.text = restante.ToString();
                 txtGanho.text = premioGanho.ToString();
             }
         }
