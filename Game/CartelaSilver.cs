@@ -167,10 +167,10 @@ public class CartelaSilver : MonoBehaviour
     /// </summary>
     public virtual void pisca()
     {
-        bool blink = true;
+        bool igual = true;
         int i = 0, qntNaLinha = 0;
         for (i = 0; i < 5; i++)
-            if (curPatern[l1p[i]] == blink)
+            if (curPatern[l1p[i]] == igual)
                 qntNaLinha++;
 
         if (qntNaLinha == 4)
@@ -198,7 +198,7 @@ public class CartelaSilver : MonoBehaviour
 
         qntNaLinha = 0;
         for (i = 0; i < 5; i++)
-            if (curPatern[l2p[i]] == blink)
+            if (curPatern[l2p[i]] == igual)
                 qntNaLinha++;
 
         if (qntNaLinha == 4)
@@ -225,7 +225,7 @@ public class CartelaSilver : MonoBehaviour
 
         qntNaLinha = 0;
         for (i = 0; i < 5; i++)
-            if (curPatern[l3p[i]] == blink)
+            if (curPatern[l3p[i]] == igual)
                 qntNaLinha++;
 
         if (qntNaLinha == 4)
@@ -263,30 +263,30 @@ public class CartelaSilver : MonoBehaviour
     }
     public virtual bool marcouLinha_1()
     {
-        bool blink = true;
-        return curPatern[0] == blink
-               && curPatern[3] == blink
-               && curPatern[6] == blink
-               && curPatern[9] == blink
-               && curPatern[12] == blink;
+        bool igual = true;
+        return curPatern[0] == igual
+               && curPatern[3] == igual
+               && curPatern[6] == igual
+               && curPatern[9] == igual
+               && curPatern[12] == igual;
     }
     public virtual bool marcouLinha_2()
     {
-        bool blink = true;
-        return curPatern[1] == blink
-               && curPatern[4] == blink
-               && curPatern[7] == blink
-               && curPatern[10] == blink
-               && curPatern[13] == blink;
+        bool igual = true;
+        return curPatern[1] == igual
+               && curPatern[4] == igual
+               && curPatern[7] == igual
+               && curPatern[10] == igual
+               && curPatern[13] == igual;
     }
     public virtual bool marcouLinha_3()
     {
-        bool blink = true;
-        return curPatern[2] == blink
-               && curPatern[5] == blink
-               && curPatern[8] == blink
-               && curPatern[11] == blink
-               && curPatern[14] == blink;
+        bool igual = true;
+        return curPatern[2] == igual
+               && curPatern[5] == igual
+               && curPatern[8] == igual
+               && curPatern[11] == igual
+               && curPatern[14] == igual;
     }
     public virtual void setNum(int pedra, int numero)
     {
@@ -329,7 +329,7 @@ public class CartelaSilver : MonoBehaviour
     }
     public virtual void checkPremio()
     {
-        bool blink = true;
+        bool igual = true;
         // Extra value depends on the lines still one short: 30 when two lines are done and the
         // third is blinking, 3 when one is done and another is blinking, 1 when a line is blinking
         // and none is done.
@@ -358,7 +358,7 @@ public class CartelaSilver : MonoBehaviour
         }
         // Once set, fez_cheia stays true until Reset, so every later call plays the sound again
         // and reassigns the prize.
-        if (fez_cheia == blink)
+        if (fez_cheia == igual)
         {
             if (isAcumulado)
             {
