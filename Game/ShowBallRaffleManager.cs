@@ -124,7 +124,7 @@ public class ShowBallRaffleManager : RaffleManager
         AddExtraOpenerPrize(bingoPrize);
 
         // Durante o bingo
-        Prize prize1 = new Prize
+        Prize perimetro = new Prize
         {
             Name = "Perímetro",
             Pattern = new int[] {0, 1, 2, 3, 5, 6, 8, 9, 11, 12, 13, 14},
@@ -133,22 +133,22 @@ public class ShowBallRaffleManager : RaffleManager
         };
         // Major prizes go into level4MajorPrizes as well as level 4; adding a new major needs both
         // calls or it is only tried when the RNG picks it.
-        level4.AddPrize(prize1);
-        AddExtraOpenerPrize(prize1);
-        level4MajorPrizes.Add(prize1);
+        level4.AddPrize(perimetro);
+        AddExtraOpenerPrize(perimetro);
+        level4MajorPrizes.Add(perimetro);
 
-        Prize prize2 = new Prize
+        Prize duploTriangulo = new Prize
         {
             Name = "Duplo Triângulo",
             Pattern = new int[] {0, 2, 3, 4, 5, 6, 8, 9, 10, 11, 12, 14},
             Reward = 500,
             Weight = 2
         };
-        level4.AddPrize(prize2);
-        AddExtraOpenerPrize(prize2);
-        level4MajorPrizes.Add(prize2);
+        level4.AddPrize(duploTriangulo);
+        AddExtraOpenerPrize(duploTriangulo);
+        level4MajorPrizes.Add(duploTriangulo);
 
-        Prize prize3 = new Prize
+        Prize mw = new Prize
         {
             Name = "MW",
             Pattern = new int[] {0, 1, 2, 4, 6, 8, 10, 12, 13, 14},
@@ -158,139 +158,139 @@ public class ShowBallRaffleManager : RaffleManager
         };
         // MW is in level 4 but not in level4MajorPrizes, so it is only tried after every major
         // fails.
-        level4.AddPrize(prize3);
-        AddExtraOpenerPrize(prize3);
+        level4.AddPrize(mw);
+        AddExtraOpenerPrize(mw);
 
         // Durante a partida
-        Prize prize4 = new Prize
+        Prize linhaDupla1 = new Prize
         {
             Name = "Linha Dupla 1",
             Pattern = new int[] {0, 3, 6, 9, 12, 1, 4, 7, 10, 13},
             Reward = 100
         };
-        level3.AddPrize(prize4);
-        AddExtraOpenerPrize(prize4);
+        level3.AddPrize(linhaDupla1);
+        AddExtraOpenerPrize(linhaDupla1);
 
-        Prize prize5 = new Prize
+        Prize linhaDupla2 = new Prize
         {
             Name = "Linha Dupla 2",
             Pattern = new int[] {1, 4, 7, 10, 13, 2, 5, 8, 11, 14},
             Reward = 100
         };
-        level3.AddPrize(prize5);
-        AddExtraOpenerPrize(prize5);
+        level3.AddPrize(linhaDupla2);
+        AddExtraOpenerPrize(linhaDupla2);
 
-        Prize prize6 = new Prize
+        Prize linhaDupla3 = new Prize
         {
             Name = "Linha Dupla 3",
             Pattern = new int[] {0, 3, 6, 9, 12, 2, 5, 8, 11, 14},
             Reward = 100
         };
-        level3.AddPrize(prize6);
-        AddExtraOpenerPrize(prize6);
+        level3.AddPrize(linhaDupla3);
+        AddExtraOpenerPrize(linhaDupla3);
 
-        Prize prize7 = new Prize
+        Prize m = new Prize
         {
             Name = "M",
             Pattern = new int[] {0, 1, 2, 4, 8, 10, 12, 13, 14},
             Reward = 100
         };
-        level3.AddPrize(prize7);
-        AddExtraOpenerPrize(prize7);
+        level3.AddPrize(m);
+        AddExtraOpenerPrize(m);
 
-        Prize prize8 = new Prize
+        Prize w = new Prize
         {
             Name = "W",
             Pattern = new int[] {0, 1, 2, 4, 6, 10, 14, 13, 12},
             Reward = 100
         };
-        level3.AddPrize(prize8);
-        AddExtraOpenerPrize(prize8);
+        level3.AddPrize(w);
+        AddExtraOpenerPrize(w);
 
-        Prize prize9 = new Prize
+        Prize quad = new Prize
         {
             Name = "Quad",
             Pattern = new int[] {3, 6, 9, 4, 10, 5, 8, 11},
             Reward = 40
         };
-        level2.AddPrize(prize9);
-        AddExtraOpenerPrize(prize9);
+        level2.AddPrize(quad);
+        AddExtraOpenerPrize(quad);
 
-        Prize prize10 = new Prize
+        Prize duploX = new Prize
         {
             Name = "Duplo X",
             Pattern = new int[] {0, 6, 12, 4, 10, 2, 8, 14},
             Reward = 40
         };
-        level2.AddPrize(prize10);
-        AddExtraOpenerPrize(prize10);
+        level2.AddPrize(duploX);
+        AddExtraOpenerPrize(duploX);
 
-        Prize prize11 = new Prize
+        Prize triangulo = new Prize
         {
             Name = "Triângulo",
             Pattern = new int[] {6, 4, 10, 2, 5, 8, 11, 14},
             Reward = 10
         };
-        level2.AddPrize(prize11);
-        AddExtraOpenerPrize(prize11);
+        level2.AddPrize(triangulo);
+        AddExtraOpenerPrize(triangulo);
 
-        Prize prize12 = new Prize
+        Prize trianguloInvertido = new Prize
         {
             Name = "Triângulo Invertido",
             Pattern = new int[] {0, 3, 6, 9, 12, 4, 10, 8},
             Reward = 10
         };
-        level2.AddPrize(prize12);
-        AddExtraOpenerPrize(prize12);
+        level2.AddPrize(trianguloInvertido);
+        AddExtraOpenerPrize(trianguloInvertido);
 
-        Prize prize13 = new Prize
+        Prize cruz = new Prize
         {
             Name = "Cruz",
             Pattern = new int[] {6, 1, 4, 7, 10, 13, 8},
             Reward = 8
         };
         // Cruz and the level 1 prizes below are not registered with AddExtraOpenerPrize.
-        level2.AddPrize(prize13);
+        level2.AddPrize(cruz);
 
-        Prize prize14 = new Prize
+        Prize v = new Prize
         {
             Name = "V",
             Pattern = new int[] {0, 12, 4, 10, 8},
             Reward = 3   
         };
-        level1.AddPrize(prize14);
+        level1.AddPrize(v);
 
-        Prize prize15 = new Prize
+        Prize vInvertido = new Prize
         {
             Name = "V Invertido",
             Pattern = new int[] {6, 4, 10, 2, 14},
             Reward = 3
         };
-        level1.AddPrize(prize15);
+        level1.AddPrize(vInvertido);
 
-        Prize prize16 = new Prize
+        Prize linhaTopo = new Prize
         {
             Name = "Linha Topo",
             Pattern = new int[] {0, 3, 6, 9, 12},
             Reward = 3
         };
-        level1.AddPrize(prize16);
+        level1.AddPrize(linhaTopo);
 
-        Prize prize17 = new Prize
+        Prize linhaMeio = new Prize
         {
             Name = "Linha Meio",
             Pattern = new int[] {1, 4, 7, 10, 13},
             Reward = 3
         };
-        level1.AddPrize(prize17);
+        level1.AddPrize(linhaMeio);
 
-        Prize prize18 = new Prize
+        Prize linhaBaixo = new Prize
         {
             Name = "Linha Baixo",
             Pattern = new int[] {2, 5, 8, 11, 14},
             Reward = 3
         };
-        level1.AddPrize(prize18);
+        level1.AddPrize(linhaBaixo);
 
         // Sorted by reward descending so the loop in TryToInsertLevelPrizes tries the larger prize
         // first: Perímetro (750) before Duplo Triângulo (500).

@@ -15,14 +15,14 @@ public class Turbo90RaffleManager : SilverBallRaffleManager
         BuildDefaultBidLevels(80);
         StartNumbersAmount = 33;
 
-        Prize prize1 = new Prize
+        Prize cantos4 = new Prize
         {
             Name = "4 Cantos",
             Pattern = new [] {0, 2, 12, 14},
             Reward = 1
         };
         Level level1 = GetLevel(1);
-        level1.AddPrize(prize1);
+        level1.AddPrize(cantos4);
 
         level2 = GetLevel(2);
     }
