@@ -244,14 +244,14 @@ public class CartelaTurbo : MonoBehaviour
 		// two colours.
 		if (!cvm)
 		{
-			for (i = 0; i < 15; i = checked(i + 1))
+			for (i = 0; i < 15; i++)
 			{
 				if (vm[i])
 				{
 					((Animator)corFundo[i].GetComponent(typeof(Animator))).Play("amarelo", 0);
 				}
 			}
-			for (i = 0; i < 6; i = checked(i + 1))
+			for (i = 0; i < 6; i++)
 			{
 				((Animator)setas[i].GetComponent(typeof(Animator))).Play("setaAmarela", 0);
 			}
@@ -259,13 +259,13 @@ public class CartelaTurbo : MonoBehaviour
 		}
 		else
 		{
-			for (i = 0; i < 15; i = checked(i + 1))
+			for (i = 0; i < 15; i++)
 			{
 				if (vm[i])
 				{
 					((Animator)corFundo[i].GetComponent(typeof(Animator))).Play("pink", 0);
 				}
-				for (int j = 0; j < 6; j = checked(j + 1))
+				for (int j = 0; j < 6; j++)
 				{
 					((Animator)setas[j].GetComponent(typeof(Animator))).Play("setaVermelha", 0);
 				}
@@ -637,19 +637,19 @@ public class CartelaTurbo : MonoBehaviour
 	public virtual bool marcouLinha_1()
 	{
 		bool igual = true;
-		return (curPatern[0] == igual && curPatern[3] == igual && curPatern[6] == igual && curPatern[9] == igual && curPatern[12] == igual) ? true : false;
+		return curPatern[0] == igual && curPatern[3] == igual && curPatern[6] == igual && curPatern[9] == igual && curPatern[12] == igual;
 	}
 
 	public virtual bool marcouLinha_2()
 	{
 		bool igual = true;
-		return (curPatern[1] == igual && curPatern[4] == igual && curPatern[7] == igual && curPatern[10] == igual && curPatern[13] == igual) ? true : false;
+		return curPatern[1] == igual && curPatern[4] == igual && curPatern[7] == igual && curPatern[10] == igual && curPatern[13] == igual;
 	}
 
 	public virtual bool marcouLinha_3()
 	{
 		bool igual = true;
-		return (curPatern[2] == igual && curPatern[5] == igual && curPatern[8] == igual && curPatern[11] == igual && curPatern[14] == igual) ? true : false;
+		return curPatern[2] == igual && curPatern[5] == igual && curPatern[8] == igual && curPatern[11] == igual && curPatern[14] == igual;
 	}
 
 	public virtual void checkPremio()
@@ -711,7 +711,7 @@ public class CartelaTurbo : MonoBehaviour
 			print("Cartela Cheia");
 			fez_cheia = true;
 			varcolorTurbo.piscabingo = true;
-			for (int i = 0; i < 15; i = checked(i + 1))
+			for (int i = 0; i < 15; i++)
 			{
 				setFeito(i);
 			}

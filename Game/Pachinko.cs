@@ -532,7 +532,7 @@ public class Pachinko : MonoBehaviour
 
     public bool tocando()
     {
-        return ((Cartela1.anySound() || Cartela2.anySound() || Cartela3.anySound() || Cartela4.anySound()) ? true : false);
+        return Cartela1.anySound() || Cartela2.anySound() || Cartela3.anySound() || Cartela4.anySound();
     }
 
     public void tryToResetAcumulado()
